@@ -1,0 +1,475 @@
+using System;
+using System.Net.Mail;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using JalveTix.Library.Class;
+using VALREVEX.ACFClass;
+using JalveTix.Library.Interfase;
+using JalveTix.Library.Result;
+using JalveTix.Library;
+using MVCEncrypt;
+
+namespace VALREVEX.Controllers
+{
+    public class MyAppointmentsController : BaseController
+    {
+        /// <summary>
+        /// This method is used to view a customer's pending appointment.
+        /// </summary>
+        /// <returns></returns>
+        public ActionResult Appointments()
+        {
+            ObjectCustomerGetFutureAppointmentsResults congetfutapps = new ObjectCustomerGetFutureAppointmentsResults();
+
+            try
+            {
+                congetfutapps = ECustomer.GetFutureAppointments2(Util.MainURL(), CurrentCustomerState.Id, 0, 0, string.Empty);
+
+                foreach (CustomerGetFutureAppointmentsResults New in congetfutapps.ListCustomerGetFutureAppointmentsResults)
+                {
+                    ObjectUnit objUnits = EUnit.Get(Util.MainURL(), New.UnitId.ToString(), CurrentInfo.SelectedLanguage, string.Empty);
+                    ObjectService oService = EService.GetById(Util.MainURL(), 0, New.ServiceId, CurrentInfo.SelectedLanguage, string.Empty);
+
+                    if (objUnits.Unit != null)
+                    {
+                        New.UnitName = (string.IsNullOrEmpty(objUnits.Unit.OTUnitName) || string.IsNullOrWhiteSpace(objUnits.Unit.OTUnitName))    // TWN-254542
+                            ? New.UnitName
+                            : objUnits.Unit.OTUnitName;
+                    }
+
+                    if (oService != null && oService.ServiceList.Count > 0)   // TWN-254542
+                    {
+                        New.ServiceName = (string.IsNullOrEmpty(oService.ServiceList[0].OTServiceName) || string.IsNullOrWhiteSpace(oService.ServiceList[0].OTServiceName))    // TWN-254542
+                            ? New.ServiceName
+                            : oService.ServiceList[0].OTServiceName;
+                    }
+                }
+
+                CurrentInfo.IsEmailValid =
+                    EVCI_EmailWhiteList.IsEmailValid(Util.MainURL(), CurrentCustomerState.Id, string.Empty);
+
+
+            }
+            catch (JalveTixException exJalveTix)
+            {
+                ViewData["MessageView"] = new MessageView(exJalveTix, MessageView.Types.Error);
+            }
+            catch (Exception ex)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, true), MessageView.Types.Error);
+            }
+
+            return View(congetfutapps.ListCustomerGetFutureAppointmentsResults);
+        }
+
+        public ActionResult CancelReschedule()
+        {
+            CustomerForm objCustomerForm = new CustomerForm();
+
+            try
+            {
+                #region TWN-193709
+                if (!Configurations.VALREVEXLicenseValid)
+                {
+                    return RedirectToAction("Index", "Home");
+                }
+                #endregion
+
+                GetCustomControl();   // TWN-261786
+                                      // TWN-261786 Begins
+                if (CurrentInfo != null)
+                {
+                    objCustomerForm = ShowLabelPersonalId(CurrentInfo.SelectedLanguage);
+                }
+                else
+                {
+                    objCustomerForm = ShowLabelPersonalId(Configurations.DefaultLanguage);
+                }
+
+                ViewData["LabelPersonalId"] = objCustomerForm.Name;
+                // TWN-261786 Ends
+            }
+            catch (JalveTixException objJalveTixException)
+            {
+                ViewData["MessageView"] = new MessageView(objJalveTixException);
+            }
+            catch (Exception objException)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), objException, true));
+            }
+
+            return View();
+        }
+
+        [HttpPost]   // TWN-248345
+        public ActionResult CancelReschedule(FormCollection collection)
+        {
+            string PersonalId = "";
+            string EMail = "";
+            string FirstName = "";
+            string LastName = "";
+            string Name = "";
+            string TelNumber1 = "";
+            string TelNumber2 = "";
+            string UserId = "0";
+            string URL = string.Empty;
+            CustomerForm objCustomerForm = new CustomerForm();   // TWN-261786
+
+            try
+            {
+                GetCustomControl();   // TWN-261786
+                                      // TWN-261786 Begins
+                if (CurrentInfo != null)
+                {
+                    objCustomerForm = ShowLabelPersonalId(CurrentInfo.SelectedLanguage);
+                }
+                else
+                {
+                    objCustomerForm = ShowLabelPersonalId(Configurations.DefaultLanguage);
+                }
+
+                ViewData["LabelPersonalId"] = objCustomerForm.Name;
+                // TWN-261786 Ends
+                URL = Util.MainURL();
+                #region TWN-193710
+                if (collection["PersonalId"] != null && !string.IsNullOrWhiteSpace(collection["PersonalId"]) && !string.IsNullOrEmpty(collection["PersonalId"]))   // TWN-210495
+                {
+                    PersonalId = collection["PersonalId"].ToString();
+
+                    GetCustomControl();
+                    PersonalId = collection["PersonalId"].ToString();
+                    int IdTypeFromConf = Convert.ToInt32(collection["IdType"]);   // TWN-236572
+                    Customer objCustomer = ECustomer.GetByPersonalId(URL, PersonalId, IdTypeFromConf.ToString(), string.Empty).Customer;   // TWN-236572
+
+                    if (objCustomer.Id <= 0)
+                    {
+                        throw new Exception(Resources.MyAppointments.ErrorInfo);
+                    }
+
+                    if (collection.AllKeys.Contains("EMail"))  // TWN-241968
+                    {
+                        EMail = collection["EMail"].ToString();
+                        if (objCustomer.EMail.Trim().ToUpper() != EMail.Trim().ToUpper())
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else if (collection.AllKeys.Contains("FirstName"))  // TWN-241968
+                    {
+                        FirstName = collection["FirstName"].ToString();
+                        if (objCustomer.FirstName.Trim().ToUpper() != FirstName.Trim().ToUpper())
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else if (collection.AllKeys.Contains("LastName"))  // TWN-241968
+                    {
+                        LastName = collection["LastName"].ToString();
+                        if (objCustomer.LastName.Trim().ToUpper() != LastName.Trim().ToUpper())
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else if (collection.AllKeys.Contains("Name"))  // TWN-241968
+                    {
+                        Name = collection["Name"].ToString();
+                        if (objCustomer.Name.Trim().ToUpper() != Name.Trim().ToUpper())
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else if (collection.AllKeys.Contains("TelNumber1"))   // TWN-241968
+                    {
+                        TelNumber1 = collection["TelNumber1"].ToString();
+                        if (objCustomer.TelNumber1.Trim().ToUpper() != TelNumber1.Trim().ToUpper())
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else if (collection.AllKeys.Contains("TelNumber2"))   // TWN-241968
+                    {
+                        TelNumber2 = collection["TelNumber2"].ToString();
+                        if (objCustomer.TelNumber2.Trim().ToUpper() != TelNumber2.Trim().ToUpper())
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else if (collection.AllKeys.Contains("UserId"))   // TWN-241968
+                    {
+                        UserId = collection["UserId"].ToString();
+                        if (objCustomer.Id.ToString() != UserId)
+                        {
+                            throw new Exception(Resources.MyAppointments.ErrorInfo);
+                        }
+                    }
+                    else
+                    {
+                        throw new Exception(Resources.MyAppointments.ErrorInfo);
+                    }
+
+                    CurrentCustomerState = objCustomer;
+                    return RedirectToAction("Appointments");
+                }
+                #endregion
+
+                #region TWN-248345
+                else if (collection["customPhoneSearch"] != null && !string.IsNullOrWhiteSpace(collection["customPhoneSearch"]) && !string.IsNullOrEmpty(collection["customPhoneSearch"]))
+                {
+                    return RedirectToAction("AppointmentSearch", new { phoneNumber = Extensions.Encrypt(collection["customPhoneSearch"].ToString()) });
+                }
+                #endregion
+            }
+            catch (JalveTixException exJalveTix)
+            {
+                ViewData["MessageView"] = new MessageView(exJalveTix);
+            }
+            catch (Exception ex)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(URL, ex, true));
+            }
+
+            return View();
+        }
+
+        /// <summary>
+        /// This method is used to view a customer's pending appointment.
+        /// </summary>
+        /// <returns></returns>
+        public ActionResult AppointmentsMobile()
+        {
+            ReviveMobileSession("AppointmentsMobile", "MyAppointments");
+            ObjectCustomerGetFutureAppointmentsResults congetfutapps = new ObjectCustomerGetFutureAppointmentsResults();
+            bool oHasync = false;
+            bool oHasClosed = false;
+            try
+            {
+                Util.ReviveTrustedDeviceSessionByTempData(TempData, Session, out oHasync, out oHasClosed);
+                congetfutapps = ECustomer.GetFutureAppointments2(Util.MainURL(), CurrentCustomerState.Id, 0, 0, string.Empty);
+                CurrentInfo.IsEmailValid =
+                   EVCI_EmailWhiteList.IsEmailValid(Util.MainURL(), CurrentCustomerState.Id, string.Empty);
+            }
+            catch (JalveTixException exJalveTix)
+            {
+                ViewData["MessageView"] = new MessageView(exJalveTix, MessageView.Types.Error);
+            }
+            catch (Exception ex)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, true), MessageView.Types.Error);
+            }
+
+            return View(congetfutapps.ListCustomerGetFutureAppointmentsResults);
+        }
+
+        /// <summary>
+        /// This method is used to search for future appointments based on the customer's phone number.
+        /// </summary>
+        /// <returns></returns>
+        /// 
+        [MVCDecryptFilter(secret = "VALREVEXKey")]
+        public ActionResult AppointmentSearch(string phoneNumber)  /* TWN-256879 */
+        {
+            List<AppointmentGetResults> lstresult = new List<AppointmentGetResults>();
+
+            try
+            {
+                #region TWN-193710
+                if (!Configurations.VALREVEXLicenseValid)
+                {
+                    return RedirectToAction("Index", "Home");
+                }
+                #endregion
+                #region TWN-199570
+                if (TempData["MessageView"] != null)
+                {
+                    MessageView objMessageView = (MessageView)TempData["MessageView"];
+
+                    if (objMessageView != null)
+                    {
+                        ViewData["MessageView"] = objMessageView;
+                    }
+
+                    TempData["MessageView"] = null;
+                }
+                #endregion
+
+                lstresult = EAppointment.GetByRelatedPhoneNumber(Util.MainURL(), phoneNumber, string.Empty).AppointmentSearchResults;
+
+                foreach (AppointmentGetResults oAppointmentGetResults in lstresult)
+                {
+                    oAppointmentGetResults.CusEmail = Util.MaskPartOfString(
+                        Util.UnmaskedPartType.starting, Configurations.OwnershipValidationMaxUnmaskedCharacters,
+                        oAppointmentGetResults.CusEmail, Configurations.OwnershipValidationMaskedCharacter);
+
+                    oAppointmentGetResults.CusFirstName = Util.MaskPartOfString(
+                       Util.UnmaskedPartType.starting, Configurations.OwnershipValidationMaxUnmaskedCharacters,
+                       oAppointmentGetResults.CusFirstName, Configurations.OwnershipValidationMaskedCharacter);
+
+                    oAppointmentGetResults.CusLastName = Util.MaskPartOfString(
+                       Util.UnmaskedPartType.starting, Configurations.OwnershipValidationMaxUnmaskedCharacters,
+                       oAppointmentGetResults.CusLastName, Configurations.OwnershipValidationMaskedCharacter);
+                }
+            }
+            catch (JalveTixException exJalveTix)
+            {
+                ViewData["MessageView"] = new MessageView(exJalveTix);
+            }
+            catch (Exception ex)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, true));
+            }
+
+            return View("AppointmentSearch", lstresult);
+        }
+
+
+
+        [MVCDecryptFilter(secret = "VALREVEXKey")]
+        public ActionResult VerifyAppointmentOwnership(int appointmentId)  /* TWN-256879 */
+        {
+            Dictionary<string, string> vDictionary = new Dictionary<string, string>();
+            AppointmentGetResults objAppointmentGetResults = new AppointmentGetResults();
+            string URL = string.Empty;
+
+            try
+            {
+                if (TempData["MessageView"] != null)
+                {
+                    MessageView objMessageView = (MessageView)TempData["MessageView"];
+
+                    if (objMessageView != null)
+                    {
+                        ViewData["MessageView"] = objMessageView;
+                    }
+
+                    TempData["MessageView"] = null;
+                }
+
+                URL = Util.MainURL();
+                objAppointmentGetResults =
+                    EAppointment.Get(Util.MainURL(), appointmentId.ToString(), "")
+                        .AppointmentInformation;
+                if (!Configurations.EnableAppointmentOwnershipValidation)
+                {
+                    /* Load with the information from the appointment and continue with the operation */
+                    Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
+                    CurrentCustomerState = vCustomer;
+
+                    return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                }
+
+                vDictionary.Add("AppointmentId", appointmentId.ToString());
+
+                if (string.IsNullOrEmpty(objAppointmentGetResults.CusEmail) ||
+                    string.IsNullOrWhiteSpace(objAppointmentGetResults.CusEmail))
+                {
+                    /* No email is available for this appointment, but it exists. Load with the information from the appointment and continue */
+                    Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
+                    CurrentCustomerState = vCustomer;
+
+                    return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                }
+                else
+                {
+                    try
+                    {
+                        MailAddress oEmailAddress = Util.getAddress(objAppointmentGetResults.CusEmail);
+
+                        string maskedEmail = Util.MaskPartOfString(
+                            Util.UnmaskedPartType.starting, Configurations.OwnershipValidationMaxUnmaskedCharacters,
+                        oEmailAddress.User, Configurations.OwnershipValidationMaskedCharacter);
+
+                        maskedEmail = maskedEmail + '@' + oEmailAddress.Host;
+
+                        vDictionary.Add("hintEmail", maskedEmail);
+                    }
+                    catch (Exception)
+                    {
+                        /* Load with the information from the appointment and continue with the operation */
+                        Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
+                        CurrentCustomerState = vCustomer;
+
+                        return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                    }
+                }
+            }
+            catch (JalveTixException exJalveTix)
+            {
+                ViewData["MessageView"] = new MessageView(exJalveTix);
+            }
+            catch (Exception ex)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, true));
+            }
+
+            return View("VerifyAppointmentOwnership", vDictionary);
+        }
+
+        [HttpPost]
+        [MVCDecryptFilter(secret = "VALREVEXKey")]
+        public ActionResult ConfirmAppointmentOwnership(FormCollection collection)
+        {
+            AppointmentGetResults objAppointmentGetResults = new AppointmentGetResults();
+            String emailConfirm = string.Empty;
+            int appointmentId = 0;
+            string URL = string.Empty;
+
+            try
+            {
+                #region TWN-193710
+                if (!Configurations.VALREVEXLicenseValid)
+                {
+                    return RedirectToAction("Index", "Home");
+                }
+                #endregion
+
+                if ((collection["apptId"] == null))
+                {
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100004);
+
+                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345
+                }
+
+                if ((collection["emailConfirm"] == null))
+                {
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100005);
+
+                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345
+                }
+
+                int.TryParse(collection["apptId"], out appointmentId);
+                emailConfirm = collection["emailConfirm"].Trim();
+                URL = Util.MainURL();
+                objAppointmentGetResults =
+                    EAppointment.Get(Util.MainURL(), appointmentId.ToString(), "")
+                        .AppointmentInformation;
+                Customer objCustomer =
+                   ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
+
+                if (objAppointmentGetResults.CusEmail.ToUpper().Trim() == emailConfirm.ToUpper().Trim())
+                {
+                    CurrentCustomerState = objCustomer;
+
+                    return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 From Here
+                }
+                else
+                {
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100003);
+
+                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345 To Here
+                }
+            }
+            catch (JalveTixException exJalveTix)
+            {
+                ViewData["MessageView"] = new MessageView(exJalveTix);
+            }
+            catch (Exception ex)
+            {
+                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, true));
+            }
+
+            return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });    // TWN-248345
+        }
+    }
+}

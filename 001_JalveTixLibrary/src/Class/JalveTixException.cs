@@ -17,7 +17,12 @@ namespace JalveTix.Library.Class
         public enum ExceptionSeverity : byte
         {
             Normal = 0,
-            Low = 1
+            Low = 1,
+            Error = 2,
+            Information = 3,
+            Alert = 4,
+            OutputException = 5,
+            STOPERROR = 6
         }
 
         //ReadOnly Property only avaiable on construtors 

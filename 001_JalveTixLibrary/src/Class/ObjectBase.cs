@@ -2,6 +2,29 @@ namespace JalveTix.Library.Class {
     using System;
 
     /// <summary>
+    /// Base of the library's entities: the id, name and reference fields that every record shares.
+    /// </summary>
+    [Serializable]
+    public class ObjectBase
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string ExtRef { get; set; }
+        public bool IsActive { get; set; }
+        public bool IsLink { get; set; }
+        public string CssClass { get; set; }
+
+        public ObjectBase()
+        {
+            Id = 0;
+            Name = string.Empty;
+            Description = string.Empty;
+            ExtRef = string.Empty;
+        }
+    }
+
+    /// <summary>
     /// Holds one day's opening hours for a unit, with up to two working intervals stored as minutes
     /// and a printable summary.
     /// </summary>

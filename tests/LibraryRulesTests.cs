@@ -1,0 +1,44 @@
+using System.Globalization;
+using System.Threading;
+using JalveTix.Library.Class;
+using JalveTix.Library.Result;
+using Xunit;
+
+namespace JalveTix.Tests
+{
+    public class LibraryRulesTests
+    {
+        [Fact]
+        public void DeserializationKeepsTheErrorReplyOfTheServer()
+        {
+            var xml = "<?xml version=\"1.0\"?><ObjectCustomer><ReturnCode>-3</ReturnCode><ReturnMessage>The password is not valid.</ReturnMessage></ObjectCustomer>";
+            ObjectCustomer result = ObjectCustomer.Deserialization(xml);
+            Assert.Equal(-3, result.ReturnCode);
+            Assert.Equal("The password is not valid.", result.ReturnMessage);
+            Assert.Null(result.Customer);
+        }
+
+        [Fact]
+        public void ExceptionManagerMapsErrorNumbersToMessages()
+        {
+            Assert.Equal("The answer to the password question is not correct.", ExceptionManager.GetMessage(100008));
+            Assert.Equal("The server could not be reached: timeout", ExceptionManager.GetMessage(90000, new[] { "timeout" }));
+            Assert.Equal("Undocumented Error No.: 12345", ExceptionManager.GetMessage(12345));
+            JalveTixException ex = ExceptionManager.GetException(100010, true);
+            Assert.Equal(100010, ex.ErrorNumber);
+            Assert.True(ex.EventId > 0);
+        }
+
+        [Fact]
+        public void WorkingHoursTextShowsOneOrTwoIntervals()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            var day = new WorkingHoursInfo { Workday = true, From1 = 540, To1 = 780 };
+            Assert.Equal("09:00-13:00", day.WorkingHoursText);
+            day.From2 = 840; day.To2 = 1080;
+            Assert.Equal("09:00-13:00, 14:00-18:00", day.WorkingHoursText);
+            day.Workday = false;
+            Assert.Equal("-", day.WorkingHoursText);
+        }
+    }
+}

@@ -60,7 +60,8 @@ namespace JalveTix.Library.Class
 			Movie = 2,
 			Flag = 2,
 			ValueList = 4,
-			Date = 5
+			Date = 5,
+			Property = 3
 		}
 
 		public enum ContentTemplateObjectType : int

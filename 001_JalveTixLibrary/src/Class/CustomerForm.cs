@@ -104,6 +104,15 @@ namespace JalveTix.Library.Class
             GetInLine = 1,
             Appointments = 2,
             All = 3,
+            // The forms of single pages; sent as their number like the others.
+            Default = 4,
+            MyProfile_Theme = 5,
+            MyProfile = 6,
+            Reservation = 7,
+            NewETicket = 8,
+            Make = 9,
+            WebAppt = 10,
+            Register = 11,
         }
 
         #endregion

@@ -161,5 +161,13 @@ namespace JalveTix.Library.Interfase
             }
             return errorMessage;
         }
+
+        /// <summary>
+        /// Error numbers raised by name; each is the number of its ERR_ message.
+        /// </summary>
+        public enum ExceptionCode
+        {
+            AppointmentRequired = 100005
+        }
     }
 }

@@ -454,6 +454,13 @@ namespace JalveTix.Library.Interfase
             /// Both
             /// </summary>            
             ALL = 2,
+            /// <summary>
+            /// The modes the site's pages ask for; sent as their number like the others.
+            /// </summary>
+            Disabled = 3,
+            GetInformationOfTheUnit = 4,
+            MustUseQueueManagment = 5,
+            VALREVEX = 6,
         }
 
     }

@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Appointment {
+    public class Appointment {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,79 +47,79 @@ namespace Resources {
             }
         }
         
-        internal static string AppointmentDetail {
+        public static string AppointmentDetail {
             get {
                 return ResourceManager.GetString("AppointmentDetail", resourceCulture);
             }
         }
         
-        internal static string AppointmentDetails {
+        public static string AppointmentDetails {
             get {
                 return ResourceManager.GetString("AppointmentDetails", resourceCulture);
             }
         }
         
-        internal static string AppointmentNotAvailable {
+        public static string AppointmentNotAvailable {
             get {
                 return ResourceManager.GetString("AppointmentNotAvailable", resourceCulture);
             }
         }
         
-        internal static string AppointmentTypeRequired {
+        public static string AppointmentTypeRequired {
             get {
                 return ResourceManager.GetString("AppointmentTypeRequired", resourceCulture);
             }
         }
         
-        internal static string Cancel {
+        public static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
             }
         }
         
-        internal static string CancelQuestion {
+        public static string CancelQuestion {
             get {
                 return ResourceManager.GetString("CancelQuestion", resourceCulture);
             }
         }
         
-        internal static string ConfirmationID {
+        public static string ConfirmationID {
             get {
                 return ResourceManager.GetString("ConfirmationID", resourceCulture);
             }
         }
         
-        internal static string InvalidAppointmentOwner {
+        public static string InvalidAppointmentOwner {
             get {
                 return ResourceManager.GetString("InvalidAppointmentOwner", resourceCulture);
             }
         }
         
-        internal static string My_Appointments {
+        public static string My_Appointments {
             get {
                 return ResourceManager.GetString("My_Appointments", resourceCulture);
             }
         }
         
-        internal static string NoAppointments {
+        public static string NoAppointments {
             get {
                 return ResourceManager.GetString("NoAppointments", resourceCulture);
             }
         }
         
-        internal static string PageTitle {
+        public static string PageTitle {
             get {
                 return ResourceManager.GetString("PageTitle", resourceCulture);
             }
         }
         
-        internal static string Reschedule {
+        public static string Reschedule {
             get {
                 return ResourceManager.GetString("Reschedule", resourceCulture);
             }
         }
         
-        internal static string RescheduleQuestion {
+        public static string RescheduleQuestion {
             get {
                 return ResourceManager.GetString("RescheduleQuestion", resourceCulture);
             }

@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Common {
+    public class Common {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,247 +47,247 @@ namespace Resources {
             }
         }
 
-        internal static string AllowLocation {
+        public static string AllowLocation {
             get {
                 return ResourceManager.GetString("AllowLocation", resourceCulture);
             }
         }
 
-        internal static string btnSearch {
+        public static string btnSearch {
             get {
                 return ResourceManager.GetString("btnSearch", resourceCulture);
             }
         }
         
-        internal static string cmdPrint {
+        public static string cmdPrint {
             get {
                 return ResourceManager.GetString("cmdPrint", resourceCulture);
             }
         }
         
-        internal static string Confirm {
+        public static string Confirm {
             get {
                 return ResourceManager.GetString("Confirm", resourceCulture);
             }
         }
         
-        internal static string Confirmation {
+        public static string Confirmation {
             get {
                 return ResourceManager.GetString("Confirmation", resourceCulture);
             }
         }
         
-        internal static string InactiveModule {
+        public static string InactiveModule {
             get {
                 return ResourceManager.GetString("InactiveModule", resourceCulture);
             }
         }
         
-        internal static string Language {
+        public static string Language {
             get {
                 return ResourceManager.GetString("Language", resourceCulture);
             }
         }
         
-        internal static string ZALDAROPolicyLeyend {
+        public static string ZALDAROPolicyLeyend {
             get {
                 return ResourceManager.GetString("ZALDAROPolicyLeyend", resourceCulture);
             }
         }
         
-        internal static string ZALDAROPrivacyPolicy {
+        public static string ZALDAROPrivacyPolicy {
             get {
                 return ResourceManager.GetString("ZALDAROPrivacyPolicy", resourceCulture);
             }
         }
         
-        internal static string ZALDAROTermsOfService {
+        public static string ZALDAROTermsOfService {
             get {
                 return ResourceManager.GetString("ZALDAROTermsOfService", resourceCulture);
             }
         }
         
-        internal static string NextPage {
+        public static string NextPage {
             get {
                 return ResourceManager.GetString("NextPage", resourceCulture);
             }
         }
         
-        internal static string NoActiveAppointments {
+        public static string NoActiveAppointments {
             get {
                 return ResourceManager.GetString("NoActiveAppointments", resourceCulture);
             }
         }
         
-        internal static string NoActiveEtickets {
+        public static string NoActiveEtickets {
             get {
                 return ResourceManager.GetString("NoActiveEtickets", resourceCulture);
             }
         }
         
-        internal static string NoAvailabiltyMessage {
+        public static string NoAvailabiltyMessage {
             get {
                 return ResourceManager.GetString("NoAvailabiltyMessage", resourceCulture);
             }
         }
 
-        internal static string NoCalendarAvailabiltyMessage {
+        public static string NoCalendarAvailabiltyMessage {
             get {
                 return ResourceManager.GetString("NoCalendarAvailabiltyMessage", resourceCulture);
             }
         }
         
-        internal static string PageTitleAppointments {
+        public static string PageTitleAppointments {
             get {
                 return ResourceManager.GetString("PageTitleAppointments", resourceCulture);
             }
         }
         
-        internal static string PageTitleCancelReschedule {
+        public static string PageTitleCancelReschedule {
             get {
                 return ResourceManager.GetString("PageTitleCancelReschedule", resourceCulture);
             }
         }
         
-        internal static string PageTitleConfirmation {
+        public static string PageTitleConfirmation {
             get {
                 return ResourceManager.GetString("PageTitleConfirmation", resourceCulture);
             }
         }
         
-        internal static string PageTitleCustomer {
+        public static string PageTitleCustomer {
             get {
                 return ResourceManager.GetString("PageTitleCustomer", resourceCulture);
             }
         }
         
-        internal static string PageTitleDateAndTime {
+        public static string PageTitleDateAndTime {
             get {
                 return ResourceManager.GetString("PageTitleDateAndTime", resourceCulture);
             }
         }
         
-        internal static string PageTitleSelectAppointmentType {
+        public static string PageTitleSelectAppointmentType {
             get {
                 return ResourceManager.GetString("PageTitleSelectAppointmentType", resourceCulture);
             }
         }
         
-        internal static string PageTitleSelectServiceType {
+        public static string PageTitleSelectServiceType {
             get {
                 return ResourceManager.GetString("PageTitleSelectServiceType", resourceCulture);
             }
         }
         
-        internal static string PageTitleServices {
+        public static string PageTitleServices {
             get {
                 return ResourceManager.GetString("PageTitleServices", resourceCulture);
             }
         }
         
-        internal static string PageTitleServiceTypes {
+        public static string PageTitleServiceTypes {
             get {
                 return ResourceManager.GetString("PageTitleServiceTypes", resourceCulture);
             }
         }
         
-        internal static string PageTitleSummary {
+        public static string PageTitleSummary {
             get {
                 return ResourceManager.GetString("PageTitleSummary", resourceCulture);
             }
         }
         
-        internal static string PageTitleUnit {
+        public static string PageTitleUnit {
             get {
                 return ResourceManager.GetString("PageTitleUnit", resourceCulture);
             }
         }
         
-        internal static string PageTitleUnitAppTypeDate {
+        public static string PageTitleUnitAppTypeDate {
             get {
                 return ResourceManager.GetString("PageTitleUnitAppTypeDate", resourceCulture);
             }
         }
         
-        internal static string PageTitleWelcome {
+        public static string PageTitleWelcome {
             get {
                 return ResourceManager.GetString("PageTitleWelcome", resourceCulture);
             }
         }
         
-        internal static string PersonalId {
+        public static string PersonalId {
             get {
                 return ResourceManager.GetString("PersonalId", resourceCulture);
             }
         }
         
-        internal static string PreviousPage {
+        public static string PreviousPage {
             get {
                 return ResourceManager.GetString("PreviousPage", resourceCulture);
             }
         }
         
-        internal static string rfvAnswer {
+        public static string rfvAnswer {
             get {
                 return ResourceManager.GetString("rfvAnswer", resourceCulture);
             }
         }
         
-        internal static string rfvNewPassword {
+        public static string rfvNewPassword {
             get {
                 return ResourceManager.GetString("rfvNewPassword", resourceCulture);
             }
         }
         
-        internal static string rfvNewPasswordConfirmation {
+        public static string rfvNewPasswordConfirmation {
             get {
                 return ResourceManager.GetString("rfvNewPasswordConfirmation", resourceCulture);
             }
         }
         
-        internal static string rfvPassword {
+        public static string rfvPassword {
             get {
                 return ResourceManager.GetString("rfvPassword", resourceCulture);
             }
         }
         
-        internal static string rfvQuestion {
+        public static string rfvQuestion {
             get {
                 return ResourceManager.GetString("rfvQuestion", resourceCulture);
             }
         }
         
-        internal static string rfvUserName {
+        public static string rfvUserName {
             get {
                 return ResourceManager.GetString("rfvUserName", resourceCulture);
             }
         }
         
-        internal static string StepWelcomeTitle {
+        public static string StepWelcomeTitle {
             get {
                 return ResourceManager.GetString("StepWelcomeTitle", resourceCulture);
             }
         }
         
-        internal static string VALREVEXLicenseExpired {
+        public static string VALREVEXLicenseExpired {
             get {
                 return ResourceManager.GetString("VALREVEXLicenseExpired", resourceCulture);
             }
         }
         
-        internal static string VALREVEXVersion {
+        public static string VALREVEXVersion {
             get {
                 return ResourceManager.GetString("VALREVEXVersion", resourceCulture);
             }
         }
         
-        internal static string VALREVEXVersionTitle {
+        public static string VALREVEXVersionTitle {
             get {
                 return ResourceManager.GetString("VALREVEXVersionTitle", resourceCulture);
             }
         }
         
-        internal static string VerifyInformation {
+        public static string VerifyInformation {
             get {
                 return ResourceManager.GetString("VerifyInformation", resourceCulture);
             }

@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class CustomErrors {
+    public class CustomErrors {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,217 +47,217 @@ namespace Resources {
             }
         }
         
-        internal static string PE_100 {
+        public static string PE_100 {
             get {
                 return ResourceManager.GetString("PE_100", resourceCulture);
             }
         }
         
-        internal static string PE_1000 {
+        public static string PE_1000 {
             get {
                 return ResourceManager.GetString("PE_1000", resourceCulture);
             }
         }
         
-        internal static string PE_10001 {
+        public static string PE_10001 {
             get {
                 return ResourceManager.GetString("PE_10001", resourceCulture);
             }
         }
         
-        internal static string PE_200 {
+        public static string PE_200 {
             get {
                 return ResourceManager.GetString("PE_200", resourceCulture);
             }
         }
         
-        internal static string PE_201 {
+        public static string PE_201 {
             get {
                 return ResourceManager.GetString("PE_201", resourceCulture);
             }
         }
         
-        internal static string PE_202 {
+        public static string PE_202 {
             get {
                 return ResourceManager.GetString("PE_202", resourceCulture);
             }
         }
         
-        internal static string PE_203 {
+        public static string PE_203 {
             get {
                 return ResourceManager.GetString("PE_203", resourceCulture);
             }
         }
         
-        internal static string PE_204 {
+        public static string PE_204 {
             get {
                 return ResourceManager.GetString("PE_204", resourceCulture);
             }
         }
         
-        internal static string PE_220 {
+        public static string PE_220 {
             get {
                 return ResourceManager.GetString("PE_220", resourceCulture);
             }
         }
         
-        internal static string PE_221 {
+        public static string PE_221 {
             get {
                 return ResourceManager.GetString("PE_221", resourceCulture);
             }
         }
         
-        internal static string PE_222 {
+        public static string PE_222 {
             get {
                 return ResourceManager.GetString("PE_222", resourceCulture);
             }
         }
         
-        internal static string PE_223 {
+        public static string PE_223 {
             get {
                 return ResourceManager.GetString("PE_223", resourceCulture);
             }
         }
         
-        internal static string PE_224 {
+        public static string PE_224 {
             get {
                 return ResourceManager.GetString("PE_224", resourceCulture);
             }
         }
         
-        internal static string PE_225 {
+        public static string PE_225 {
             get {
                 return ResourceManager.GetString("PE_225", resourceCulture);
             }
         }
         
-        internal static string PE_226 {
+        public static string PE_226 {
             get {
                 return ResourceManager.GetString("PE_226", resourceCulture);
             }
         }
         
-        internal static string PE_240 {
+        public static string PE_240 {
             get {
                 return ResourceManager.GetString("PE_240", resourceCulture);
             }
         }
         
-        internal static string PE_250 {
+        public static string PE_250 {
             get {
                 return ResourceManager.GetString("PE_250", resourceCulture);
             }
         }
         
-        internal static string PE_251 {
+        public static string PE_251 {
             get {
                 return ResourceManager.GetString("PE_251", resourceCulture);
             }
         }
         
-        internal static string PE_252 {
+        public static string PE_252 {
             get {
                 return ResourceManager.GetString("PE_252", resourceCulture);
             }
         }
         
-        internal static string PE_253 {
+        public static string PE_253 {
             get {
                 return ResourceManager.GetString("PE_253", resourceCulture);
             }
         }
         
-        internal static string PE_260 {
+        public static string PE_260 {
             get {
                 return ResourceManager.GetString("PE_260", resourceCulture);
             }
         }
         
-        internal static string PE_261 {
+        public static string PE_261 {
             get {
                 return ResourceManager.GetString("PE_261", resourceCulture);
             }
         }
         
-        internal static string PE_262 {
+        public static string PE_262 {
             get {
                 return ResourceManager.GetString("PE_262", resourceCulture);
             }
         }
         
-        internal static string PE_263 {
+        public static string PE_263 {
             get {
                 return ResourceManager.GetString("PE_263", resourceCulture);
             }
         }
         
-        internal static string PE_264 {
+        public static string PE_264 {
             get {
                 return ResourceManager.GetString("PE_264", resourceCulture);
             }
         }
         
-        internal static string PE_300 {
+        public static string PE_300 {
             get {
                 return ResourceManager.GetString("PE_300", resourceCulture);
             }
         }
         
-        internal static string PE_400 {
+        public static string PE_400 {
             get {
                 return ResourceManager.GetString("PE_400", resourceCulture);
             }
         }
         
-        internal static string PE_410 {
+        public static string PE_410 {
             get {
                 return ResourceManager.GetString("PE_410", resourceCulture);
             }
         }
         
-        internal static string PE_411 {
+        public static string PE_411 {
             get {
                 return ResourceManager.GetString("PE_411", resourceCulture);
             }
         }
         
-        internal static string PE_420 {
+        public static string PE_420 {
             get {
                 return ResourceManager.GetString("PE_420", resourceCulture);
             }
         }
         
-        internal static string PE_421 {
+        public static string PE_421 {
             get {
                 return ResourceManager.GetString("PE_421", resourceCulture);
             }
         }
         
-        internal static string PE_430 {
+        public static string PE_430 {
             get {
                 return ResourceManager.GetString("PE_430", resourceCulture);
             }
         }
         
-        internal static string PE_440 {
+        public static string PE_440 {
             get {
                 return ResourceManager.GetString("PE_440", resourceCulture);
             }
         }
         
-        internal static string PE_441 {
+        public static string PE_441 {
             get {
                 return ResourceManager.GetString("PE_441", resourceCulture);
             }
         }
         
-        internal static string PE_460 {
+        public static string PE_460 {
             get {
                 return ResourceManager.GetString("PE_460", resourceCulture);
             }
         }
         
-        internal static string PE_461 {
+        public static string PE_461 {
             get {
                 return ResourceManager.GetString("PE_461", resourceCulture);
             }

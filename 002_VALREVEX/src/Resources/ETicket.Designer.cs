@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ETicket {
+    public class ETicket {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,37 +47,37 @@ namespace Resources {
             }
         }
         
-        internal static string CheckInSucess {
+        public static string CheckInSucess {
             get {
                 return ResourceManager.GetString("CheckInSucess", resourceCulture);
             }
         }
         
-        internal static string InvalidTicketOwner {
+        public static string InvalidTicketOwner {
             get {
                 return ResourceManager.GetString("InvalidTicketOwner", resourceCulture);
             }
         }
         
-        internal static string lnkMyETickets {
+        public static string lnkMyETickets {
             get {
                 return ResourceManager.GetString("lnkMyETickets", resourceCulture);
             }
         }
         
-        internal static string RequeueSuccess {
+        public static string RequeueSuccess {
             get {
                 return ResourceManager.GetString("RequeueSuccess", resourceCulture);
             }
         }
         
-        internal static string Submit {
+        public static string Submit {
             get {
                 return ResourceManager.GetString("Submit", resourceCulture);
             }
         }
         
-        internal static string SucessETicket {
+        public static string SucessETicket {
             get {
                 return ResourceManager.GetString("SucessETicket", resourceCulture);
             }

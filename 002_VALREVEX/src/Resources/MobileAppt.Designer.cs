@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "14.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class MobileAppt {
+    public class MobileAppt {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,301 +47,301 @@ namespace Resources {
             }
         }
         
-        internal static string AppointmentInfo {
+        public static string AppointmentInfo {
             get {
                 return ResourceManager.GetString("AppointmentInfo", resourceCulture);
             }
         }
         
-        internal static string AppointmentType {
+        public static string AppointmentType {
             get {
                 return ResourceManager.GetString("AppointmentType", resourceCulture);
             }
         }
         
-        internal static string AppointmentTypeRequired {
+        public static string AppointmentTypeRequired {
             get {
                 return ResourceManager.GetString("AppointmentTypeRequired", resourceCulture);
             }
         }
         
-        internal static string AppointmentTypeStepComplexTitle {
+        public static string AppointmentTypeStepComplexTitle {
             get {
                 return ResourceManager.GetString("AppointmentTypeStepComplexTitle", resourceCulture);
             }
         }
         
-        internal static string btnCalendarDisplay {
+        public static string btnCalendarDisplay {
             get {
                 return ResourceManager.GetString("btnCalendarDisplay", resourceCulture);
             }
         }
         
-        internal static string ChooseDay {
+        public static string ChooseDay {
             get {
                 return ResourceManager.GetString("ChooseDay", resourceCulture);
             }
         }
         
-        internal static string Confirm {
+        public static string Confirm {
             get {
                 return ResourceManager.GetString("Confirm", resourceCulture);
             }
         }
         
-        internal static string ContactSupportLeyend {
+        public static string ContactSupportLeyend {
             get {
                 return ResourceManager.GetString("ContactSupportLeyend", resourceCulture);
             }
         }
         
-        internal static string Date {
+        public static string Date {
             get {
                 return ResourceManager.GetString("Date", resourceCulture);
             }
         }
         
-        internal static string ddlAppTypeLabel {
+        public static string ddlAppTypeLabel {
             get {
                 return ResourceManager.GetString("ddlAppTypeLabel", resourceCulture);
             }
         }
         
-        internal static string Email {
+        public static string Email {
             get {
                 return ResourceManager.GetString("Email", resourceCulture);
             }
         }
         
-        internal static string EnterZipCode {
+        public static string EnterZipCode {
             get {
                 return ResourceManager.GetString("EnterZipCode", resourceCulture);
             }
         }
         
-        internal static string Finish {
+        public static string Finish {
             get {
                 return ResourceManager.GetString("Finish", resourceCulture);
             }
         }
         
-        internal static string GoogleMaps {
+        public static string GoogleMaps {
             get {
                 return ResourceManager.GetString("GoogleMaps", resourceCulture);
             }
         }
         
-        internal static string Listunits {
+        public static string Listunits {
             get {
                 return ResourceManager.GetString("Listunits", resourceCulture);
             }
         }
         
-        internal static string MustSelectDate {
+        public static string MustSelectDate {
             get {
                 return ResourceManager.GetString("MustSelectDate", resourceCulture);
             }
         }
         
-        internal static string MustSelectTime {
+        public static string MustSelectTime {
             get {
                 return ResourceManager.GetString("MustSelectTime", resourceCulture);
             }
         }
         
-        internal static string MyLocation {
+        public static string MyLocation {
             get {
                 return ResourceManager.GetString("MyLocation", resourceCulture);
             }
         }
         
-        internal static string Name {
+        public static string Name {
             get {
                 return ResourceManager.GetString("Name", resourceCulture);
             }
         }
         
-        internal static string Next {
+        public static string Next {
             get {
                 return ResourceManager.GetString("Next", resourceCulture);
             }
         }
         
-        internal static string NoAppointments {
+        public static string NoAppointments {
             get {
                 return ResourceManager.GetString("NoAppointments", resourceCulture);
             }
         }
         
-        internal static string NoCalendar {
+        public static string NoCalendar {
             get {
                 return ResourceManager.GetString("NoCalendar", resourceCulture);
             }
         }
         
-        internal static string NoFlows {
+        public static string NoFlows {
             get {
                 return ResourceManager.GetString("NoFlows", resourceCulture);
             }
         }
         
-        internal static string OnTimeLeyend {
+        public static string OnTimeLeyend {
             get {
                 return ResourceManager.GetString("OnTimeLeyend", resourceCulture);
             }
         }
         
-        internal static string PageTitle {
+        public static string PageTitle {
             get {
                 return ResourceManager.GetString("PageTitle", resourceCulture);
             }
         }
         
-        internal static string PageTitleSetFlow {
+        public static string PageTitleSetFlow {
             get {
                 return ResourceManager.GetString("PageTitleSetFlow", resourceCulture);
             }
         }
         
-        internal static string Phone {
+        public static string Phone {
             get {
                 return ResourceManager.GetString("Phone", resourceCulture);
             }
         }
         
-        internal static string Select {
+        public static string Select {
             get {
                 return ResourceManager.GetString("Select", resourceCulture);
             }
         }
         
-        internal static string SelectTime {
+        public static string SelectTime {
             get {
                 return ResourceManager.GetString("SelectTime", resourceCulture);
             }
         }
         
-        internal static string Service {
+        public static string Service {
             get {
                 return ResourceManager.GetString("Service", resourceCulture);
             }
         }
         
-        internal static string Skip {
+        public static string Skip {
             get {
                 return ResourceManager.GetString("Skip", resourceCulture);
             }
         }
         
-        internal static string SortByName {
+        public static string SortByName {
             get {
                 return ResourceManager.GetString("SortByName", resourceCulture);
             }
         }
         
-        internal static string SubTitleConfitrmationAppointment {
+        public static string SubTitleConfitrmationAppointment {
             get {
                 return ResourceManager.GetString("SubTitleConfitrmationAppointment", resourceCulture);
             }
         }
         
-        internal static string SubTitleConfitrmationCustomerInfo {
+        public static string SubTitleConfitrmationCustomerInfo {
             get {
                 return ResourceManager.GetString("SubTitleConfitrmationCustomerInfo", resourceCulture);
             }
         }
         
-        internal static string Time {
+        public static string Time {
             get {
                 return ResourceManager.GetString("Time", resourceCulture);
             }
         }
         
-        internal static string TimeNotLongerAvailable {
+        public static string TimeNotLongerAvailable {
             get {
                 return ResourceManager.GetString("TimeNotLongerAvailable", resourceCulture);
             }
         }
 
-        internal static string TitleAppointmentTypeStep {
+        public static string TitleAppointmentTypeStep {
             get {
                 return ResourceManager.GetString("TitleAppointmentTypeStep", resourceCulture);
             }
         }
         
-        internal static string TitleCustomerStep {
+        public static string TitleCustomerStep {
             get {
                 return ResourceManager.GetString("TitleCustomerStep", resourceCulture);
             }
         }
         
-        internal static string TitleCustomerStepTicket {
+        public static string TitleCustomerStepTicket {
             get {
                 return ResourceManager.GetString("TitleCustomerStepTicket", resourceCulture);
             }
         }
         
-        internal static string TitleDateAndTimeStep {
+        public static string TitleDateAndTimeStep {
             get {
                 return ResourceManager.GetString("TitleDateAndTimeStep", resourceCulture);
             }
         }
         
-        internal static string TitleServiceStep {
+        public static string TitleServiceStep {
             get {
                 return ResourceManager.GetString("TitleServiceStep", resourceCulture);
             }
         }
         
-        internal static string TitleServiceTypeStep {
+        public static string TitleServiceTypeStep {
             get {
                 return ResourceManager.GetString("TitleServiceTypeStep", resourceCulture);
             }
         }
         
-        internal static string TitleUnitStep {
+        public static string TitleUnitStep {
             get {
                 return ResourceManager.GetString("TitleUnitStep", resourceCulture);
             }
         }
         
-        internal static string ulContactsTitle {
+        public static string ulContactsTitle {
             get {
                 return ResourceManager.GetString("ulContactsTitle", resourceCulture);
             }
         }
         
-        internal static string ulWorkingHrsTitle {
+        public static string ulWorkingHrsTitle {
             get {
                 return ResourceManager.GetString("ulWorkingHrsTitle", resourceCulture);
             }
         }
         
-        internal static string Unit {
+        public static string Unit {
             get {
                 return ResourceManager.GetString("Unit", resourceCulture);
             }
         }
         
-        internal static string UnitDateSelectionTitle {
+        public static string UnitDateSelectionTitle {
             get {
                 return ResourceManager.GetString("UnitDateSelectionTitle", resourceCulture);
             }
         }
         
-        internal static string UseMyLocation {
+        public static string UseMyLocation {
             get {
                 return ResourceManager.GetString("UseMyLocation", resourceCulture);
             }
         }
         
-        internal static string ViewRoute {
+        public static string ViewRoute {
             get {
                 return ResourceManager.GetString("ViewRoute", resourceCulture);
             }
         }
         
-        internal static string WizardAppointmentConfirm {
+        public static string WizardAppointmentConfirm {
             get {
                 return ResourceManager.GetString("WizardAppointmentConfirm", resourceCulture);
             }

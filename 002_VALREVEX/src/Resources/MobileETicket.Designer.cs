@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "14.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class MobileETicket {
+    public class MobileETicket {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -47,235 +47,235 @@ namespace Resources {
             }
         }
         
-        internal static string Change {
+        public static string Change {
             get {
                 return ResourceManager.GetString("Change", resourceCulture);
             }
         }
         
-        internal static string ConfirmPassword {
+        public static string ConfirmPassword {
             get {
                 return ResourceManager.GetString("ConfirmPassword", resourceCulture);
             }
         }
         
-        internal static string CustomerNotFound {
+        public static string CustomerNotFound {
             get {
                 return ResourceManager.GetString("CustomerNotFound", resourceCulture);
             }
         }
 
-        internal static string DescRecoveryPassNewPass {
+        public static string DescRecoveryPassNewPass {
             get {
                 return ResourceManager.GetString("DescRecoveryPassNewPass", resourceCulture);
             }
         }
         
-        internal static string DescRecoveryPassQuest {
+        public static string DescRecoveryPassQuest {
             get {
                 return ResourceManager.GetString("DescRecoveryPassQuest", resourceCulture);
             }
         }
         
-        internal static string DescriptionRecoveryPassword {
+        public static string DescriptionRecoveryPassword {
             get {
                 return ResourceManager.GetString("DescriptionRecoveryPassword", resourceCulture);
             }
         }
         
-        internal static string Email {
+        public static string Email {
             get {
                 return ResourceManager.GetString("Email", resourceCulture);
             }
         }
         
-        internal static string EnterZipCode {
+        public static string EnterZipCode {
             get {
                 return ResourceManager.GetString("EnterZipCode", resourceCulture);
             }
         }
         
-        internal static string Finish {
+        public static string Finish {
             get {
                 return ResourceManager.GetString("Finish", resourceCulture);
             }
         }
         
-        internal static string GoogleMaps {
+        public static string GoogleMaps {
             get {
                 return ResourceManager.GetString("GoogleMaps", resourceCulture);
             }
         }
         
-        internal static string IdType {
+        public static string IdType {
             get {
                 return ResourceManager.GetString("IdType", resourceCulture);
             }
         }
         
-        internal static string InvalidAnswer {
+        public static string InvalidAnswer {
             get {
                 return ResourceManager.GetString("InvalidAnswer", resourceCulture);
             }
         }
         
-        internal static string Listunits {
+        public static string Listunits {
             get {
                 return ResourceManager.GetString("Listunits", resourceCulture);
             }
         }
         
-        internal static string MailValidation {
+        public static string MailValidation {
             get {
                 return ResourceManager.GetString("MailValidation", resourceCulture);
             }
         }
         
-        internal static string MyLocation {
+        public static string MyLocation {
             get {
                 return ResourceManager.GetString("MyLocation", resourceCulture);
             }
         }
         
-        internal static string Name {
+        public static string Name {
             get {
                 return ResourceManager.GetString("Name", resourceCulture);
             }
         }
         
-        internal static string NewPassword {
+        public static string NewPassword {
             get {
                 return ResourceManager.GetString("NewPassword", resourceCulture);
             }
         }
         
-        internal static string Next {
+        public static string Next {
             get {
                 return ResourceManager.GetString("Next", resourceCulture);
             }
         }
         
-        internal static string NoFlows {
+        public static string NoFlows {
             get {
                 return ResourceManager.GetString("NoFlows", resourceCulture);
             }
         }
         
-        internal static string PageTitleSetFlow {
+        public static string PageTitleSetFlow {
             get {
                 return ResourceManager.GetString("PageTitleSetFlow", resourceCulture);
             }
         }
         
-        internal static string PersonalId {
+        public static string PersonalId {
             get {
                 return ResourceManager.GetString("PersonalId", resourceCulture);
             }
         }
         
-        internal static string Phone {
+        public static string Phone {
             get {
                 return ResourceManager.GetString("Phone", resourceCulture);
             }
         }
         
-        internal static string SecretAnswer {
+        public static string SecretAnswer {
             get {
                 return ResourceManager.GetString("SecretAnswer", resourceCulture);
             }
         }
         
-        internal static string SecretQuestion {
+        public static string SecretQuestion {
             get {
                 return ResourceManager.GetString("SecretQuestion", resourceCulture);
             }
         }
         
-        internal static string Select {
+        public static string Select {
             get {
                 return ResourceManager.GetString("Select", resourceCulture);
             }
         }
         
-        internal static string SelectIdType {
+        public static string SelectIdType {
             get {
                 return ResourceManager.GetString("SelectIdType", resourceCulture);
             }
         }
         
-        internal static string Service {
+        public static string Service {
             get {
                 return ResourceManager.GetString("Service", resourceCulture);
             }
         }
         
-        internal static string SortByName {
+        public static string SortByName {
             get {
                 return ResourceManager.GetString("SortByName", resourceCulture);
             }
         }
         
-        internal static string SubTitleConfitrmationCustomerInfo {
+        public static string SubTitleConfitrmationCustomerInfo {
             get {
                 return ResourceManager.GetString("SubTitleConfitrmationCustomerInfo", resourceCulture);
             }
         }
         
-        internal static string SubTitleConfitrmationETicketInfo {
+        public static string SubTitleConfitrmationETicketInfo {
             get {
                 return ResourceManager.GetString("SubTitleConfitrmationETicketInfo", resourceCulture);
             }
         }
         
-        internal static string TitleCustomerStep {
+        public static string TitleCustomerStep {
             get {
                 return ResourceManager.GetString("TitleCustomerStep", resourceCulture);
             }
         }
         
-        internal static string TitleRecoveryPassword {
+        public static string TitleRecoveryPassword {
             get {
                 return ResourceManager.GetString("TitleRecoveryPassword", resourceCulture);
             }
         }
         
-        internal static string TitleServiceStep {
+        public static string TitleServiceStep {
             get {
                 return ResourceManager.GetString("TitleServiceStep", resourceCulture);
             }
         }
         
-        internal static string TitleUnitStep {
+        public static string TitleUnitStep {
             get {
                 return ResourceManager.GetString("TitleUnitStep", resourceCulture);
             }
         }
         
-        internal static string Unit {
+        public static string Unit {
             get {
                 return ResourceManager.GetString("Unit", resourceCulture);
             }
         }
         
-        internal static string UseMyLocation {
+        public static string UseMyLocation {
             get {
                 return ResourceManager.GetString("UseMyLocation", resourceCulture);
             }
         }
         
-        internal static string Validate {
+        public static string Validate {
             get {
                 return ResourceManager.GetString("Validate", resourceCulture);
             }
         }
         
-        internal static string ViewRoute {
+        public static string ViewRoute {
             get {
                 return ResourceManager.GetString("ViewRoute", resourceCulture);
             }
         }
 
-        internal static string WizardETicketConfirm {
+        public static string WizardETicketConfirm {
             get {
                 return ResourceManager.GetString("WizardETicketConfirm", resourceCulture);
             }

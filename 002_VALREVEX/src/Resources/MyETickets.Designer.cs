@@ -12,7 +12,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class MyETickets {
+    public class MyETickets {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -53,7 +53,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Are you sure you want to cancel this ETicket?.
         /// </summary>
-        internal static string CancelQuestion {
+        public static string CancelQuestion {
             get {
                 return ResourceManager.GetString("CancelQuestion", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please check in my customer.
         /// </summary>
-        internal static string CheckInQuestion {
+        public static string CheckInQuestion {
             get {
                 return ResourceManager.GetString("CheckInQuestion", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cancel ETicket.
         /// </summary>
-        internal static string cmdCancel {
+        public static string cmdCancel {
             get {
                 return ResourceManager.GetString("cmdCancel", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Check In.
         /// </summary>
-        internal static string cmdCheckIn {
+        public static string cmdCheckIn {
             get {
                 return ResourceManager.GetString("cmdCheckIn", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to ReQMe!.
         /// </summary>
-        internal static string cmdRequeue {
+        public static string cmdRequeue {
             get {
                 return ResourceManager.GetString("cmdRequeue", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to MyETickets.
         /// </summary>
-        internal static string cmdWaitlist {
+        public static string cmdWaitlist {
             get {
                 return ResourceManager.GetString("cmdWaitlist", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Customer not found.
         /// </summary>
-        internal static string Customernotfound {
+        public static string Customernotfound {
             get {
                 return ResourceManager.GetString("Customernotfound", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to ERROR!.
         /// </summary>
-        internal static string ErrorInfo {
+        public static string ErrorInfo {
             get {
                 return ResourceManager.GetString("ErrorInfo", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Tickets.
         /// </summary>
-        internal static string ETicketsImgAlt {
+        public static string ETicketsImgAlt {
             get {
                 return ResourceManager.GetString("ETicketsImgAlt", resourceCulture);
             }
@@ -135,7 +135,7 @@ namespace Resources {
         ///   Looks up a localized string similar to Lets us know the reason of your visit and we will give you</br>
         ///the estimated wating time at the moment..
         /// </summary>
-        internal static string ETicketsPhoneSearchHint {
+        public static string ETicketsPhoneSearchHint {
             get {
                 return ResourceManager.GetString("ETicketsPhoneSearchHint", resourceCulture);
             }
@@ -145,7 +145,7 @@ namespace Resources {
         ///   Looks up a localized string similar to You don&apos;t have any tickets in this service.</br>
         ///Please select other service from the catalogue.
         /// </summary>
-        internal static string ETicketsPhoneSearchNoFounds {
+        public static string ETicketsPhoneSearchNoFounds {
             get {
                 return ResourceManager.GetString("ETicketsPhoneSearchNoFounds", resourceCulture);
             }
@@ -154,7 +154,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Request Ticket.
         /// </summary>
-        internal static string ETicketsPhoneSearchTitle {
+        public static string ETicketsPhoneSearchTitle {
             get {
                 return ResourceManager.GetString("ETicketsPhoneSearchTitle", resourceCulture);
             }
@@ -163,7 +163,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please Select Your Id Type.
         /// </summary>
-        internal static string IdType {
+        public static string IdType {
             get {
                 return ResourceManager.GetString("IdType", resourceCulture);
             }
@@ -173,7 +173,7 @@ namespace Resources {
         ///   Looks up a localized string similar to Sorry,
         ///we don&apos;t have any tickets today..
         /// </summary>
-        internal static string NoTickets {
+        public static string NoTickets {
             get {
                 return ResourceManager.GetString("NoTickets", resourceCulture);
             }
@@ -182,7 +182,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to OR.
         /// </summary>
-        internal static string ORLabel {
+        public static string ORLabel {
             get {
                 return ResourceManager.GetString("ORLabel", resourceCulture);
             }
@@ -191,7 +191,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Service Type.
         /// </summary>
-        internal static string PageTitle {
+        public static string PageTitle {
             get {
                 return ResourceManager.GetString("PageTitle", resourceCulture);
             }
@@ -200,7 +200,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to My ETickets Search.
         /// </summary>
-        internal static string PageTitleSearch {
+        public static string PageTitleSearch {
             get {
                 return ResourceManager.GetString("PageTitleSearch", resourceCulture);
             }
@@ -209,7 +209,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Phone.
         /// </summary>
-        internal static string Phone {
+        public static string Phone {
             get {
                 return ResourceManager.GetString("Phone", resourceCulture);
             }
@@ -218,7 +218,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Are you sure you want to requeue this ETicket?.
         /// </summary>
-        internal static string RequeueQuestion {
+        public static string RequeueQuestion {
             get {
                 return ResourceManager.GetString("RequeueQuestion", resourceCulture);
             }
@@ -227,7 +227,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please provide a phone number to search and get more information about your ETickets..
         /// </summary>
-        internal static string SearchSub {
+        public static string SearchSub {
             get {
                 return ResourceManager.GetString("SearchSub", resourceCulture);
             }
@@ -236,7 +236,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Please Select Your Id Type.
         /// </summary>
-        internal static string SelectIdType {
+        public static string SelectIdType {
             get {
                 return ResourceManager.GetString("SelectIdType", resourceCulture);
             }
@@ -245,7 +245,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Submit.
         /// </summary>
-        internal static string Submit {
+        public static string Submit {
             get {
                 return ResourceManager.GetString("Submit", resourceCulture);
             }

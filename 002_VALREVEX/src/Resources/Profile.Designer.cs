@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "14.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Profile {
+    public class Profile {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -50,7 +50,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
-        internal static string Cancel {
+        public static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
             }
@@ -59,7 +59,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to You may need an account to view or edit your information. You can sign up for an account if you haven&apos;t done it yet..
         /// </summary>
-        internal static string Description {
+        public static string Description {
             get {
                 return ResourceManager.GetString("Description", resourceCulture);
             }
@@ -68,7 +68,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Your profile account to view and update you preferences/credentials..
         /// </summary>
-        internal static string DescriptionProfile {
+        public static string DescriptionProfile {
             get {
                 return ResourceManager.GetString("DescriptionProfile", resourceCulture);
             }
@@ -77,7 +77,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to You need an account to view or edit your information. Sign up now for a new account..
         /// </summary>
-        internal static string DescriptionSignUp {
+        public static string DescriptionSignUp {
             get {
                 return ResourceManager.GetString("DescriptionSignUp", resourceCulture);
             }
@@ -86,7 +86,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Email or Telephone are required.
         /// </summary>
-        internal static string EmailTelRequired {
+        public static string EmailTelRequired {
             get {
                 return ResourceManager.GetString("EmailTelRequired", resourceCulture);
             }
@@ -95,7 +95,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to El password actual no coincide con el que indico.
         /// </summary>
-        internal static string IsNotCurrentPass {
+        public static string IsNotCurrentPass {
             get {
                 return ResourceManager.GetString("IsNotCurrentPass", resourceCulture);
             }
@@ -104,7 +104,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Login.
         /// </summary>
-        internal static string Login {
+        public static string Login {
             get {
                 return ResourceManager.GetString("Login", resourceCulture);
             }
@@ -113,7 +113,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Logout.
         /// </summary>
-        internal static string Logout {
+        public static string Logout {
             get {
                 return ResourceManager.GetString("Logout", resourceCulture);
             }
@@ -122,7 +122,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to New Password.
         /// </summary>
-        internal static string NewPassword {
+        public static string NewPassword {
             get {
                 return ResourceManager.GetString("NewPassword", resourceCulture);
             }
@@ -131,7 +131,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Confirm New Password.
         /// </summary>
-        internal static string NewPasswordConfirm {
+        public static string NewPasswordConfirm {
             get {
                 return ResourceManager.GetString("NewPasswordConfirm", resourceCulture);
             }
@@ -140,7 +140,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Profile.
         /// </summary>
-        internal static string PageTitleProfile {
+        public static string PageTitleProfile {
             get {
                 return ResourceManager.GetString("PageTitleProfile", resourceCulture);
             }
@@ -149,7 +149,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password.
         /// </summary>
-        internal static string Password {
+        public static string Password {
             get {
                 return ResourceManager.GetString("Password", resourceCulture);
             }
@@ -158,7 +158,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Answer.
         /// </summary>
-        internal static string PasswordAnswer {
+        public static string PasswordAnswer {
             get {
                 return ResourceManager.GetString("PasswordAnswer", resourceCulture);
             }
@@ -167,7 +167,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Question.
         /// </summary>
-        internal static string PasswordQuestion {
+        public static string PasswordQuestion {
             get {
                 return ResourceManager.GetString("PasswordQuestion", resourceCulture);
             }
@@ -176,7 +176,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Recovery password.
         /// </summary>
-        internal static string RecoveryPassword {
+        public static string RecoveryPassword {
             get {
                 return ResourceManager.GetString("RecoveryPassword", resourceCulture);
             }
@@ -185,7 +185,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Save.
         /// </summary>
-        internal static string Save {
+        public static string Save {
             get {
                 return ResourceManager.GetString("Save", resourceCulture);
             }
@@ -194,7 +194,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Sign Up.
         /// </summary>
-        internal static string SignUp {
+        public static string SignUp {
             get {
                 return ResourceManager.GetString("SignUp", resourceCulture);
             }
@@ -203,7 +203,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Profile.
         /// </summary>
-        internal static string Title {
+        public static string Title {
             get {
                 return ResourceManager.GetString("Title", resourceCulture);
             }
@@ -212,7 +212,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Update Account.
         /// </summary>
-        internal static string TitleUpdateAccount {
+        public static string TitleUpdateAccount {
             get {
                 return ResourceManager.GetString("TitleUpdateAccount", resourceCulture);
             }
@@ -221,7 +221,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Update Account.
         /// </summary>
-        internal static string UpdateAccount {
+        public static string UpdateAccount {
             get {
                 return ResourceManager.GetString("UpdateAccount", resourceCulture);
             }
@@ -230,7 +230,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Update Profile.
         /// </summary>
-        internal static string UpdateProfile {
+        public static string UpdateProfile {
             get {
                 return ResourceManager.GetString("UpdateProfile", resourceCulture);
             }
@@ -239,7 +239,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to User Information Updated Successfully..
         /// </summary>
-        internal static string UpdateSuccess {
+        public static string UpdateSuccess {
             get {
                 return ResourceManager.GetString("UpdateSuccess", resourceCulture);
             }
@@ -248,7 +248,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to User Name.
         /// </summary>
-        internal static string UserName {
+        public static string UserName {
             get {
                 return ResourceManager.GetString("UserName", resourceCulture);
             }

@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "14.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class QTracker {
+    public class QTracker {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -50,7 +50,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to QTracker.
         /// </summary>
-        internal static string Qtracker {
+        public static string Qtracker {
             get {
                 return ResourceManager.GetString("Qtracker", resourceCulture);
             }
@@ -59,7 +59,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to QTracker for Me!.
         /// </summary>
-        internal static string QtrackerMe {
+        public static string QtrackerMe {
             get {
                 return ResourceManager.GetString("QtrackerMe", resourceCulture);
             }
@@ -68,7 +68,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to QTracker Tickets.
         /// </summary>
-        internal static string QTrackerMyTickets {
+        public static string QTrackerMyTickets {
             get {
                 return ResourceManager.GetString("QTrackerMyTickets", resourceCulture);
             }
@@ -77,7 +77,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Position:.
         /// </summary>
-        internal static string QtrackerPosition {
+        public static string QtrackerPosition {
             get {
                 return ResourceManager.GetString("QtrackerPosition", resourceCulture);
             }
@@ -86,7 +86,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Status:.
         /// </summary>
-        internal static string QtrackerStatus {
+        public static string QtrackerStatus {
             get {
                 return ResourceManager.GetString("QtrackerStatus", resourceCulture);
             }
@@ -95,7 +95,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Ticket:.
         /// </summary>
-        internal static string QtrackerTicket {
+        public static string QtrackerTicket {
             get {
                 return ResourceManager.GetString("QtrackerTicket", resourceCulture);
             }

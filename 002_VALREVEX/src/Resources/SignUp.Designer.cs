@@ -9,7 +9,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "14.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class SignUp {
+    public class SignUp {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -50,7 +50,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Back to sign in.
         /// </summary>
-        internal static string BackToSignIn {
+        public static string BackToSignIn {
             get {
                 return ResourceManager.GetString("BackToSignIn", resourceCulture);
             }
@@ -59,7 +59,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Sign Up.
         /// </summary>
-        internal static string cmdSignUp {
+        public static string cmdSignUp {
             get {
                 return ResourceManager.GetString("cmdSignUp", resourceCulture);
             }
@@ -68,7 +68,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Fill in the form below to create a new account.
         /// </summary>
-        internal static string Description {
+        public static string Description {
             get {
                 return ResourceManager.GetString("Description", resourceCulture);
             }
@@ -77,7 +77,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Email.
         /// </summary>
-        internal static string lblEmail {
+        public static string lblEmail {
             get {
                 return ResourceManager.GetString("lblEmail", resourceCulture);
             }
@@ -86,7 +86,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password.
         /// </summary>
-        internal static string lblPassword {
+        public static string lblPassword {
             get {
                 return ResourceManager.GetString("lblPassword", resourceCulture);
             }
@@ -95,7 +95,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Recovery Answer.
         /// </summary>
-        internal static string lblPasswordRecoveryAnswer {
+        public static string lblPasswordRecoveryAnswer {
             get {
                 return ResourceManager.GetString("lblPasswordRecoveryAnswer", resourceCulture);
             }
@@ -104,7 +104,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Recovery Question.
         /// </summary>
-        internal static string lblPasswordRecoveryQuestion {
+        public static string lblPasswordRecoveryQuestion {
             get {
                 return ResourceManager.GetString("lblPasswordRecoveryQuestion", resourceCulture);
             }
@@ -113,7 +113,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Username.
         /// </summary>
-        internal static string lblUserName {
+        public static string lblUserName {
             get {
                 return ResourceManager.GetString("lblUserName", resourceCulture);
             }
@@ -122,7 +122,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Sign Up.
         /// </summary>
-        internal static string PageTitle {
+        public static string PageTitle {
             get {
                 return ResourceManager.GetString("PageTitle", resourceCulture);
             }
@@ -131,7 +131,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Email is required.
         /// </summary>
-        internal static string rfvEmail {
+        public static string rfvEmail {
             get {
                 return ResourceManager.GetString("rfvEmail", resourceCulture);
             }
@@ -140,7 +140,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Not a valid email address.
         /// </summary>
-        internal static string rfvEmailRegx {
+        public static string rfvEmailRegx {
             get {
                 return ResourceManager.GetString("rfvEmailRegx", resourceCulture);
             }
@@ -149,7 +149,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password is required.
         /// </summary>
-        internal static string rfvPassword {
+        public static string rfvPassword {
             get {
                 return ResourceManager.GetString("rfvPassword", resourceCulture);
             }
@@ -158,7 +158,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password recovery answer is required.
         /// </summary>
-        internal static string rfvPasswordRecoveryAnswer {
+        public static string rfvPasswordRecoveryAnswer {
             get {
                 return ResourceManager.GetString("rfvPasswordRecoveryAnswer", resourceCulture);
             }
@@ -167,7 +167,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password recovery question is required.
         /// </summary>
-        internal static string rfvPasswordRecoveryQuestion {
+        public static string rfvPasswordRecoveryQuestion {
             get {
                 return ResourceManager.GetString("rfvPasswordRecoveryQuestion", resourceCulture);
             }
@@ -176,7 +176,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Not a valid password.
         /// </summary>
-        internal static string rfvPasswordRegx {
+        public static string rfvPasswordRegx {
             get {
                 return ResourceManager.GetString("rfvPasswordRegx", resourceCulture);
             }
@@ -185,7 +185,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Username is required.
         /// </summary>
-        internal static string rfvUserName {
+        public static string rfvUserName {
             get {
                 return ResourceManager.GetString("rfvUserName", resourceCulture);
             }
@@ -194,7 +194,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Not a valid username.
         /// </summary>
-        internal static string rfvUserNameRegx {
+        public static string rfvUserNameRegx {
             get {
                 return ResourceManager.GetString("rfvUserNameRegx", resourceCulture);
             }
@@ -203,7 +203,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Account successfully created.
         /// </summary>
-        internal static string SuccessAccountCreation {
+        public static string SuccessAccountCreation {
             get {
                 return ResourceManager.GetString("SuccessAccountCreation", resourceCulture);
             }

@@ -12,7 +12,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class SiteMap {
+    public class SiteMap {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -53,7 +53,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Appointment Detail.
         /// </summary>
-        internal static string AppointmentDetail {
+        public static string AppointmentDetail {
             get {
                 return ResourceManager.GetString("AppointmentDetail", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Appointment Detail.
         /// </summary>
-        internal static string AppointmentDetailMobile {
+        public static string AppointmentDetailMobile {
             get {
                 return ResourceManager.GetString("AppointmentDetailMobile", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Appointment Search.
         /// </summary>
-        internal static string AppointmentSearch {
+        public static string AppointmentSearch {
             get {
                 return ResourceManager.GetString("AppointmentSearch", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to ETicket Details.
         /// </summary>
-        internal static string ETicketDetails {
+        public static string ETicketDetails {
             get {
                 return ResourceManager.GetString("ETicketDetails", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to ETicket Details.
         /// </summary>
-        internal static string ETicketDetailsMobile {
+        public static string ETicketDetailsMobile {
             get {
                 return ResourceManager.GetString("ETicketDetailsMobile", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Summary.
         /// </summary>
-        internal static string HomeIndex {
+        public static string HomeIndex {
             get {
                 return ResourceManager.GetString("HomeIndex", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Summary.
         /// </summary>
-        internal static string HomeMobileSummary {
+        public static string HomeMobileSummary {
             get {
                 return ResourceManager.GetString("HomeMobileSummary", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Summary.
         /// </summary>
-        internal static string HomeSummary {
+        public static string HomeSummary {
             get {
                 return ResourceManager.GetString("HomeSummary", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Email Validation.
         /// </summary>
-        internal static string MailValidation {
+        public static string MailValidation {
             get {
                 return ResourceManager.GetString("MailValidation", resourceCulture);
             }
@@ -134,7 +134,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Appointment Types.
         /// </summary>
-        internal static string MobileApptAppointmentTypes {
+        public static string MobileApptAppointmentTypes {
             get {
                 return ResourceManager.GetString("MobileApptAppointmentTypes", resourceCulture);
             }
@@ -143,7 +143,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Completed.
         /// </summary>
-        internal static string MobileApptConfirmation {
+        public static string MobileApptConfirmation {
             get {
                 return ResourceManager.GetString("MobileApptConfirmation", resourceCulture);
             }
@@ -152,7 +152,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Customer.
         /// </summary>
-        internal static string MobileApptCustomer {
+        public static string MobileApptCustomer {
             get {
                 return ResourceManager.GetString("MobileApptCustomer", resourceCulture);
             }
@@ -161,7 +161,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Date and Time.
         /// </summary>
-        internal static string MobileApptDateAndTime {
+        public static string MobileApptDateAndTime {
             get {
                 return ResourceManager.GetString("MobileApptDateAndTime", resourceCulture);
             }
@@ -170,7 +170,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Get An Appointment.
         /// </summary>
-        internal static string MobileApptIndex {
+        public static string MobileApptIndex {
             get {
                 return ResourceManager.GetString("MobileApptIndex", resourceCulture);
             }
@@ -179,7 +179,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Appointment Type.
         /// </summary>
-        internal static string MobileApptSelectAppointmentType {
+        public static string MobileApptSelectAppointmentType {
             get {
                 return ResourceManager.GetString("MobileApptSelectAppointmentType", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Service Type.
         /// </summary>
-        internal static string MobileApptSelectServiceType {
+        public static string MobileApptSelectServiceType {
             get {
                 return ResourceManager.GetString("MobileApptSelectServiceType", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Services.
         /// </summary>
-        internal static string MobileApptServices {
+        public static string MobileApptServices {
             get {
                 return ResourceManager.GetString("MobileApptServices", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Service Types.
         /// </summary>
-        internal static string MobileApptServiceTypes {
+        public static string MobileApptServiceTypes {
             get {
                 return ResourceManager.GetString("MobileApptServiceTypes", resourceCulture);
             }
@@ -215,7 +215,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Flow.
         /// </summary>
-        internal static string MobileApptSetFlow {
+        public static string MobileApptSetFlow {
             get {
                 return ResourceManager.GetString("MobileApptSetFlow", resourceCulture);
             }
@@ -224,7 +224,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Unit Appointment Types Dates.
         /// </summary>
-        internal static string MobileApptUnitAppTypeDate {
+        public static string MobileApptUnitAppTypeDate {
             get {
                 return ResourceManager.GetString("MobileApptUnitAppTypeDate", resourceCulture);
             }
@@ -233,7 +233,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Unit Dates Next Available.
         /// </summary>
-        internal static string MobileApptUnitDatesNextAvailable {
+        public static string MobileApptUnitDatesNextAvailable {
             get {
                 return ResourceManager.GetString("MobileApptUnitDatesNextAvailable", resourceCulture);
             }
@@ -242,7 +242,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Units.
         /// </summary>
-        internal static string MobileApptUnits {
+        public static string MobileApptUnits {
             get {
                 return ResourceManager.GetString("MobileApptUnits", resourceCulture);
             }
@@ -251,7 +251,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Completed.
         /// </summary>
-        internal static string MobileETicketConfirmation {
+        public static string MobileETicketConfirmation {
             get {
                 return ResourceManager.GetString("MobileETicketConfirmation", resourceCulture);
             }
@@ -260,7 +260,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Customer.
         /// </summary>
-        internal static string MobileETicketCustomer {
+        public static string MobileETicketCustomer {
             get {
                 return ResourceManager.GetString("MobileETicketCustomer", resourceCulture);
             }
@@ -269,7 +269,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Get An ETicket.
         /// </summary>
-        internal static string MobileETicketIndex {
+        public static string MobileETicketIndex {
             get {
                 return ResourceManager.GetString("MobileETicketIndex", resourceCulture);
             }
@@ -278,7 +278,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Services.
         /// </summary>
-        internal static string MobileETicketServices {
+        public static string MobileETicketServices {
             get {
                 return ResourceManager.GetString("MobileETicketServices", resourceCulture);
             }
@@ -287,7 +287,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Service Types.
         /// </summary>
-        internal static string MobileETicketServiceTypes {
+        public static string MobileETicketServiceTypes {
             get {
                 return ResourceManager.GetString("MobileETicketServiceTypes", resourceCulture);
             }
@@ -296,7 +296,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Flow.
         /// </summary>
-        internal static string MobileETicketSetFlow {
+        public static string MobileETicketSetFlow {
             get {
                 return ResourceManager.GetString("MobileETicketSetFlow", resourceCulture);
             }
@@ -305,7 +305,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Units.
         /// </summary>
-        internal static string MobileETicketUnits {
+        public static string MobileETicketUnits {
             get {
                 return ResourceManager.GetString("MobileETicketUnits", resourceCulture);
             }
@@ -314,7 +314,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Manage Appointments.
         /// </summary>
-        internal static string MyAppointmentsAppointments {
+        public static string MyAppointmentsAppointments {
             get {
                 return ResourceManager.GetString("MyAppointmentsAppointments", resourceCulture);
             }
@@ -323,7 +323,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Manage Appointments.
         /// </summary>
-        internal static string MyAppointmentsAppointmentsMobile {
+        public static string MyAppointmentsAppointmentsMobile {
             get {
                 return ResourceManager.GetString("MyAppointmentsAppointmentsMobile", resourceCulture);
             }
@@ -332,7 +332,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Cancel/Reschedule Appointment.
         /// </summary>
-        internal static string MyAppointmentsCancelReschedule {
+        public static string MyAppointmentsCancelReschedule {
             get {
                 return ResourceManager.GetString("MyAppointmentsCancelReschedule", resourceCulture);
             }
@@ -341,7 +341,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Manage ETickets.
         /// </summary>
-        internal static string MyETicketsETickets {
+        public static string MyETicketsETickets {
             get {
                 return ResourceManager.GetString("MyETicketsETickets", resourceCulture);
             }
@@ -350,7 +350,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to ETickets Online.
         /// </summary>
-        internal static string MyETicketsETicketSearch {
+        public static string MyETicketsETicketSearch {
             get {
                 return ResourceManager.GetString("MyETicketsETicketSearch", resourceCulture);
             }
@@ -359,7 +359,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Manage ETickets.
         /// </summary>
-        internal static string MyETicketsETicketsMobile {
+        public static string MyETicketsETicketsMobile {
             get {
                 return ResourceManager.GetString("MyETicketsETicketsMobile", resourceCulture);
             }
@@ -368,7 +368,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Back to List.
         /// </summary>
-        internal static string OT_NotificationBackList {
+        public static string OT_NotificationBackList {
             get {
                 return ResourceManager.GetString("OT_NotificationBackList", resourceCulture);
             }
@@ -377,7 +377,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Zip Code.
         /// </summary>
-        internal static string OT_ZipCode {
+        public static string OT_ZipCode {
             get {
                 return ResourceManager.GetString("OT_ZipCode", resourceCulture);
             }
@@ -386,7 +386,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Profile.
         /// </summary>
-        internal static string ProfileUpdateAccount {
+        public static string ProfileUpdateAccount {
             get {
                 return ResourceManager.GetString("ProfileUpdateAccount", resourceCulture);
             }
@@ -395,7 +395,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Profile.
         /// </summary>
-        internal static string ProfileUpdateAccountMobile {
+        public static string ProfileUpdateAccountMobile {
             get {
                 return ResourceManager.GetString("ProfileUpdateAccountMobile", resourceCulture);
             }
@@ -404,7 +404,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Profile.
         /// </summary>
-        internal static string ProfileUpdateProfile {
+        public static string ProfileUpdateProfile {
             get {
                 return ResourceManager.GetString("ProfileUpdateProfile", resourceCulture);
             }
@@ -413,7 +413,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Profile.
         /// </summary>
-        internal static string ProfileUpdateProfileMobile {
+        public static string ProfileUpdateProfileMobile {
             get {
                 return ResourceManager.GetString("ProfileUpdateProfileMobile", resourceCulture);
             }
@@ -422,7 +422,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to QTracker.
         /// </summary>
-        internal static string QTrackerIndex {
+        public static string QTrackerIndex {
             get {
                 return ResourceManager.GetString("QTrackerIndex", resourceCulture);
             }
@@ -431,7 +431,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to QTracker Service.
         /// </summary>
-        internal static string QTrackerIndexMobile {
+        public static string QTrackerIndexMobile {
             get {
                 return ResourceManager.GetString("QTrackerIndexMobile", resourceCulture);
             }
@@ -440,7 +440,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Login.
         /// </summary>
-        internal static string SignInSignIn {
+        public static string SignInSignIn {
             get {
                 return ResourceManager.GetString("SignInSignIn", resourceCulture);
             }
@@ -449,7 +449,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Login.
         /// </summary>
-        internal static string SignInSignInMobile {
+        public static string SignInSignInMobile {
             get {
                 return ResourceManager.GetString("SignInSignInMobile", resourceCulture);
             }
@@ -458,7 +458,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Sign Up.
         /// </summary>
-        internal static string SignUpSignUp {
+        public static string SignUpSignUp {
             get {
                 return ResourceManager.GetString("SignUpSignUp", resourceCulture);
             }
@@ -467,7 +467,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Sign Up.
         /// </summary>
-        internal static string SignUpSignUpMobile {
+        public static string SignUpSignUpMobile {
             get {
                 return ResourceManager.GetString("SignUpSignUpMobile", resourceCulture);
             }
@@ -476,7 +476,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Recovery.
         /// </summary>
-        internal static string SupportRecoveryPassword {
+        public static string SupportRecoveryPassword {
             get {
                 return ResourceManager.GetString("SupportRecoveryPassword", resourceCulture);
             }
@@ -485,7 +485,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Recovery.
         /// </summary>
-        internal static string SupportRecoveryPasswordMobile {
+        public static string SupportRecoveryPasswordMobile {
             get {
                 return ResourceManager.GetString("SupportRecoveryPasswordMobile", resourceCulture);
             }
@@ -494,7 +494,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Trusted Device.
         /// </summary>
-        internal static string TrustedDeviceIndex {
+        public static string TrustedDeviceIndex {
             get {
                 return ResourceManager.GetString("TrustedDeviceIndex", resourceCulture);
             }
@@ -503,7 +503,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Verify Appointment Ownership.
         /// </summary>
-        internal static string VerifyAppointmentOwnership {
+        public static string VerifyAppointmentOwnership {
             get {
                 return ResourceManager.GetString("VerifyAppointmentOwnership", resourceCulture);
             }
@@ -512,7 +512,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Almost Done.
         /// </summary>
-        internal static string WidgetApptConfirmation {
+        public static string WidgetApptConfirmation {
             get {
                 return ResourceManager.GetString("WidgetApptConfirmation", resourceCulture);
             }
@@ -521,7 +521,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Payment.
         /// </summary>
-        internal static string WidgetApptConfirmationPayment {
+        public static string WidgetApptConfirmationPayment {
             get {
                 return ResourceManager.GetString("WidgetApptConfirmationPayment", resourceCulture);
             }
@@ -530,7 +530,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Create Appointment.
         /// </summary>
-        internal static string WidgetApptCreate {
+        public static string WidgetApptCreate {
             get {
                 return ResourceManager.GetString("WidgetApptCreate", resourceCulture);
             }
@@ -539,7 +539,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Widget.
         /// </summary>
-        internal static string WidgetApptIndex {
+        public static string WidgetApptIndex {
             get {
                 return ResourceManager.GetString("WidgetApptIndex", resourceCulture);
             }
@@ -548,7 +548,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Flow.
         /// </summary>
-        internal static string WidgetApptSetFlow {
+        public static string WidgetApptSetFlow {
             get {
                 return ResourceManager.GetString("WidgetApptSetFlow", resourceCulture);
             }
@@ -557,7 +557,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Almost Done.
         /// </summary>
-        internal static string WidgetETicketConfirmation {
+        public static string WidgetETicketConfirmation {
             get {
                 return ResourceManager.GetString("WidgetETicketConfirmation", resourceCulture);
             }
@@ -566,7 +566,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Payment.
         /// </summary>
-        internal static string WidgetETicketConfirmationPayment {
+        public static string WidgetETicketConfirmationPayment {
             get {
                 return ResourceManager.GetString("WidgetETicketConfirmationPayment", resourceCulture);
             }
@@ -575,7 +575,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Create ETicket.
         /// </summary>
-        internal static string WidgetETicketCreate {
+        public static string WidgetETicketCreate {
             get {
                 return ResourceManager.GetString("WidgetETicketCreate", resourceCulture);
             }
@@ -584,7 +584,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Widget.
         /// </summary>
-        internal static string WidgetETicketIndex {
+        public static string WidgetETicketIndex {
             get {
                 return ResourceManager.GetString("WidgetETicketIndex", resourceCulture);
             }
@@ -593,7 +593,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Flow.
         /// </summary>
-        internal static string WidgetETicketSetFlow {
+        public static string WidgetETicketSetFlow {
             get {
                 return ResourceManager.GetString("WidgetETicketSetFlow", resourceCulture);
             }
@@ -602,7 +602,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Appointment Types.
         /// </summary>
-        internal static string WizardApptAppointmentTypes {
+        public static string WizardApptAppointmentTypes {
             get {
                 return ResourceManager.GetString("WizardApptAppointmentTypes", resourceCulture);
             }
@@ -611,7 +611,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Almost Done.
         /// </summary>
-        internal static string WizardApptConfirmation {
+        public static string WizardApptConfirmation {
             get {
                 return ResourceManager.GetString("WizardApptConfirmation", resourceCulture);
             }
@@ -620,7 +620,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Payment.
         /// </summary>
-        internal static string WizardApptConfirmationPayment {
+        public static string WizardApptConfirmationPayment {
             get {
                 return ResourceManager.GetString("WizardApptConfirmationPayment", resourceCulture);
             }
@@ -629,7 +629,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Customer.
         /// </summary>
-        internal static string WizardApptCustomer {
+        public static string WizardApptCustomer {
             get {
                 return ResourceManager.GetString("WizardApptCustomer", resourceCulture);
             }
@@ -638,7 +638,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Date and Time.
         /// </summary>
-        internal static string WizardApptDateAndTime {
+        public static string WizardApptDateAndTime {
             get {
                 return ResourceManager.GetString("WizardApptDateAndTime", resourceCulture);
             }
@@ -647,7 +647,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Wizard.
         /// </summary>
-        internal static string WizardApptIndex {
+        public static string WizardApptIndex {
             get {
                 return ResourceManager.GetString("WizardApptIndex", resourceCulture);
             }
@@ -656,7 +656,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Appointment Type.
         /// </summary>
-        internal static string WizardApptSelectAppointmentType {
+        public static string WizardApptSelectAppointmentType {
             get {
                 return ResourceManager.GetString("WizardApptSelectAppointmentType", resourceCulture);
             }
@@ -665,7 +665,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select Service Type.
         /// </summary>
-        internal static string WizardApptSelectServiceType {
+        public static string WizardApptSelectServiceType {
             get {
                 return ResourceManager.GetString("WizardApptSelectServiceType", resourceCulture);
             }
@@ -674,7 +674,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Services.
         /// </summary>
-        internal static string WizardApptServices {
+        public static string WizardApptServices {
             get {
                 return ResourceManager.GetString("WizardApptServices", resourceCulture);
             }
@@ -683,7 +683,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Service Types.
         /// </summary>
-        internal static string WizardApptServiceTypes {
+        public static string WizardApptServiceTypes {
             get {
                 return ResourceManager.GetString("WizardApptServiceTypes", resourceCulture);
             }
@@ -692,7 +692,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Flow.
         /// </summary>
-        internal static string WizardApptSetFlow {
+        public static string WizardApptSetFlow {
             get {
                 return ResourceManager.GetString("WizardApptSetFlow", resourceCulture);
             }
@@ -701,7 +701,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Unit Appointment Types Dates.
         /// </summary>
-        internal static string WizardApptUnitAppTypeDate {
+        public static string WizardApptUnitAppTypeDate {
             get {
                 return ResourceManager.GetString("WizardApptUnitAppTypeDate", resourceCulture);
             }
@@ -710,7 +710,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Unit Dates Next Available.
         /// </summary>
-        internal static string WizardApptUnitDatesNextAvailable {
+        public static string WizardApptUnitDatesNextAvailable {
             get {
                 return ResourceManager.GetString("WizardApptUnitDatesNextAvailable", resourceCulture);
             }
@@ -719,7 +719,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Units.
         /// </summary>
-        internal static string WizardApptUnits {
+        public static string WizardApptUnits {
             get {
                 return ResourceManager.GetString("WizardApptUnits", resourceCulture);
             }
@@ -728,7 +728,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Almost Done.
         /// </summary>
-        internal static string WizardETicketConfirmation {
+        public static string WizardETicketConfirmation {
             get {
                 return ResourceManager.GetString("WizardETicketConfirmation", resourceCulture);
             }
@@ -737,7 +737,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Payment.
         /// </summary>
-        internal static string WizardETicketConfirmationPayment {
+        public static string WizardETicketConfirmationPayment {
             get {
                 return ResourceManager.GetString("WizardETicketConfirmationPayment", resourceCulture);
             }
@@ -746,7 +746,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Customer.
         /// </summary>
-        internal static string WizardETicketCustomer {
+        public static string WizardETicketCustomer {
             get {
                 return ResourceManager.GetString("WizardETicketCustomer", resourceCulture);
             }
@@ -755,7 +755,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Wizard.
         /// </summary>
-        internal static string WizardETicketIndex {
+        public static string WizardETicketIndex {
             get {
                 return ResourceManager.GetString("WizardETicketIndex", resourceCulture);
             }
@@ -764,7 +764,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Services.
         /// </summary>
-        internal static string WizardETicketServices {
+        public static string WizardETicketServices {
             get {
                 return ResourceManager.GetString("WizardETicketServices", resourceCulture);
             }
@@ -773,7 +773,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Service Types.
         /// </summary>
-        internal static string WizardETicketServiceTypes {
+        public static string WizardETicketServiceTypes {
             get {
                 return ResourceManager.GetString("WizardETicketServiceTypes", resourceCulture);
             }
@@ -782,7 +782,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Flow.
         /// </summary>
-        internal static string WizardETicketSetFlow {
+        public static string WizardETicketSetFlow {
             get {
                 return ResourceManager.GetString("WizardETicketSetFlow", resourceCulture);
             }
@@ -791,7 +791,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Units.
         /// </summary>
-        internal static string WizardETicketUnits {
+        public static string WizardETicketUnits {
             get {
                 return ResourceManager.GetString("WizardETicketUnits", resourceCulture);
             }

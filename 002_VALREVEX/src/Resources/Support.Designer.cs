@@ -12,7 +12,7 @@ namespace Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Web.Application.StronglyTypedResourceProxyBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Support {
+    public class Support {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -53,7 +53,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Change.
         /// </summary>
-        internal static string Change {
+        public static string Change {
             get {
                 return ResourceManager.GetString("Change", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to New password successfully saved.
         /// </summary>
-        internal static string ChangeSucess {
+        public static string ChangeSucess {
             get {
                 return ResourceManager.GetString("ChangeSucess", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Confirm Password.
         /// </summary>
-        internal static string ConfirmPassword {
+        public static string ConfirmPassword {
             get {
                 return ResourceManager.GetString("ConfirmPassword", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Ok. Please provide your desired new password and confirmation..
         /// </summary>
-        internal static string DescRecoveryPassNewPass {
+        public static string DescRecoveryPassNewPass {
             get {
                 return ResourceManager.GetString("DescRecoveryPassNewPass", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Ok. Please answer the question below..
         /// </summary>
-        internal static string DescRecoveryPassQuest {
+        public static string DescRecoveryPassQuest {
             get {
                 return ResourceManager.GetString("DescRecoveryPassQuest", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Ok. Please answer the question below..
         /// </summary>
-        internal static string DescRecoveryUsernameQuest {
+        public static string DescRecoveryUsernameQuest {
             get {
                 return ResourceManager.GetString("DescRecoveryUsernameQuest", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to If you forgot your password, you can recover it following next two steps..
         /// </summary>
-        internal static string DescriptionRecoveryPassword {
+        public static string DescriptionRecoveryPassword {
             get {
                 return ResourceManager.GetString("DescriptionRecoveryPassword", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to If you forgot your username, you can recover it following next two steps..
         /// </summary>
-        internal static string DescriptionRecoveryusername {
+        public static string DescriptionRecoveryusername {
             get {
                 return ResourceManager.GetString("DescriptionRecoveryusername", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to New Password.
         /// </summary>
-        internal static string NewPassword {
+        public static string NewPassword {
             get {
                 return ResourceManager.GetString("NewPassword", resourceCulture);
             }
@@ -134,7 +134,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Username is required to login. Please provide your username and proceed.
         /// </summary>
-        internal static string nousername {
+        public static string nousername {
             get {
                 return ResourceManager.GetString("nousername", resourceCulture);
             }
@@ -143,7 +143,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to No Username found with the information provided..
         /// </summary>
-        internal static string Nousernamefound {
+        public static string Nousernamefound {
             get {
                 return ResourceManager.GetString("Nousernamefound", resourceCulture);
             }
@@ -152,7 +152,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Personal Id.
         /// </summary>
-        internal static string PersonalId {
+        public static string PersonalId {
             get {
                 return ResourceManager.GetString("PersonalId", resourceCulture);
             }
@@ -161,7 +161,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Personal Id or Email Address.
         /// </summary>
-        internal static string personalidEmail {
+        public static string personalidEmail {
             get {
                 return ResourceManager.GetString("personalidEmail", resourceCulture);
             }
@@ -170,7 +170,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Secret Answer.
         /// </summary>
-        internal static string SecretAnswer {
+        public static string SecretAnswer {
             get {
                 return ResourceManager.GetString("SecretAnswer", resourceCulture);
             }
@@ -179,7 +179,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Secret Question.
         /// </summary>
-        internal static string SecretQuestion {
+        public static string SecretQuestion {
             get {
                 return ResourceManager.GetString("SecretQuestion", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Select....
         /// </summary>
-        internal static string SelectDefault {
+        public static string SelectDefault {
             get {
                 return ResourceManager.GetString("SelectDefault", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Sign in.
         /// </summary>
-        internal static string SignIn {
+        public static string SignIn {
             get {
                 return ResourceManager.GetString("SignIn", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Data successfully validated. Username is: &quot;{0}&quot;.
         /// </summary>
-        internal static string successusername {
+        public static string successusername {
             get {
                 return ResourceManager.GetString("successusername", resourceCulture);
             }
@@ -215,7 +215,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Password Recovery.
         /// </summary>
-        internal static string TitleRecoveryPassword {
+        public static string TitleRecoveryPassword {
             get {
                 return ResourceManager.GetString("TitleRecoveryPassword", resourceCulture);
             }
@@ -224,7 +224,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Username Recovery.
         /// </summary>
-        internal static string TitleRecoveryUsername {
+        public static string TitleRecoveryUsername {
             get {
                 return ResourceManager.GetString("TitleRecoveryUsername", resourceCulture);
             }
@@ -233,7 +233,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Personal ID Type.
         /// </summary>
-        internal static string TypeId {
+        public static string TypeId {
             get {
                 return ResourceManager.GetString("TypeId", resourceCulture);
             }
@@ -242,7 +242,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Username.
         /// </summary>
-        internal static string Username {
+        public static string Username {
             get {
                 return ResourceManager.GetString("Username", resourceCulture);
             }
@@ -251,7 +251,7 @@ namespace Resources {
         /// <summary>
         ///   Looks up a localized string similar to Validate.
         /// </summary>
-        internal static string Validate {
+        public static string Validate {
             get {
                 return ResourceManager.GetString("Validate", resourceCulture);
             }

@@ -111,7 +111,7 @@ namespace VALREVEX.ACFClass
             {
                 // The resource key is "ERR_" followed by the code; for example, 404 looks up
                 // "ERR_404".
-                translatedMessage = ErrorMessages.ResourceManager.GetString("ERR_" + errorCode.ToString());
+                translatedMessage = JalveTix.Library.Properties.ErrorMessages.ResourceManager.GetString("ERR_" + errorCode.ToString());
 
                 // A missing or blank translation, or any lookup error, falls back to the original
                 // message.
@@ -574,7 +574,7 @@ namespace VALREVEX.ACFClass
             try
             {
                 // The All type also lists draft and offline services.
-                if (type == EService.ServiceQueueManagment.All)
+                if (type == EService.ServiceQueueManagment.ALL)
                 {
                     showDrafts = true;
                     showOffLine = true;
@@ -643,15 +643,15 @@ namespace VALREVEX.ACFClass
             try
             {
                 partialResultValue = MainURL();
-                if (type == EService.ServiceQueueManagment.All)
+                if (type == EService.ServiceQueueManagment.ALL)
                 {
                     showDrafts = true;
                     showOffLine = true;
                 }
 
-                // Any type other than All or FIFO is sent as ByAppointment. The All type also
+                // Any type other than ALL or FIFO is sent as Calendar. The ALL type also
                 // includes draft and offline units.
-                objResponseUnit = EUnit.UnitsGetConfiguredFilteredWithPaging(partialResultValue, unitId, true, true, type == EService.ServiceQueueManagment.All ? ServiceProfile.QueueManagement.All : (type == EService.ServiceQueueManagment.FIFO ? ServiceProfile.QueueManagement.FIFO : ServiceProfile.QueueManagement.ByAppointment), selectedLanguage, showDrafts, showOffLine, serviceName, serviceTypeId, serviceAppointmentTypeName, appointmentTypeId, searchPhrase, longitude, latitude, zipcode, priorityOverZipCode, pageSize, currentPage, string.Empty);
+                objResponseUnit = EUnit.UnitsGetConfiguredFilteredWithPaging(partialResultValue, unitId, true, true, type == EService.ServiceQueueManagment.ALL ? ServiceProfile.QueueManagement.Bouth : (type == EService.ServiceQueueManagment.FIFO ? ServiceProfile.QueueManagement.FIFO : ServiceProfile.QueueManagement.Calendar), selectedLanguage, showDrafts, showOffLine, serviceName, serviceTypeId, serviceAppointmentTypeName, appointmentTypeId, searchPhrase, longitude, latitude, zipcode, priorityOverZipCode, pageSize, currentPage, string.Empty);
 
                 if (objResponseUnit.ReturnCode != 0)
                 {
@@ -710,7 +710,7 @@ namespace VALREVEX.ACFClass
             try
             {
                 partialResultValue = MainURL();
-                if (type == EService.ServiceQueueManagment.All)
+                if (type == EService.ServiceQueueManagment.ALL)
                 {
                     showDrafts = true;
                     showOffLine = true;
@@ -727,7 +727,7 @@ namespace VALREVEX.ACFClass
                     latitude = Convert.ToDecimal(lat);
                 }
 
-                objResponseUnit = EUnit.UnitsGetConfiguredFilteredWithPaging(partialResultValue, unitId, true, true, type == EService.ServiceQueueManagment.All ? ServiceProfile.QueueManagement.All : (type == EService.ServiceQueueManagment.FIFO ? ServiceProfile.QueueManagement.FIFO : ServiceProfile.QueueManagement.ByAppointment), selectedLanguage, showDrafts, showOffLine, serviceName, serviceTypeId, serviceAppointmentTypeName, appointmentTypeId, searchPhrase, longitude, latitude, zipcode, priorityOverZipCode, pageSize, currentPage, string.Empty);
+                objResponseUnit = EUnit.UnitsGetConfiguredFilteredWithPaging(partialResultValue, unitId, true, true, type == EService.ServiceQueueManagment.ALL ? ServiceProfile.QueueManagement.Bouth : (type == EService.ServiceQueueManagment.FIFO ? ServiceProfile.QueueManagement.FIFO : ServiceProfile.QueueManagement.Calendar), selectedLanguage, showDrafts, showOffLine, serviceName, serviceTypeId, serviceAppointmentTypeName, appointmentTypeId, searchPhrase, longitude, latitude, zipcode, priorityOverZipCode, pageSize, currentPage, string.Empty);
 
                 if (objResponseUnit.ReturnCode != 0)
                 {
@@ -782,7 +782,7 @@ namespace VALREVEX.ACFClass
             try
             {
                 partialResultValue = MainURL();
-                if (type == EService.ServiceQueueManagment.All)
+                if (type == EService.ServiceQueueManagment.ALL)
                 {
                     showDrafts = true;
                     showOffLine = true;
@@ -790,7 +790,7 @@ namespace VALREVEX.ACFClass
 
                 // The zip code goes through Convert.ToInt32. Leading zeros are lost ("01234"
                 // becomes 1234), a non-numeric value throws, and null becomes 0.
-                objResponseUnit = EUnit.UnitsGetConfiguredFilteredWithPaging(partialResultValue, unitId, true, true, type == EService.ServiceQueueManagment.All ? ServiceProfile.QueueManagement.All : (type == EService.ServiceQueueManagment.FIFO ? ServiceProfile.QueueManagement.FIFO : ServiceProfile.QueueManagement.ByAppointment), selectedLanguage, showDrafts, showOffLine, serviceName, serviceTypeId, serviceAppointmentTypeName, appointmentTypeId, searchPhrase, longitude, latitude, Convert.ToInt32(zipCode), priorityOverZipCode, pageSize, currentPage, string.Empty);
+                objResponseUnit = EUnit.UnitsGetConfiguredFilteredWithPaging(partialResultValue, unitId, true, true, type == EService.ServiceQueueManagment.ALL ? ServiceProfile.QueueManagement.Bouth : (type == EService.ServiceQueueManagment.FIFO ? ServiceProfile.QueueManagement.FIFO : ServiceProfile.QueueManagement.Calendar), selectedLanguage, showDrafts, showOffLine, serviceName, serviceTypeId, serviceAppointmentTypeName, appointmentTypeId, searchPhrase, longitude, latitude, Convert.ToInt32(zipCode), priorityOverZipCode, pageSize, currentPage, string.Empty);
 
                 if (objResponseUnit.ReturnCode != 0)
                 {
@@ -1568,7 +1568,7 @@ namespace VALREVEX.ACFClass
                 bool showOffLine = false;
                 ObjectService objResponseServices = new ObjectService();
 
-                if (type == EService.ServiceQueueManagment.All)
+                if (type == EService.ServiceQueueManagment.ALL)
                 {
                     showDrafts = true;
                     showOffLine = true;
@@ -1659,7 +1659,7 @@ namespace VALREVEX.ACFClass
         /// <param name="currentPage">The current page.</param>
         /// <param name="pageSize">Size of the page.</param>
         /// <returns>The list Service types by filters and paging params</returns>
-        public static ObjectServiceType LoadServiceTypetByFilteringWithPaging(ref int rowCount, ref int pageCount, int serviceTypeId = 0, string appointmentTypeName = "", EService.ServiceQueueManagment queueManagment = EService.ServiceQueueManagment.ByAppointment, string languageCode = "en", bool onlyLinked = false, bool onlyActive = false, int currentPage = 1, int pageSize = 0)
+        public static ObjectServiceType LoadServiceTypetByFilteringWithPaging(ref int rowCount, ref int pageCount, int serviceTypeId = 0, string appointmentTypeName = "", EService.ServiceQueueManagment queueManagment = EService.ServiceQueueManagment.CALENDAR, string languageCode = "en", bool onlyLinked = false, bool onlyActive = false, int currentPage = 1, int pageSize = 0)
         {
             ObjectServiceType configurationServiceType = new ObjectServiceType();
 
@@ -1846,7 +1846,7 @@ namespace VALREVEX.ACFClass
                 {
                     refServiceTypeId = selectedService.ServiceTypeId;
                     //// string mainURL, string appointmentTypeName, bool showDrafts, bool showAvailableOnly, string languageCode, string description, string serviceName, int type 
-                    appointmentTypes = EAppointmentType.GetGroupByName(mainURL, string.Empty, serviceTypeId, true, true, selectedLanguage, string.Empty, serviceName, (int)EService.ServiceQueueManagment.ByAppointment);
+                    appointmentTypes = EAppointmentType.GetGroupByName(mainURL, string.Empty, serviceTypeId, true, true, selectedLanguage, string.Empty, serviceName, (int)EService.ServiceQueueManagment.CALENDAR);
 
                     if (appointmentTypes.ReturnCode != 0)
                     {
@@ -1898,7 +1898,7 @@ namespace VALREVEX.ACFClass
                 {
                     ObjectAppoimentsTypes aptTypeResponse = new ObjectAppoimentsTypes();
                     //// gets the app type by name, only active and available online
-                    aptTypeResponse = EAppointmentType.GetGroupByName(mainURL, appointmentTypeName, serviceTypeId, true, true, selectedLanguage, string.Empty, serviceName, (int)EService.ServiceQueueManagment.ByAppointment);
+                    aptTypeResponse = EAppointmentType.GetGroupByName(mainURL, appointmentTypeName, serviceTypeId, true, true, selectedLanguage, string.Empty, serviceName, (int)EService.ServiceQueueManagment.CALENDAR);
 
                     if (aptTypeResponse.AppointmentsTypesGroup != null && aptTypeResponse.AppointmentsTypesGroup.Count > 0)
                     {
@@ -1933,7 +1933,7 @@ namespace VALREVEX.ACFClass
                     try
                     {
                         // int objectId, ContentTemplateObjectType objectType, ContentTemplateContentType contentType, string languageCode, string screenSaverSessionId
-                        contentTemplate = GetObjectContentTemplatesList(refServiceAppointmentTypeId, ContentTemplate.ContentTemplateObjectType.AppointmentType, ContentTemplate.ContentTemplateContentType.Property, selectedLanguage);
+                        contentTemplate = GetObjectContentTemplatesList(refServiceAppointmentTypeId, ContentTemplate.ContentTemplateObjectType.Appointment_Type, ContentTemplate.ContentTemplateContentType.Property, selectedLanguage);
 
 
                         if (contentTemplate != null && contentTemplate.Count > 0)
@@ -2321,7 +2321,7 @@ namespace VALREVEX.ACFClass
                     currentInfo.OT_CurrentUnitExtRef = unitInformation.Unit.OTExtRef;
                     // Working hours and average service and wait times are copied only for the All
                     // queue type. Otherwise they keep their previous values.
-                    if (type == EService.ServiceQueueManagment.All)
+                    if (type == EService.ServiceQueueManagment.ALL)
                     {
                         currentInfo.OT_CurrentUnitWHFrom1 = unitInformation.Unit.UnitFrom1;
                         currentInfo.OT_CurrentUnitWHTo1 = unitInformation.Unit.UnitTo1;
@@ -2455,15 +2455,15 @@ namespace VALREVEX.ACFClass
                                     // or "1". Anything else is stored as undefined.
                                     if (customerForm[columName].ToUpper().Trim() == "FEMALE" || customerForm[columName].ToUpper().Trim() == "2")
                                     {
-                                        iSex = Convert.ToInt32(JalveTix.Library.Class.Customer.CustomerSex.FEMALE).ToString();
+                                        iSex = Convert.ToInt32(JalveTix.Library.Class.Customer.CustomerSex.Female).ToString();
                                     }
                                     else if (customerForm[columName].ToUpper().Trim() == "MALE" || customerForm[columName].ToUpper().Trim() == "1")
                                     {
-                                        iSex = Convert.ToInt32(JalveTix.Library.Class.Customer.CustomerSex.MALE).ToString();
+                                        iSex = Convert.ToInt32(JalveTix.Library.Class.Customer.CustomerSex.Male).ToString();
                                     }
                                     else
                                     {
-                                        iSex = Convert.ToInt32(JalveTix.Library.Class.Customer.CustomerSex.UNDIFINED).ToString();
+                                        iSex = Convert.ToInt32(JalveTix.Library.Class.Customer.CustomerSex.Unknown).ToString();
                                     }
 
                                     break;

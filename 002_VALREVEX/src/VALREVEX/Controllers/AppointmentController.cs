@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.Mvc;
 using VALREVEX.ACFClass;
 using VALREVEX.Models;
+using Util = VALREVEX.ACFClass.Util;
 namespace VALREVEX.Controllers
 
 {
@@ -39,7 +40,7 @@ namespace VALREVEX.Controllers
             try
             {
                 if (!Configurations.LoginPage)
-                    CurrentCustomerState = new Customer();
+                    CurrentCustomerState = new JalveTix.Library.Class.Customer();
 
                 CurrentInfo.ResetCurrentInformationData();
 

@@ -5,6 +5,7 @@ using JalveTix.Library.Class;
 using JalveTix.Library.Interfase;
 using JalveTix.Library.Result;
 using VALREVEX.Models;
+using Util = VALREVEX.ACFClass.Util;
 
 namespace VALREVEX.Controllers
 {
@@ -20,7 +21,7 @@ namespace VALREVEX.Controllers
             try
             {
                 if (!Configurations.LoginPage)
-                    CurrentCustomerState = new Customer();
+                    CurrentCustomerState = new JalveTix.Library.Class.Customer();
 
                 CurrentInfo.ResetCurrentInformationData();
 

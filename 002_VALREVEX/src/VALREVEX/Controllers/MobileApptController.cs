@@ -9,8 +9,9 @@ using System.Globalization;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using VALREVEX.TALNOTIXClass;
-using VALREVEX.Resources;
+using VALREVEX.ACFClass;
+using Resources;
+using Util = VALREVEX.ACFClass.Util;
 using ServiceQueueManagment = JalveTix.Library.Interfase.EService.ServiceQueueManagment;
 
 namespace VALREVEX.Controllers
@@ -92,7 +93,7 @@ namespace VALREVEX.Controllers
             {
                 ViewData[Resources.Constants.MESSAGE_VIEW] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }
-            return View(OFlow != null ? OFlow.FlowList : new List<JalveTix.Library.Class.Flow>());
+            return View(OFlow != null ? OFlow.FlowList : new List<JalveTix.Library.Class.JalveTixFlow>());
         }
 
         #endregion
@@ -963,7 +964,7 @@ namespace VALREVEX.Controllers
                     if (CurrentInfo.AppointmentTypeIsRequired && CurrentInfo.ServiceAppointmentTypeId == 0)
                     {
                         ViewData[Constants.MESSAGE_VIEW] = (new MessageView(MessageView.Types.Info, HttpContext.GetGlobalResourceObject(Constants.APPOINTMENT, Constants.APPOINTMENT_TYPE_REQUIRED).ToString()));
-                        return View(viewModel);
+                        return View((object)viewModel);
                     }
                     else
                     {
@@ -991,7 +992,7 @@ namespace VALREVEX.Controllers
             {
                 ViewData[Resources.Constants.MESSAGE_VIEW] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }
-            return View(viewModel);
+            return View((object)viewModel);
         }
 
         [HttpPost]
@@ -1036,7 +1037,7 @@ namespace VALREVEX.Controllers
             {
                 ViewData[Resources.Constants.MESSAGE_VIEW] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }
-            return View(viewModel);
+            return View((object)viewModel);
         }
 
         public JsonResult SlotsTime(string date)

@@ -9,6 +9,7 @@ using System.Web;
 using System.Web.Mvc;
 using VALREVEX.ACFClass;
 using VALREVEX.Models;
+using Util = VALREVEX.ACFClass.Util;
 
 namespace VALREVEX.Controllers
 {

@@ -10,6 +10,7 @@ using JalveTix.Library.Interfase;
 using JalveTix.Library.Result;
 using JalveTix.Library;
 using MVCEncrypt;
+using Util = VALREVEX.ACFClass.Util;
 
 namespace VALREVEX.Controllers
 {
@@ -426,14 +427,14 @@ namespace VALREVEX.Controllers
 
                 if ((collection["apptId"] == null))
                 {
-                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100004);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100004);
 
                     return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345
                 }
 
                 if ((collection["emailConfirm"] == null))
                 {
-                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100005);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100005);
 
                     return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345
                 }
@@ -455,7 +456,7 @@ namespace VALREVEX.Controllers
                 }
                 else
                 {
-                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100003);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100003);
 
                     return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345 To Here
                 }

@@ -11,6 +11,7 @@ using VALREVEX.ACFClass;
 using VALREVEX.Web;
 using VALREVEX.Web.ViewModels;
 using MVCEncrypt;
+using Util = VALREVEX.ACFClass.Util;
 #endregion
 namespace VALREVEX.Controllers
 {
@@ -314,13 +315,13 @@ namespace VALREVEX.Controllers
 
                 if ((collection["cId"] == null))
                 {
-                    TempData["MessageView"] = new MessageView(MessageView.Types.Error,Resources.ErrorMessages.ERR_100006);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error,JalveTix.Library.Properties.ErrorMessages.ERR_100006);
                     return RedirectToAction("VerifyAppointmentOwnership", new { cId = cId.Encrypt() });
                 }
 
                 if ((collection["emailConfirm"] == null))
                 {
-                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100005);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100005);
                     return RedirectToAction("VerifyAppointmentOwnership", new { cId = cId.Encrypt() });
                 }
 
@@ -334,7 +335,7 @@ namespace VALREVEX.Controllers
                     return RedirectToAction("ETickets");
                 }
 
-                TempData["MessageView"] = new MessageView(MessageView.Types.Error, Resources.ErrorMessages.ERR_100004);
+                TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100004);
                 return RedirectToAction("VerifyAppointmentOwnership", new { cId = cId.Encrypt() });
             }
             catch (JalveTixException vEx)

@@ -1,6 +1,7 @@
 using JalveTix.Library.Class;
 using JalveTix.Library.Interfase;
 using JalveTix.Library.Result;
+using MVCEncrypt;
 using System;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -23,7 +24,7 @@ namespace VALREVEX.Controllers
                 if (int.TryParse(Convert.ToString(Extensions.Decrypt(processid)), out _processid) == true)
                 {
                     ViewData["QTracker"] = _processid.ToString();
-                    record = EVCI_QueueTracker.GetProcessCurrentQueueTrackerInfo(collection: VALREVEX.ACFClass.Util.MainURL(), processid: _processid, queueid: 5);
+                    record = EVCI_QueueTracker.GetProcessCurrentQueueTrackerInfo(MainURL: VALREVEX.ACFClass.Util.MainURL(), ProcessId: _processid, maxElements: 5);
                 }
 
             }
@@ -51,9 +52,9 @@ namespace VALREVEX.Controllers
             try
             {
                 ViewData["QTracker"] = processid;
-                record = EVCI_QueueTracker.GetProcessCurrentQueueTrackerInfo(collection: VALREVEX.ACFClass.Util.MainURL(),
-                                                                             processid: Convert.ToInt32(processid),
-                                                                             queueid: 5);
+                record = EVCI_QueueTracker.GetProcessCurrentQueueTrackerInfo(MainURL: VALREVEX.ACFClass.Util.MainURL(),
+                                                                             ProcessId: Convert.ToInt32(processid),
+                                                                             maxElements: 5);
             }
             catch (JalveTixException exError)
             {

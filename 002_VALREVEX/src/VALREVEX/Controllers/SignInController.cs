@@ -6,6 +6,7 @@ using System;
 using System.Web.Mvc;
 using System.Web.Routing;
 using VALREVEX.Models;
+using Customer = JalveTix.Library.Class.Customer;
 
 namespace VALREVEX.Controllers
 {

@@ -10,7 +10,7 @@ using JalveTix.Library.Class;
 using JalveTix.Library.Interfase;
 using JalveTix.Library.Modules;
 using JalveTix.Library.Result;
-using VALREVEX.Resources;
+using Resources;
 using Util = VALREVEX.ACFClass.Util;
 
 #endregion

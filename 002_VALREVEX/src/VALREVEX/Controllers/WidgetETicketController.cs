@@ -12,6 +12,7 @@ using VALREVEX.ACFClass;
 using VALREVEXLibrary;
 using static JalveTix.Library.Class.JalveTixException;
 using static JalveTix.Library.Interfase.EService;
+using Util = VALREVEX.ACFClass.Util;
 
 
 namespace VALREVEX.Controllers
@@ -172,7 +173,7 @@ namespace VALREVEX.Controllers
                 CurrentInfo.UnitId = unitId;
 
                 curtemInf = CurrentInfo;
-                if (Util.TryToFindService(ref curtemInf))
+                if (Util.TryToFindService(ref curtemInf, ServiceQueueManagment.Disabled))
                 {
                     CurrentInfo = curtemInf;
                 }
@@ -339,7 +340,7 @@ namespace VALREVEX.Controllers
                 // state is replaced only when the lookup succeeds, and otherwise stays as set
                 // above.
                 curtemInf = CurrentInfo;
-                if (Util.TryToFindService(ref curtemInf))
+                if (Util.TryToFindService(ref curtemInf, ServiceQueueManagment.Disabled))
                 {
                     CurrentInfo = curtemInf;
                 }

@@ -11,6 +11,7 @@ namespace VALREVEX.Controllers
     using System.Linq;
     using System.Web.Mvc;
     using VALREVEX.Models;
+    using Util = VALREVEX.ACFClass.Util;
 
     /// <summary>
     /// Drives the booking wizard. The choices made so far live in CurrentInfo, and every step
@@ -1236,7 +1237,7 @@ namespace VALREVEX.Controllers
             }
 
             DoesNotHaveCalendars:
-            return View(calendars);
+            return View((object)calendars);
         }
 
         /// <summary>
@@ -1326,7 +1327,7 @@ namespace VALREVEX.Controllers
             }
 
             DoesNotHaveCalendars:
-            return View("DateAndTime", calendars);            
+            return View("DateAndTime", (object)calendars);            
         }
 
         /// <summary>
@@ -1391,7 +1392,7 @@ namespace VALREVEX.Controllers
                 this.ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, EnableVALREVEXTrace), MessageView.Types.Error);
             }
 
-            return View(errors);
+            return View((object)errors);
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
 using JalveTix.Library.Class;
-using VALREVEX.Resources;
+using Resources;
 using JalveTix.Library.DataManager;
 using JalveTix.Library.Result;
 using VALREVEX.Controllers;

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using VALREVEX.TALNOTIXClass;
 using System.Configuration;
 using JalveTix.Library.Interfase;
 using MVCEncrypt.Models;
 using JalveTix.Library.Class;
 using MVCEncrypt.Classes;
 
-namespace VALREVEX.TALNOTIXClass
+namespace VALREVEX.ACFClass
 {
     /// <summary>
     /// Holds portal settings, module licence results and app-setting values; the database-backed

@@ -4,7 +4,7 @@ using System.Web.Mvc;
 using System.Threading;
 using System.Globalization;
 
-namespace VALREVEX.TALNOTIXClass
+namespace VALREVEX.ACFClass
 {
     /// <summary>
     /// Sets the thread culture from the "lang" route value, using the language given to the

@@ -2,7 +2,7 @@ using System;
 using JalveTix.Library.Class;
 
 
-namespace VALREVEX.TALNOTIXClass
+namespace VALREVEX.ACFClass
 {
     /// <summary>
     /// A status message for the user, with its display type and an optional event id taken from an

@@ -1,30 +1,23 @@
 #!/usr/bin/env bash
-# Builds everything, starts the backend stand-in, and runs the tests under mono against it.
+# Builds everything, starts the site and its backend stand-in, and runs the tests under mono.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-bash scripts/install.sh
-dotnet build JalveTix.sln -nologo -v q
+# The site as the start command runs it (which installs and builds first), with its backend
+# stand-in; both are stopped on exit.
+trap 'bash scripts/start.sh stop' EXIT
+bash scripts/start.sh
 nuget_root=$(dotnet msbuild tests/JalveTix.Tests.csproj -getProperty:NuGetPackageRoot)
+port=$(grep -o 'key="MAINURL" value="http://127.0.0.1:[0-9]*' 002_VALREVEX/src/VALREVEX/Web.config | grep -o '[0-9]*$')
 
-# The backend stand-in, on a free loopback port; it is stopped by its pid when the script exits.
-port=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
-mono stubs/JalveTixServer/bin/Debug/net48/JalveTixServer.exe "$port" > tests/bin/JalveTixServer.log 2>&1 &
-server_pid=$!
-trap 'kill "$server_pid" 2>/dev/null || true' EXIT
-until (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do
-  kill -0 "$server_pid" 2>/dev/null || { cat tests/bin/JalveTixServer.log; exit 1; }
-  sleep 0.2
-done
-
-# The tests' app settings point MAINURL at it, with the proxy and credential keys the library reads.
-python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" <<'PY'
+# The tests' app settings point MAINURL at the backend and SITEURL at the site, with the proxy and credential keys the library reads.
+python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" "http://127.0.0.1:${WEB_PORT:-8080}/" <<'PY'
 import os, sys, xml.etree.ElementTree as ET
-path, url = sys.argv[1], sys.argv[2]
+path, url, site = sys.argv[1], sys.argv[2], sys.argv[3]
 root = ET.parse(path).getroot() if os.path.exists(path) else ET.Element('configuration')
 settings = root.find('appSettings')
 if settings is None:
     settings = ET.SubElement(root, 'appSettings')
-for key, value in [('MAINURL', url), ('EnableProxy', 'false'), ('ProxyHostString', ''), ('ProxyPort', ''),
+for key, value in [('MAINURL', url), ('SITEURL', site), ('EnableProxy', 'false'), ('ProxyHostString', ''), ('ProxyPort', ''),
                    ('EnableCredentials', 'false'), ('UserName', ''), ('Password', '')]:
     for old in settings.findall("add[@key='%s']" % key):
         settings.remove(old)

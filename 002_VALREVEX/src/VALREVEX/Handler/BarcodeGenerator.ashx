@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="BarcodeGenerator.ashx.cs" Class="VALREVEX.Handler.BarcodeGenerator" %>

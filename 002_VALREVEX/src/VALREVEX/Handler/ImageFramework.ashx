@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="ImageFramework.ashx.cs" Class="VALREVEX.Handler.ImageFramework" %>

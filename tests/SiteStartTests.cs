@@ -1,0 +1,68 @@
+using System.IO;
+using System.Net;
+using Xunit;
+
+namespace JalveTix.Tests
+{
+    /// <summary>
+    /// The started site: the landing page, the error page, the language change and the handlers.
+    /// </summary>
+    public class SiteStartTests
+    {
+        [Fact]
+        public void HomePageLinksToEachJob()
+        {
+            string page = new Site.Browser().Text("/");
+            foreach (string path in new[] { "/en/WizardAppt/SetFlow", "/en/MobileAppt/SetFlow", "/en/WidgetETicket/SetFlow", "/en/MobileETicket/SetFlow",
+                "/en/MyAppointments/Appointments", "/en/MyETickets/ETickets", "/en/SignIn/SignIn", "/en/SignUp/SignUp",
+                "/en/Profile/UpdateProfile", "/en/Support/RecoveryPassword", "/en/TrustedDevice" })
+                Assert.Contains("href=\"" + path + "\"", page);
+        }
+
+        [Fact]
+        public void AFailingActionShowsTheErrorPage()
+        {
+            string page = new Site.Browser().Text("/en/ETicket/Details");
+            Assert.Contains("ETicket.Details", page);
+            Assert.Contains("processId", page);
+            Assert.Contains("id=\"error-number\">0<", page);
+        }
+
+        [Fact]
+        public void LanguageChangesToSpanishAndBack()
+        {
+            Site.Browser browser = new Site.Browser();
+            using (HttpWebResponse response = browser.Send("/en/Home/ChangeLanguage", "currentLang=en&ddlLang=es&returnUrl=%2Fen%2FHome%2FIndex"))
+            {
+                Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                Assert.EndsWith("/es", response.Headers["Location"]);
+                Assert.Contains("Language=es", response.Headers["Set-Cookie"]);
+            }
+            Assert.Contains("<html lang=\"es\">", browser.Text("/es"));
+            using (HttpWebResponse response = browser.Send("/es/Home/ChangeLanguage", "currentLang=es&ddlLang=en&returnUrl=%2Fes%2FHome%2FIndex"))
+                Assert.Contains("<html lang=\"en\">", browser.Text(new System.Uri(new System.Uri(Site.Url("/")), response.Headers["Location"]).AbsolutePath));
+        }
+
+        [Fact]
+        public void HandlersServeTheBarcodeAndTheStoredImage()
+        {
+            Site.Browser browser = new Site.Browser();
+            byte[] barcode = Body(browser.Send("/Handler/BarcodeGenerator.ashx?cId=12345"));
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { barcode[0], barcode[1] });
+            Assert.Empty(Body(browser.Send("/Handler/BarcodeGenerator.ashx")));
+            byte[] image = Body(browser.Send("/Handler/ImageFramework.ashx?ImgId=1"));
+            Assert.Equal(0x89, image[0]);
+            Assert.Empty(Body(browser.Send("/Handler/ImageFramework.ashx?ImgId=0")));
+        }
+
+        private static byte[] Body(HttpWebResponse response)
+        {
+            using (response)
+            using (MemoryStream body = new MemoryStream())
+            {
+                response.GetResponseStream().CopyTo(body);
+                return body.ToArray();
+            }
+        }
+    }
+}

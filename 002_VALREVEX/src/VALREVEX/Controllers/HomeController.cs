@@ -64,7 +64,7 @@ namespace VALREVEX.Controllers
         /// </summary>
         private void LoadSignedInCustomer()
         {
-            if (!string.IsNullOrEmpty(UserName) && CurrentCustomerState.Id == 0)
+            if (!string.IsNullOrEmpty(UserName))
             {
                 CurrentCustomerState = ECustomer.GetByName(Util.MainURL(), UserName).Customer;
             }

@@ -39,9 +39,13 @@ namespace VALREVEX
            routes.MapRoute(
                 name: "Default",
                 url: "{lang}/{controller}/{action}/{id}",
-                defaults: new { controller = "Home", action = "Index", id = UrlParameter.Optional, lang = defaultLanguage},
+                defaults: new { controller = "Home", action = "Index", id = UrlParameter.Optional, lang = defaultLanguage, UUID = "_", UUName = "_" },
                 constraints: new { lang = @"(\w{2})|(\w{2}-\w{2})" }
                );
+
+           // A phone app opens the mobile pages with its device id and name after the action; on
+           // the route above they are "_", no device.
+           routes.MapRoute(name: "Device", url: "{lang}/{controller}/{action}/{UUID}/{UUName}", defaults: null, constraints: new { lang = @"(\w{2})|(\w{2}-\w{2})" });
        }
     }
 }

@@ -2032,8 +2032,7 @@ namespace VALREVEX.ACFClass
         /// <param name="isMobile">if set to <c>true</c> [is mobile].</param>
         public static void ReviveTrustedDeviceSessionByTempData(System.Web.Mvc.TempDataDictionary sessionDictionary, System.Web.HttpSessionStateBase session, out bool canRedirect, out bool isMobile)
         {
-            canRedirect = false;
-            isMobile = false;
+            ReviveTrustedDeviceSessionByRoute(new System.Web.Routing.RouteValueDictionary { { "UUID", sessionDictionary.Peek("UUID") } }, session, out canRedirect, out isMobile);
         }
 
         /// <summary>
@@ -2047,6 +2046,32 @@ namespace VALREVEX.ACFClass
         {
             canRedirect = false;
             isMobile = false;
+            string uuid = Convert.ToString(routevaluesDic["UUID"]);
+            // No device id, or "_", names no device.
+            if (string.IsNullOrWhiteSpace(uuid) || uuid == "_")
+            {
+                return;
+            }
+
+            VALREVEX_CustomerTrustedDevice device;
+            try
+            {
+                device = ECustomer.TrustedDeviceGetByUUID(MainURL(), uuid);
+            }
+            catch (Exception)
+            {
+                // An unknown device revives nothing; signing in on it makes it known.
+                return;
+            }
+
+            isMobile = true;
+            // A trusted device signs its customer in again.
+            if (device.AutoSignIn)
+            {
+                session["UserName"] = device.Username;
+                session["CurrentCustomerState"] = ECustomer.Get(MainURL(), device.CustomerId.ToString()).Customer;
+                canRedirect = true;
+            }
         }
 
         /// <summary>

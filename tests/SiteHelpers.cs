@@ -88,6 +88,8 @@ namespace JalveTix.Tests
             RequestContext requestContext = new RequestContext(context, routeData);
             controller.ControllerContext = new ControllerContext(requestContext, controller);
             controller.Url = new UrlHelper(requestContext, Routes);
+            // CurrentInfo.SelectedLanguage reads the Language cookie through HttpContext.Current.
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/en/", ""), new HttpResponse(TextWriter.Null));
             if (licensed)
             {
                 VALREVEX.ACFClass.Configurations configurations = new VALREVEX.ACFClass.Configurations();

@@ -73,13 +73,15 @@ namespace JalveTix.Tests
         }
 
         /// <summary>
-        /// Creates a controller with a session, a request and URL helpers on the site's routes. When
-        /// licensed, it loads Configurations as the [ActionExecute] filter does and, on this
-        /// test-owned object only, marks the licence valid: the test begins behind the check.
+        /// Creates a controller with a session, a request and URL helpers on the site's routes. It
+        /// loads Configurations as the [ActionExecute] filter does and, when licensed, marks the
+        /// licence valid on this test-owned object only: the test begins behind the check.
         /// </summary>
         public static T Controller<T>(string action, bool licensed = true, TestContext context = null) where T : Controller, new()
         {
             context = context ?? new TestContext();
+            // Code that reads HttpContext.Current (CurrentInfo.SelectedLanguage's cookie) sees a request to the site.
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/en/", ""), new HttpResponse(TextWriter.Null));
             T controller = new T();
             RouteData routeData = new RouteData();
             routeData.Values["lang"] = "en";
@@ -88,13 +90,11 @@ namespace JalveTix.Tests
             RequestContext requestContext = new RequestContext(context, routeData);
             controller.ControllerContext = new ControllerContext(requestContext, controller);
             controller.Url = new UrlHelper(requestContext, Routes);
+            VALREVEX.ACFClass.Configurations configurations = new VALREVEX.ACFClass.Configurations();
+            configurations.LoadConfigurationsDB();
             if (licensed)
-            {
-                VALREVEX.ACFClass.Configurations configurations = new VALREVEX.ACFClass.Configurations();
-                configurations.LoadConfigurationsDB();
                 configurations.VALREVEXLicenseValid = true;
-                controller.ViewData["Configurations"] = configurations;
-            }
+            controller.ViewData["Configurations"] = configurations;
             return controller;
         }
 

@@ -1072,7 +1072,7 @@ namespace VALREVEX.Controllers
                     }
 
                     // The ticket id is encrypted for the details page of the ETicket controller.
-                    return RedirectToAction("DetailsMobile", "ETicket", new { ticketId = id.Encrypt() });
+                    return RedirectToAction("DetailsMobile", "ETicket", new { processId = id.Encrypt() });
 
                 }
                 else

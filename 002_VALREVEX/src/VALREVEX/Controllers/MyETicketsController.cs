@@ -262,6 +262,7 @@ namespace VALREVEX.Controllers
                 }
 
                 vCustomer = ECustomer.Get(vUrl, cId.ToString(), "").Customer;
+                vResults.Add("cId", cId.ToString());
                 
                 if (string.IsNullOrEmpty(vCustomer.EMail) || string.IsNullOrWhiteSpace(vCustomer.EMail))
                 {

@@ -9,7 +9,7 @@ bash scripts/start.sh
 nuget_root=$(dotnet msbuild tests/JalveTix.Tests.csproj -getProperty:NuGetPackageRoot)
 port=$(grep -o 'key="MAINURL" value="http://127.0.0.1:[0-9]*' 002_VALREVEX/src/VALREVEX/Web.config | grep -o '[0-9]*$')
 
-# The tests' app settings point MAINURL at the backend and SITEURL at the site, with the proxy and credential keys the library reads.
+# The tests' app settings point MAINURL and the payment gateway at the backend and SITEURL at the site, with the other keys the code reads.
 python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" "http://127.0.0.1:${WEB_PORT:-8080}/" <<'PY'
 import os, sys, xml.etree.ElementTree as ET
 path, url, site = sys.argv[1], sys.argv[2], sys.argv[3]
@@ -18,7 +18,8 @@ settings = root.find('appSettings')
 if settings is None:
     settings = ET.SubElement(root, 'appSettings')
 for key, value in [('MAINURL', url), ('SITEURL', site), ('EnableProxy', 'false'), ('ProxyHostString', ''), ('ProxyPort', ''),
-                   ('EnableCredentials', 'false'), ('UserName', ''), ('Password', '')]:
+                   ('EnableCredentials', 'false'), ('UserName', ''), ('Password', ''),
+                   ('PaymentGatewayURL', url + 'api/transact.php'), ('reCaptchaPublicKey', 'none'), ('reCaptchaPrivateKey', 'none')]:
     for old in settings.findall("add[@key='%s']" % key):
         settings.remove(old)
     ET.SubElement(settings, 'add', key=key, value=value)

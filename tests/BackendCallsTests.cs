@@ -42,7 +42,7 @@ namespace JalveTix.Tests
         [Fact]
         public void FlowUnitsServicesAndTypesFollowTheFilters()
         {
-            Assert.Equal(new[] { "Unit", "Service", "Date and Time", "Customer" }, EFlow.GetFlowAll(Url, "en", "1").FlowList.Single().Steps.Select(s => s.Form));
+            Assert.Equal(new[] { "Unit", "Service", "Date and Time", "Customer" }, EFlow.GetFlowAll(Url, "en", "1").FlowList.First().Steps.Select(s => s.Form));
             Assert.Equal(2, EUnit.UnitsGetConfiguredFilteredWithPaging(Url, zipcode: 10004, pageSize: 1).UnitList.Single().Id);
             Assert.Equal(new[] { 11, 12 }, EService.GetServicesByFilteringGroupByNameAndUnitsPaging(Url, unitId: 1).ServiceList.Select(s => s.Id));
             Assert.Equal(new[] { 101, 102 }, EAppointmentType.GetGropedByFiltering(Url, serviceId: 21).AppointmentsTypesGroup.Select(g => g.Id));

@@ -1,13 +1,18 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
+using System.Web.Mvc.Razor;
+using System.Web.Razor;
 using System.Web.Routing;
+using System.Web.WebPages;
 
 namespace JalveTix.Tests
 {
@@ -80,6 +85,8 @@ namespace JalveTix.Tests
         public static T Controller<T>(string action, bool licensed = true, TestContext context = null) where T : Controller, new()
         {
             context = context ?? new TestContext();
+            // What the site reads through HttpContext.Current (the language cookie) finds a request.
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/en/", ""), new HttpResponse(TextWriter.Null));
             T controller = new T();
             RouteData routeData = new RouteData();
             routeData.Values["lang"] = "en";
@@ -96,6 +103,91 @@ namespace JalveTix.Tests
                 controller.ViewData["Configurations"] = configurations;
             }
             return controller;
+        }
+
+        /// <summary>
+        /// The page a controller's view result renders (without the layout), through the site's
+        /// own Razor views: what a test sees behind the licence check.
+        /// </summary>
+        public static string Render(Controller controller, ActionResult result)
+        {
+            lock (Routes)
+            {
+                if (!(ViewEngines.Engines.FirstOrDefault() is PageEngine))
+                {
+                    ViewEngines.Engines.Clear();
+                    ViewEngines.Engines.Add(new PageEngine());
+                    if (RouteTable.Routes.Count == 0)
+                        VALREVEX.RouteConfig.RegisterRoutes(RouteTable.Routes);
+                }
+            }
+            ViewResultBase view = (ViewResultBase)result;
+            string name = string.IsNullOrEmpty(view.ViewName) ? controller.ControllerContext.RouteData.GetRequiredString("action") : view.ViewName;
+            IView page = PageEngine.Find(controller.ControllerContext, name).View;
+            StringWriter writer = new StringWriter();
+            page.Render(new ViewContext(controller.ControllerContext, page, view.ViewData, view.TempData, writer), writer);
+            return writer.ToString();
+        }
+
+        /// <summary>
+        /// Finds a view as MVC does (the controller's folder, then Shared) and compiles it with the
+        /// site's Razor host and namespaces.
+        /// </summary>
+        private class PageEngine : IViewEngine
+        {
+            private static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../002_VALREVEX/src/VALREVEX"));
+            private static readonly Dictionary<string, Type> Compiled = new Dictionary<string, Type>();
+
+            public static ViewEngineResult Find(ControllerContext context, string name)
+            {
+                string path = new[] { "~/Views/" + context.RouteData.GetRequiredString("controller") + "/" + name + ".cshtml", "~/Views/Shared/" + name + ".cshtml" }
+                    .First(p => File.Exists(Root + p.Substring(1)));
+                return new ViewEngineResult(new Page(path), new PageEngine());
+            }
+
+            public ViewEngineResult FindView(ControllerContext context, string viewName, string masterName, bool useCache) { return Find(context, viewName); }
+            public ViewEngineResult FindPartialView(ControllerContext context, string partialViewName, bool useCache) { return Find(context, partialViewName); }
+            public void ReleaseView(ControllerContext context, IView view) { }
+
+            private class Page : IView
+            {
+                private readonly string path;
+
+                public Page(string path) { this.path = path; }
+
+                public void Render(ViewContext context, TextWriter writer)
+                {
+                    WebViewPage page = (WebViewPage)Activator.CreateInstance(Compile(path));
+                    page.VirtualPath = path;
+                    page.ViewContext = context;
+                    page.ViewData = context.ViewData;
+                    page.InitHelpers();
+                    page.ExecutePageHierarchy(new WebPageContext(context.HttpContext, null, null), writer, null);
+                }
+            }
+
+            private static Type Compile(string path)
+            {
+                lock (Compiled)
+                {
+                    if (!Compiled.ContainsKey(path))
+                    {
+                        MvcWebPageRazorHost host = new MvcWebPageRazorHost(path, Root + path.Substring(1)) { DefaultBaseClass = "System.Web.Mvc.WebViewPage" };
+                        foreach (string name in new[] { "System.Web.Mvc", "System.Web.Mvc.Html", "System.Web.Routing", "System.Linq", "System.Collections.Generic", "JalveTix.Library.Class", "VALREVEX", "VALREVEX.Models" })
+                            host.NamespaceImports.Add(name);
+                        GeneratorResults code;
+                        using (StreamReader reader = new StreamReader(Root + path.Substring(1)))
+                            code = new RazorTemplateEngine(host).GenerateCode(reader);
+                        CompilerParameters options = new CompilerParameters(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.Location != "")
+                            .Select(a => a.Location).GroupBy(Path.GetFileName).Select(g => g.First()).Concat(new[] { "Microsoft.CSharp.dll" }).ToArray());
+                        CompilerResults results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromDom(options, code.GeneratedCode);
+                        if (results.Errors.HasErrors)
+                            throw new InvalidOperationException(path + ": " + string.Join("; ", results.Errors.Cast<CompilerError>().Select(e => e.Line + ": " + e.ErrorText)));
+                        Compiled[path] = results.CompiledAssembly.GetTypes().First(t => typeof(WebViewPage).IsAssignableFrom(t));
+                    }
+                    return Compiled[path];
+                }
+            }
         }
 
         /// <summary>
@@ -124,6 +216,7 @@ namespace JalveTix.Tests
         public override HttpRequestBase Request { get { return request; } }
         public override HttpResponseBase Response { get { return response; } }
         public override IDictionary Items { get { return items; } }
+        public override object GetService(Type serviceType) { return null; }
     }
 
     public class TestSession : HttpSessionStateBase

@@ -40,11 +40,11 @@ namespace JalveTix.Tests
         }
 
         [Theory]
-        [InlineData("Service", "Group by Id", "Services", "groupedByAppType", 0)]
-        [InlineData("Service", " grouped by id ", "Services", "groupedByAppType", 0)]
-        [InlineData("Service", "Group by Name", "Services", "groupedByAppType", 1)]
-        [InlineData("Appointment Type", "GROUPED BY ID", "AppointmentTypes", "groupedByService", 0)]
-        [InlineData("Appointment Type", "", "AppointmentTypes", "groupedByService", 1)]
+        [InlineData("Service", "Group by Id", "Services", "groupBy", 0)]
+        [InlineData("Service", " grouped by id ", "Services", "groupBy", 0)]
+        [InlineData("Service", "Group by Name", "Services", "groupBy", 1)]
+        [InlineData("Appointment Type", "GROUPED BY ID", "AppointmentTypes", "groupBy", 0)]
+        [InlineData("Appointment Type", "", "AppointmentTypes", "groupBy", 1)]
         [InlineData("Unit", "", "Units", "kept", 9)]
         [InlineData("Customer", "", "Customer", "kept", 9)]
         [InlineData("Date and Time", "", "DateAndTime", "kept", 9)]

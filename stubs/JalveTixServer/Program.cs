@@ -124,6 +124,7 @@ namespace JalveTixServer
         {
             Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json"));
             AddRoutes();
+            AddPaymentRoutes();
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
             listener.Start();
@@ -159,8 +160,14 @@ namespace JalveTixServer
             int mark = rawUrl.IndexOf('?');
             string path = (mark < 0 ? rawUrl : rawUrl.Substring(0, mark)).Trim('/');
             Func<Q, ResultObjectBase> handler;
+            Func<Q, string> text;
             byte[] reply;
-            if (Routes.TryGetValue(path, out handler))
+            if (TextRoutes.TryGetValue(path, out text))
+            {
+                reply = Encoding.UTF8.GetBytes(text(new Q(mark < 0 ? "" : rawUrl.Substring(mark + 1), body)));
+                context.Response.ContentType = "text/plain; charset=utf-8";
+            }
+            else if (Routes.TryGetValue(path, out handler))
             {
                 ResultObjectBase result = handler(new Q(mark < 0 ? "" : rawUrl.Substring(mark + 1), body));
                 if (!Serializers.ContainsKey(result.GetType()))

@@ -338,6 +338,8 @@ namespace JalveTix.Library.Class
             this.NextAvailableCalendarId = 0;
             this.NextAvailableStartTime = 0;
             this.NextAvailableDate = DateTime.MinValue;
+            this.CurrentPaymentToken = String.Empty;
+            this.NumberOfParticipants = String.Empty;
         }
 
         /// <summary>

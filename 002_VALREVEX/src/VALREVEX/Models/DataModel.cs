@@ -97,11 +97,11 @@ namespace VALREVEX.Models
                     // ID" and "GROUPED BY ID" send 0; any other text sends 1.
                     if ((step.Grouped.Trim().ToUpper() == "GROUP BY ID") || (step.Grouped.Trim().ToUpper() == "GROUPED BY ID"))
                     {
-                        routeValues = new { groupedByAppType = 0 };
+                        routeValues = new { groupBy = 0 };
                     }
                     else
                     {
-                        routeValues = new { groupedByAppType = 1 };
+                        routeValues = new { groupBy = 1 };
                     }
                 }
                 else if (step.Form == "Unit")
@@ -112,15 +112,14 @@ namespace VALREVEX.Models
                 {
                     actionStr = "AppointmentTypes";
 
-                    // Uses the same grouping rule as the Service step, but the route key is
-                    // groupedByService.
+                    // Uses the same grouping rule as the Service step.
                     if ((step.Grouped.Trim().ToUpper() == "GROUP BY ID") || (step.Grouped.Trim().ToUpper() == "GROUPED BY ID"))
                     {
-                        routeValues = new { groupedByService = 0 };
+                        routeValues = new { groupBy = 0 };
                     }
                     else
                     {
-                        routeValues = new { groupedByService = 1 };
+                        routeValues = new { groupBy = 1 };
                     }
                 }
                 else if (step.Form == "Customer")
@@ -321,7 +320,7 @@ namespace VALREVEX.Models
         public string TransactionId { get; set; }
         public int ResponseCode { get; set; }
 
-        private readonly string PaymentUrl = "https://secure.networkmerchants.com/api/transact.php";
+        private readonly string PaymentUrl = System.Configuration.ConfigurationManager.AppSettings["PaymentGatewayURL"];
         private readonly int SUCCESS_CODE = 100;
 
         public PaymentLogic(string paymetnToken, string username, string password)

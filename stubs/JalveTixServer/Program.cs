@@ -125,6 +125,7 @@ namespace JalveTixServer
             Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json"));
             AddRoutes();
             AddTrustedDeviceRoutes();
+            AddPaymentRoutes();
             AddLibraryRoutes();
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
@@ -161,8 +162,14 @@ namespace JalveTixServer
             int mark = rawUrl.IndexOf('?');
             string path = (mark < 0 ? rawUrl : rawUrl.Substring(0, mark)).Trim('/');
             Func<Q, ResultObjectBase> handler;
+            Func<Q, string> text;
             byte[] reply;
-            if (Routes.TryGetValue(path, out handler))
+            if (TextRoutes.TryGetValue(path, out text))
+            {
+                reply = Encoding.UTF8.GetBytes(text(new Q(mark < 0 ? "" : rawUrl.Substring(mark + 1), body)));
+                context.Response.ContentType = "text/plain; charset=utf-8";
+            }
+            else if (Routes.TryGetValue(path, out handler))
             {
                 ResultObjectBase result = handler(new Q(mark < 0 ? "" : rawUrl.Substring(mark + 1), body));
                 if (!Serializers.ContainsKey(result.GetType()))

@@ -320,7 +320,7 @@ namespace VALREVEX.Models
         public string TransactionId { get; set; }
         public int ResponseCode { get; set; }
 
-        private readonly string PaymentUrl = "https://secure.networkmerchants.com/api/transact.php";
+        private readonly string PaymentUrl = System.Configuration.ConfigurationManager.AppSettings["PaymentGatewayURL"];
         private readonly int SUCCESS_CODE = 100;
 
         public PaymentLogic(string paymetnToken, string username, string password)

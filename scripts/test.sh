@@ -26,12 +26,14 @@ for key, value in web + [('MAINURL', url), ('SITEURL', site), ('EnableProxy', 'f
 ET.ElementTree(root).write(path, encoding='utf-8', xml_declaration=True)
 PY
 
+# Mono can hang for good while unloading a test app domain (its timer thread is aborted mid-sort),
+# so the runner runs beside the tests, in one domain, with the tests' settings as its own.
+out=tests/bin/Debug/net48
+cp "${nuget_root%/}"/xunit.runner.console/2.9.3/tools/net48/{xunit.console.exe,xunit.runner.*.dll} "$out/"
+cp "$out/JalveTix.Tests.dll.config" "$out/xunit.console.exe.config"
 set +e
-# Mono can hang while unloading the tests' app domain after the summary is printed: a run that
-# printed its summary is then judged by that summary.
-timeout 1800 mono "${nuget_root%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/net48/JalveTix.Tests.dll -noshadow | tee /tmp/xunit-$$.log
+mono "$out/xunit.console.exe" "$out/JalveTix.Tests.dll" -noshadow -noappdomain -parallel none | tee /tmp/xunit-$$.log
 rc=${PIPESTATUS[0]}
-if [ "$rc" = 124 ] && grep -q 'Errors: 0, Failed: 0' /tmp/xunit-$$.log; then rc=0; fi
 set -e
 awk '/Total:/ { gsub(",", ""); for (i = 1; i <= NF; i++) { if ($i == "Total:") t = $(i+1); if ($i == "Failed:") f = $(i+1); if ($i == "Errors:") e = $(i+1) } }
      END { print (t - f - e) " passed, " (f + e) " failed" }' /tmp/xunit-$$.log

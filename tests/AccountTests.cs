@@ -83,7 +83,8 @@ namespace JalveTix.Tests
             Assert.Contains(ExceptionManager.GetMessage(100014), new Site.Browser().Text("/en/SignIn/SignInMobile" + device, "UserName=" + other + "&Password=Pw1"));
             Assert.Equal("/en/TrustedDevice", Location(phone.Send("/en/TrustedDevice/Delete", "UUID=dev-" + name)));
             Assert.DoesNotContain("dev-" + name, phone.Text("/en/TrustedDevice"));
-            Assert.Equal(HttpStatusCode.OK, new Site.Browser().Send("/en/SignIn/SignInMobile" + device).StatusCode);
+            using (HttpWebResponse response = new Site.Browser().Send("/en/SignIn/SignInMobile" + device))
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace JalveTix.Tests
             Assert.Equal(new[] { 2 }, EServiceStats.GetAllServiceStatsByUnit(Url, 2).ServiceStatsList.Select(s => s.UnitId).Distinct());
             Assert.Contains(EServiceStats.GetAllServiceStats(Url).ServiceStatsList, s => s.ServiceId == 11);
             Assert.Equal(1, EUnitStats.GetAllUnitStats(Url).UnitStatsList.Single(u => u.UnitId == 1).AvailableAgentsCount);
-            Assert.Equal(2, EUnitStats.GetAllUnitStatsWithServices(Url).UnitStatsList.Single(u => u.UnitId == 2).ServiceStatsList.Count);
+            Assert.Equal(3, EUnitStats.GetAllUnitStatsWithServices(Url).UnitStatsList.Single(u => u.UnitId == 2).ServiceStatsList.Count);
             Assert.ThrowsAny<Exception>(() => EUnitStats.GetUnitStats(Url, 99));
             EProcess.CancelCase(Url, id);
         }

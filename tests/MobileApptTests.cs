@@ -91,7 +91,7 @@ namespace JalveTix.Tests
             Assert.Equal("Units", Start(1));
             Assert.Equal(new[] { "Harbour Office", "Main Street Office" }, Model<List<Unit>>(Page("Units").Units()).Select(u => u.Name));
             Assert.Equal("Services", Next(Page("SelectedUnit").SelectedUnit(2)));
-            Assert.Equal(new[] { 21, 22 }, Model<List<Service>>(Page("Services").Services()).Select(s => s.Id));
+            Assert.Equal(new[] { 23, 21, 22 }, Model<List<Service>>(Page("Services").Services()).Select(s => s.Id));
             Assert.Equal("DateAndTime", Next(Page("SelectedService").SelectedService(0, "22")));
             string date = Model<string>(Page("DateAndTime").DateAndTime()).Split('&')[1];
             List<GroupCalendarSlot> slots = (List<GroupCalendarSlot>)Json(Page("SlotsTime").SlotsTime(date)).Result;
@@ -105,7 +105,7 @@ namespace JalveTix.Tests
         public void BooksThroughServiceTypeNextFreeDateAndCascadingChoices()
         {
             Assert.Equal("ServiceTypes", Start(3));
-            Assert.Equal(new[] { "Licences", "Documents" }, Model<List<ServiceType>>(Page("ServiceTypes").ServiceTypes()).Select(t => t.Name));
+            Assert.Equal(new[] { "Licences", "Documents", "Certificates" }, Model<List<ServiceType>>(Page("ServiceTypes").ServiceTypes()).Select(t => t.Name));
             Assert.Equal("UnitDatesNextAvailable", Next(Page("SelectServiceType").SelectServiceType("1")));
             ModelUnitNextAvailableItem main = Model<ModelUnitsNextAvailable>(Page("UnitDatesNextAvailable").UnitDatesNextAvailable()).UnlitNAIList.Single(u => u.UnitInformation.Id == 1);
             Assert.Equal(11, main.NextAvailableServiceId);

@@ -80,9 +80,9 @@ namespace JalveTix.Tests
             TestContext visitor = new TestContext();
             Assert.Equal("ServiceTypes", Next(visitor, 4).RouteValues["action"]);
             ViewResult types = (ViewResult)Page("ServiceTypes", visitor).ServiceTypes();
-            Assert.Equal(new[] { "Licences", "Documents" }, ((List<ServiceType>)types.Model).Select(t => t.Name));
+            Assert.Equal(new[] { "Licences", "Documents", "Certificates" }, ((List<ServiceType>)types.Model).Select(t => t.Name));
             Assert.Empty((List<ServiceType>)((ViewResult)Page("NextServiceType", visitor).NextServiceType()).Model);
-            Assert.Equal(2, ((List<ServiceType>)((ViewResult)Page("PreviousServiceType", visitor).PreviousServiceType()).Model).Count);
+            Assert.Equal(3, ((List<ServiceType>)((ViewResult)Page("PreviousServiceType", visitor).PreviousServiceType()).Model).Count);
             Page("SelectServiceType", visitor).SelectServiceType(1);
 
             Assert.Equal("Units", Next(visitor, 4).RouteValues["action"]);

@@ -39,8 +39,10 @@ namespace JalveTix.Tests
                 Assert.Contains("Language=es", response.Headers["Set-Cookie"]);
             }
             Assert.Contains("<html lang=\"es\">", browser.Text("/es"));
+            string back;
             using (HttpWebResponse response = browser.Send("/es/Home/ChangeLanguage", "currentLang=es&ddlLang=en&returnUrl=%2Fes%2FHome%2FIndex"))
-                Assert.Contains("<html lang=\"en\">", browser.Text(new System.Uri(new System.Uri(Site.Url("/")), response.Headers["Location"]).AbsolutePath));
+                back = new System.Uri(new System.Uri(Site.Url("/")), response.Headers["Location"]).AbsolutePath;
+            Assert.Contains("<html lang=\"en\">", browser.Text(back));
         }
 
         [Fact]

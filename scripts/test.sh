@@ -9,15 +9,15 @@ bash scripts/start.sh
 nuget_root=$(dotnet msbuild tests/JalveTix.Tests.csproj -getProperty:NuGetPackageRoot)
 port=$(grep -o 'key="MAINURL" value="http://127.0.0.1:[0-9]*' 002_VALREVEX/src/VALREVEX/Web.config | grep -o '[0-9]*$')
 
-# The tests' app settings point MAINURL at the backend and SITEURL at the site, with the proxy and credential keys the library reads.
-python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" "http://127.0.0.1:${WEB_PORT:-8080}/" <<'PY'
+# The tests' app settings are the site's (Web.config), with MAINURL pointing at the backend and SITEURL at the site, and the proxy and credential keys the library reads.
+python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" "http://127.0.0.1:${WEB_PORT:-8080}/" 002_VALREVEX/src/VALREVEX/Web.config <<'PY'
 import os, sys, xml.etree.ElementTree as ET
-path, url, site = sys.argv[1], sys.argv[2], sys.argv[3]
+path, url, site, web = sys.argv[1], sys.argv[2], sys.argv[3], sys.argv[4]
 root = ET.parse(path).getroot() if os.path.exists(path) else ET.Element('configuration')
 settings = root.find('appSettings')
 if settings is None:
     settings = ET.SubElement(root, 'appSettings')
-for key, value in [('MAINURL', url), ('SITEURL', site), ('EnableProxy', 'false'), ('ProxyHostString', ''), ('ProxyPort', ''),
+for key, value in [(a.get('key'), a.get('value')) for a in ET.parse(web).getroot().find('appSettings')] + [('MAINURL', url), ('SITEURL', site), ('EnableProxy', 'false'), ('ProxyHostString', ''), ('ProxyPort', ''),
                    ('EnableCredentials', 'false'), ('UserName', ''), ('Password', '')]:
     for old in settings.findall("add[@key='%s']" % key):
         settings.remove(old)

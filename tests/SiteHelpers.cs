@@ -80,6 +80,8 @@ namespace JalveTix.Tests
         public static T Controller<T>(string action, bool licensed = true, TestContext context = null) where T : Controller, new()
         {
             context = context ?? new TestContext();
+            // What reads HttpContext.Current (CurrentInfo.SelectedLanguage) sees a request without cookies.
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/en/", ""), new HttpResponse(TextWriter.Null));
             T controller = new T();
             RouteData routeData = new RouteData();
             routeData.Values["lang"] = "en";
@@ -124,6 +126,7 @@ namespace JalveTix.Tests
         public override HttpRequestBase Request { get { return request; } }
         public override HttpResponseBase Response { get { return response; } }
         public override IDictionary Items { get { return items; } }
+        public override object GetService(Type serviceType) { return null; }
     }
 
     public class TestSession : HttpSessionStateBase

@@ -344,7 +344,7 @@ namespace JalveTixServer
                 }
                 Cancel(original.ProcessId, q.I("CancelReasonId"));
             });
-            On<ResultObjectBase>("Process/ProcessCancelAppointment", (q, r) => Cancel(q.I("ProccessId"), q.I("CancelReasonId")));
+            On<ResultObjectBase>("Process/ProcessCancelAppointment", (q, r) => Cancel(AllowedToCancel(q.I("ProccessId")), q.I("CancelReasonId")));
             On<ObjectAppointmentGetResults>("Appointment/Get", (q, r) =>
             {
                 r.AppointmentInformation = WithCustomer(AppointmentOf(q.I("AppointmentId")));
@@ -471,7 +471,9 @@ namespace JalveTixServer
                 string what = appointment != null
                     ? "<h3>Appointment " + appointment.QCode + "</h3><p>" + appointment.AppointmentDate.ToString("dddd, MMMM d, yyyy 'at' h:mm tt", CultureInfo.InvariantCulture) + (appointment.AppointmentTypeName != "" ? ", " + appointment.AppointmentTypeName : "") + "</p>"
                     : "<h3>E-ticket " + process.EntityId + "</h3><p>Place in the queue: " + process.QueuePosition + "</p>";
-                r.ReturnExtraMessage = what + "<p>" + service.Name + ", " + service.UnitName + ", " + service.UnitAddress + "</p><p>" + customer.Name + "</p><p>Status: " + process.CurrentEntityStatus + "</p>";
+                // The images and the barcode go as [IMAGE:id] and [BARCODE:code] markers, which the site turns into img tags.
+                r.ReturnExtraMessage = string.Concat(S.Images.Select(i => "[IMAGE:" + i.Id + "]")) + what + "<p>" + service.Name + ", " + service.UnitName + ", " + service.UnitAddress + "</p><p>" + customer.Name + "</p><p>Status: " + process.CurrentEntityStatus + "</p>"
+                    + "<p>[BARCODE:" + (appointment != null ? appointment.QCode : process.EntityId) + "]</p>";
             });
             On<ObjectVALREVEX_EmailWhiteList>("VALREVEX_EmailWhiteList/IsEmailValid", (q, r) => r.IsEmailValid = (CustomerOf(q.I("customerId")).EMail ?? "").Contains("@"));
             On<ObjectImage>("Mail/GetImage", (q, r) => r.ImageResult = Known(S.Images.FirstOrDefault(x => x.Id == q.I("ImageId")), "image", q.I("ImageId")));

@@ -124,6 +124,7 @@ namespace JalveTixServer
         {
             Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json"));
             AddRoutes();
+            AddAppointmentRoutes();
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
             listener.Start();

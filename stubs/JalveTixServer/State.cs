@@ -29,6 +29,7 @@ namespace JalveTixServer
         public List<ProcessCustomProperty> CustomProperties;
         public List<ContentTemplate> ContentTemplates;
         public List<AppointmentCancelationReason> CancelationReasons;
+        public List<AppointmentCancelAllowance> CancelAllowances;
         public List<Customer> Customers;
         public List<Account> Accounts;
         public List<OT_ImageResource> Images;

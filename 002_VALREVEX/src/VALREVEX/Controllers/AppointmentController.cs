@@ -121,7 +121,7 @@ namespace VALREVEX.Controllers
             {
                 if (CurrentCustomerState.Id == 0)
                 {
-                    return RedirectToAction("CancelReschedule", "Appointment");
+                    return RedirectToAction("CancelReschedule", "MyAppointments");
                 }
 
                 url = Util.MainURL();

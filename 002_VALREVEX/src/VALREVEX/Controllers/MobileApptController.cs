@@ -1159,7 +1159,7 @@ namespace VALREVEX.Controllers
                 else
                     confirmation = Util.RescheduleProcess(Configurations, CurrentInfo, lstClassificationsMark);
 
-                return RedirectToAction("DetailMobile", "Appointment", new { id = confirmation.Encrypt() });
+                return RedirectToAction("DetailMobile", "Appointment", new { appointmentId = confirmation.Encrypt() });
             }
             catch (JalveTix.Library.Class.JalveTixException ex)
             {

@@ -357,7 +357,7 @@ namespace VALREVEX.Controllers
                     Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
                     CurrentCustomerState = vCustomer;
 
-                    return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
                 }
 
                 vDictionary.Add("AppointmentId", appointmentId.ToString());
@@ -369,7 +369,7 @@ namespace VALREVEX.Controllers
                     Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
                     CurrentCustomerState = vCustomer;
 
-                    return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
                 }
                 else
                 {
@@ -391,7 +391,7 @@ namespace VALREVEX.Controllers
                         Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
                         CurrentCustomerState = vCustomer;
 
-                        return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                        return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
                     }
                 }
             }
@@ -452,7 +452,7 @@ namespace VALREVEX.Controllers
                 {
                     CurrentCustomerState = objCustomer;
 
-                    return RedirectToAction("Detail", "Appointment", new { id = Extensions.Encrypt(appointmentId) });  // TWN-248345 From Here
+                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 From Here
                 }
                 else
                 {

@@ -1685,7 +1685,7 @@ namespace VALREVEX.Controllers
                     this.CurrentInfo.PreviousCalendarId = 0;
                 }
 
-                return RedirectToAction("Detail", "Appointment", new { processId = processId.Encrypt()});
+                return RedirectToAction("Detail", "Appointment", new { appointmentId = processId.Encrypt()});
             }
             catch (JalveTixException ex)
             {
@@ -1778,7 +1778,7 @@ namespace VALREVEX.Controllers
                     processId = Util.RescheduleProcess(this.Configurations, this.CurrentInfo, processClasificationIds);
                 }
 
-                return RedirectToAction("Detail", "Appointment", new { processId = processId.Encrypt() });
+                return RedirectToAction("Detail", "Appointment", new { appointmentId = processId.Encrypt() });
             }
             catch (JalveTixException ex)
             {

@@ -126,6 +126,7 @@ namespace JalveTixServer
             AddRoutes();
             AddTrustedDeviceRoutes();
             AddPaymentRoutes();
+            AddAppointmentRoutes();
             AddLibraryRoutes();
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");

@@ -124,6 +124,7 @@ namespace JalveTix.Tests
         public override HttpRequestBase Request { get { return request; } }
         public override HttpResponseBase Response { get { return response; } }
         public override IDictionary Items { get { return items; } }
+        public override object GetService(Type serviceType) { return null; }
     }
 
     public class TestSession : HttpSessionStateBase

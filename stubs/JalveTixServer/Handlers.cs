@@ -470,7 +470,7 @@ namespace JalveTixServer
                 AppointmentGetResults appointment = Appointments.FirstOrDefault(a => a.ProcessId == process.Id);
                 string what = appointment != null
                     ? "<h3>Appointment " + appointment.QCode + "</h3><p>" + appointment.AppointmentDate.ToString("dddd, MMMM d, yyyy 'at' h:mm tt", CultureInfo.InvariantCulture) + (appointment.AppointmentTypeName != "" ? ", " + appointment.AppointmentTypeName : "") + "</p>"
-                    : "<h3>E-ticket " + process.EntityId + "</h3><p>Place in the queue: " + process.QueuePosition + "</p>";
+                    : "<h3>E-ticket " + process.EntityId + "</h3><p>[BARCODE:" + process.EntityId + "]</p><p>Place in the queue: " + process.QueuePosition + "</p>";
                 r.ReturnExtraMessage = what + "<p>" + service.Name + ", " + service.UnitName + ", " + service.UnitAddress + "</p><p>" + customer.Name + "</p><p>Status: " + process.CurrentEntityStatus + "</p>";
             });
             On<ObjectVALREVEX_EmailWhiteList>("VALREVEX_EmailWhiteList/IsEmailValid", (q, r) => r.IsEmailValid = (CustomerOf(q.I("customerId")).EMail ?? "").Contains("@"));

@@ -48,7 +48,7 @@ namespace VALREVEX.Controllers
                             return RedirectToAction("SetFlow", "MobileETicket");
                         }
 
-                        return RedirectToAction("SetFlow", "WizardETicket");
+                        return RedirectToAction("SetFlow", "MobileETicket");
 
                     case Flow.AssistantType.Widget:
 
@@ -100,7 +100,7 @@ namespace VALREVEX.Controllers
 
                 if (CurrentCustomerState.Id == 0)
                 {
-                    return RedirectToAction("SearchETicketView", "MyEtickets");
+                    return RedirectToAction("ETicketSearch", "MyEtickets");
                 }
 
                 url = Util.MainURL();

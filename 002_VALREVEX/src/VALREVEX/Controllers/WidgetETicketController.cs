@@ -71,6 +71,8 @@ namespace VALREVEX.Controllers
 
             try
             {
+                // As in MobileETicket.SetFlow, a new ticket starts with nothing chosen.
+                CurrentInfo.ResetCurrentInformationData();
                 flow = EFlow.GetFlowAll(Util.MainURL(), CurrentInfo.SelectedLanguage, "0", "");
 
                 // With exactly one flow available the choice is skipped. Its id is encrypted
@@ -520,7 +522,7 @@ namespace VALREVEX.Controllers
                     }
 
                     // The ticket id is encrypted for the ETicket details route.
-                    return RedirectToAction("Details", "ETicket", new { id = ticketId.Encrypt() });
+                    return RedirectToAction("Details", "ETicket", new { processId = ticketId.Encrypt() });
                 }
                 else
                 {

@@ -100,7 +100,7 @@ namespace VALREVEX.Controllers
 
                 if (CurrentCustomerState.Id == 0)
                 {
-                    return RedirectToAction("SearchETicketView", "MyEtickets");
+                    return RedirectToAction("ETicketSearch", "MyEtickets");
                 }
 
                 url = Util.MainURL();

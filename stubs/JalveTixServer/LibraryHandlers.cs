@@ -1,34 +1,16 @@
 // The stand-in's answers to the library's public calls that the VALREVEX site does not make:
 // customers' custom properties and devices, the authentication calls, application users, ACF
 // scripts and custom property definitions. LibraryQueueHandlers.cs and LibraryMailHandlers.cs hold
-// the rest. A path that another handler already serves keeps that handler.
+// the rest.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using JalveTix.Library.Class;
 using JalveTix.Library.Result;
-using Newtonsoft.Json;
 
 namespace JalveTixServer
 {
-    /// <summary>
-    /// The parts of seed.json that only the library's own calls read.
-    /// </summary>
-    public class LibrarySeed
-    {
-        public List<AppUser> AppUsers;
-        public List<Script> Scripts;
-        public List<CustomProperty> PropertyDefinitions;
-        public List<EntityType> EntityTypes;
-        public List<CustomerIdType> IdTypes;
-        public List<MailMessageNotification> Mails;
-        public List<MailAttachment> MailAttachments;
-        public List<MailTemporalAttachment> MailTemporalAttachments;
-        public List<MimeType> MimeTypes;
-    }
-
     /// <summary>
     /// An ACF script: Kind is System, Group, Service (Key = service id) or QF (Key = script id, with
     /// a Function). Its Data and GotoPage are resolved with the caller's context (#CustomerId, #Name,
@@ -47,20 +29,11 @@ namespace JalveTixServer
 
     public static partial class Program
     {
-        private static LibrarySeed L;
         /// <summary>
         /// Failed password changes per customer, and the customers locked out by them.
         /// </summary>
         private static readonly Dictionary<int, List<DateTime>> Failures = new Dictionary<int, List<DateTime>>();
         private static readonly HashSet<int> LockedOut = new HashSet<int>();
-
-        private static void OnIfMissing<T>(string path, Action<Q, T> handler) where T : ResultObjectBase, new()
-        {
-            if (!Routes.ContainsKey(path))
-            {
-                On(path, handler);
-            }
-        }
 
         /// <summary>
         /// Answers through another path's handler; its refusal becomes this call's refusal.
@@ -77,7 +50,6 @@ namespace JalveTixServer
 
         private static void AddLibraryRoutes()
         {
-            L = JsonConvert.DeserializeObject<LibrarySeed>(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")));
             AddLibraryCustomerRoutes();
             AddLibraryQueueRoutes();
             AddLibraryMailRoutes();
@@ -85,25 +57,25 @@ namespace JalveTixServer
 
         private static AppUser UserOf(int id)
         {
-            return Known(L.AppUsers.FirstOrDefault(u => u.Id == id), "application user", id);
+            return Known(S.AppUsers.FirstOrDefault(u => u.Id == id), "application user", id);
         }
 
         private static void AddLibraryCustomerRoutes()
         {
             #region Custom properties, entity types, id types, trusted devices
-            OnIfMissing<ObjectCustomProperty>("CustomProperty/Get", (q, r) =>
-                r.CustomProperty = Known(L.PropertyDefinitions.FirstOrDefault(p => p.Id == q.I("PropertyId")), "custom property", q.I("PropertyId")));
-            Func<Q, List<CustomProperty>> definitions = q => L.PropertyDefinitions
+            On<ObjectCustomProperty>("CustomProperty/Get", (q, r) =>
+                r.CustomProperty = Known(S.PropertyDefinitions.FirstOrDefault(p => p.Id == q.I("PropertyId")), "custom property", q.I("PropertyId")));
+            Func<Q, List<CustomProperty>> definitions = q => S.PropertyDefinitions
                 .Where(p => (p.IsActive || !q.B("activeOnly")) && (int)p.ObjectType == q.I("PropertyObjectType") && Same(p.ExtRef, q.S("extRef"))).ToList();
-            OnIfMissing<ObjectCustomProperty>("CustomProperty/GetAll", (q, r) => r.ListCustomProperty = definitions(q));
-            OnIfMissing<ObjectCustomProperty>("CustomProperty/GetAllByExtRef", (q, r) => r.ListCustomProperty = definitions(q));
-            OnIfMissing<ObjectEntityTypes>("EntityTypes/GetAll", (q, r) => r.EntityTypesList = L.EntityTypes.Where(t => t.IsActive || !q.B("activeOnly")).ToList());
-            OnIfMissing<ObjectEntityTypes>("EntityTypes/GetCustomProperties", (q, r) =>
+            On<ObjectCustomProperty>("CustomProperty/GetAll", (q, r) => r.ListCustomProperty = definitions(q));
+            On<ObjectCustomProperty>("CustomProperty/GetAllByExtRef", (q, r) => r.ListCustomProperty = definitions(q));
+            On<ObjectEntityTypes>("EntityTypes/GetAll", (q, r) => r.EntityTypesList = S.EntityTypes.Where(t => t.IsActive || !q.B("activeOnly")).ToList());
+            On<ObjectEntityTypes>("EntityTypes/GetCustomProperties", (q, r) =>
             {
-                r.EntityTypeInformation = Known(L.EntityTypes.FirstOrDefault(t => t.Id == q.I("entityTypeId")), "entity type", q.I("entityTypeId"));
+                r.EntityTypeInformation = Known(S.EntityTypes.FirstOrDefault(t => t.Id == q.I("entityTypeId")), "entity type", q.I("entityTypeId"));
                 r.ProcessCustomPropertiesDictionary = S.CustomProperties.Where(p => p.EntityTypeId == r.EntityTypeInformation.Id && (p.IsActive || !q.B("activeOnly"))).ToList();
             });
-            OnIfMissing<ObjectCustomerIdType>("CustomerIdType/GetAll", (q, r) => r.CustomerIdTypesList = L.IdTypes.Where(t => t.IsActive || !q.B("ActiveOnly")).ToList());
+            On<ObjectCustomerIdType>("CustomerIdType/GetAll", (q, r) => r.CustomerIdTypesList = S.IdTypes.Where(t => t.IsActive || !q.B("ActiveOnly")).ToList());
 
             // The value must be one of a list property's values and match the property's validation expression.
             Action<Q, CustomProperty> setProperty = (q, definition) =>
@@ -123,11 +95,11 @@ namespace JalveTixServer
                 customer.CustomProperties.RemoveAll(p => p.Id == definition.Id);
                 customer.CustomProperties.Add(new CustomProperty { Id = definition.Id, Name = definition.Name, ExtRef = definition.ExtRef, ObjectType = definition.ObjectType, ValueType = definition.ValueType, PropertyValue = value });
             };
-            OnIfMissing<ResultObjectBase>("Customer/CustomerSetCustomPropertyByPropertyId", (q, r) =>
-                setProperty(q, Known(L.PropertyDefinitions.FirstOrDefault(p => p.Id == q.I("PropertyId")), "custom property", q.I("PropertyId"))));
-            OnIfMissing<ResultObjectBase>("Customer/CustomerSetCustomPropertyByPropertyName", (q, r) =>
-                setProperty(q, Known(L.PropertyDefinitions.FirstOrDefault(p => q.S("PropertyName") != "" && Same(p.Name, q.S("PropertyName"))), "custom property named", q.S("PropertyName"))));
-            OnIfMissing<ObjectVALREVEX_CustomerTrustedDevice>("Customer/CustomerTrustedDeviceDelete", (q, r) =>
+            On<ResultObjectBase>("Customer/CustomerSetCustomPropertyByPropertyId", (q, r) =>
+                setProperty(q, Known(S.PropertyDefinitions.FirstOrDefault(p => p.Id == q.I("PropertyId")), "custom property", q.I("PropertyId"))));
+            On<ResultObjectBase>("Customer/CustomerSetCustomPropertyByPropertyName", (q, r) =>
+                setProperty(q, Known(S.PropertyDefinitions.FirstOrDefault(p => q.S("PropertyName") != "" && Same(p.Name, q.S("PropertyName"))), "custom property named", q.S("PropertyName"))));
+            On<ObjectVALREVEX_CustomerTrustedDevice>("Customer/CustomerTrustedDeviceDelete", (q, r) =>
             {
                 // CTDI 0 deletes all the customer's devices.
                 CustomerOf(q.I("CustomerId"));
@@ -137,14 +109,12 @@ namespace JalveTixServer
                 }
                 r.TrustedDeviceDeleteResult = true;
             });
-            OnIfMissing<ObjectVALREVEX_CustomerTrustedDevice>("Customer/CustomerTrustedDeviceGetByUUID", (q, r) =>
-                r.TrustedDeviceInformation = Known(Devices.FirstOrDefault(d => q.S("UUID") != "" && d.UUID == q.S("UUID")), "trusted device", q.S("UUID")));
             #endregion
 
             #region Authentication
             // Wrong old passwords count within PasswordAttemptWindow minutes; MaxInvalidPasswordAttempts
             // of them lock the account until Unlock.
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/ChangePassword", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/ChangePassword", (q, r) =>
             {
                 Account account = AccountOf(q.I("CustomerId"));
                 if (LockedOut.Contains(account.CustomerId))
@@ -171,7 +141,7 @@ namespace JalveTixServer
                 r.CustomerId = account.CustomerId;
                 r.IsValidCustomer = true;
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/ChangePasswordQuestionAndAnswer", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/ChangePasswordQuestionAndAnswer", (q, r) =>
             {
                 Account account = AccountOf(q.I("CustomerId"));
                 if (account.Password != q.S("Password") || q.S("NewPasswordQuestion") == "" || q.S("NewPasswordAnswer") == "")
@@ -181,13 +151,13 @@ namespace JalveTixServer
                 account.PasswordQuestion = q.S("NewPasswordQuestion");
                 account.PasswordAnswer = q.S("NewPasswordAnswer");
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/GetPasswordQuestion", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/GetPasswordQuestion", (q, r) =>
             {
                 Account account = AccountOf(q.I("CustomerId"));
                 r.CustomerId = account.CustomerId;
                 r.PasswordQuestion = account.PasswordQuestion;
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/ResetPassword", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/ResetPassword", (q, r) =>
             {
                 // A new random password of the asked length, with the asked number of non-alphanumeric characters.
                 Account account = AccountOf(q.I("CustomerId"));
@@ -203,13 +173,13 @@ namespace JalveTixServer
                 r.CustomerId = account.CustomerId;
                 r.WasNewPasswordReset = true;
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/Unlock", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/Unlock", (q, r) =>
             {
                 r.CustomerId = AccountOf(q.I("CustomerId")).CustomerId;
                 LockedOut.Remove(r.CustomerId);
                 Failures.Remove(r.CustomerId);
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/ValidateUserName", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/ValidateUserName", (q, r) =>
             {
                 // With a UserName it checks that an account has it; with a CustomerId
                 // (UpdateCustomerSigInReference) it records a sign-in now.
@@ -225,13 +195,13 @@ namespace JalveTixServer
                 r.CustomerId = Known(AccountOf(q.S("UserName")), "account with the user name", q.S("UserName")).CustomerId;
                 r.IsValidUserName = true;
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/GetSigInReference", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/GetSigInReference", (q, r) =>
             {
                 Account account = AccountOf(q.I("CustomerId"));
                 r.CustomerId = account.CustomerId;
                 r.LastSignInDate = account.LastSignInDate;
             });
-            OnIfMissing<ObjectCustomerAuthentication>("CustomerAuthentication/RecoverPassword", (q, r) =>
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/RecoverPassword", (q, r) =>
             {
                 // Mails the customer a reminder of the password question, to answer on the site.
                 Customer customer = Known(S.Customers.FirstOrDefault(x => q.S("personalId") != "" && Same(x.PersonalId, q.S("personalId"))), "customer with the personal id", q.S("personalId"));
@@ -243,14 +213,14 @@ namespace JalveTixServer
             #endregion
 
             #region Application users and ACF scripts
-            OnIfMissing<ObjectAppUserResults>("AppUser/AppUserGetById", (q, r) => r.UserInformation = UserOf(q.I("UserId")));
-            OnIfMissing<ObjectAppUserResults>("AppUser/AppUserGetByUserName", (q, r) =>
-                r.UserInformation = Known(L.AppUsers.FirstOrDefault(u => q.S("username") != "" && Same(u.Name, q.S("username"))), "application user named", q.S("username")));
+            On<ObjectAppUserResults>("AppUser/AppUserGetById", (q, r) => r.UserInformation = UserOf(q.I("UserId")));
+            On<ObjectAppUserResults>("AppUser/AppUserGetByUserName", (q, r) =>
+                r.UserInformation = Known(S.AppUsers.FirstOrDefault(u => q.S("username") != "" && Same(u.Name, q.S("username"))), "application user named", q.S("username")));
 
             // The script chosen by its id, or else by kind, key, function and command.
             Action<Q, ObjectACFScripting, string, int> run = (q, r, kind, key) =>
             {
-                Script script = Known(L.Scripts.FirstOrDefault(s => s.Kind == kind && s.Key == key && (q.I("id") != 0 ? s.Id == q.I("id")
+                Script script = Known(S.Scripts.FirstOrDefault(s => s.Kind == kind && s.Key == key && (q.I("id") != 0 ? s.Id == q.I("id")
                     : Same(s.Function, q.S("functionName")) && Same(s.Command, q.S("command")) && q.S("command") != "")), kind + " script", q.I("id") != 0 ? q.S("id") : q.S("command"));
                 Dictionary<string, string> context = new Dictionary<string, string> { { "#CustomerName", q.I("customerId") == 0 ? "" : CustomerOf(q.I("customerId")).Name }, { "#Data", q.S("data") } };
                 DefaultHelper helper = new DefaultHelper(q.S("data"), script.Command)
@@ -262,12 +232,12 @@ namespace JalveTixServer
                 r.DefaultHelperInfo = helper;
                 r.ReturnMessage = q.B("debuggMode") ? "Script " + script.Id + " (" + script.Kind + " " + script.Command + ") ran." : "";
             };
-            OnIfMissing<ObjectACFScripting>("ACFScripting/ExecuteSystemScript", (q, r) => run(q, r, "System", 0));
-            OnIfMissing<ObjectACFScripting>("ACFScripting/ExecuteServiceScript", (q, r) => run(q, r, "Service", ServiceOf(q.I("ServiceId")).Id));
-            OnIfMissing<ObjectACFScripting>("ACFScripting/ExecuteQFScript", (q, r) => run(q, r, "QF", q.I("scriptId")));
-            OnIfMissing<ObjectACFScripting>("ACFScripting/ExecuteGroupScript", (q, r) =>
+            On<ObjectACFScripting>("ACFScripting/ExecuteSystemScript", (q, r) => run(q, r, "System", 0));
+            On<ObjectACFScripting>("ACFScripting/ExecuteServiceScript", (q, r) => run(q, r, "Service", ServiceOf(q.I("ServiceId")).Id));
+            On<ObjectACFScripting>("ACFScripting/ExecuteQFScript", (q, r) => run(q, r, "QF", q.I("scriptId")));
+            On<ObjectACFScripting>("ACFScripting/ExecuteGroupScript", (q, r) =>
             {
-                Known(L.AppUsers.FirstOrDefault(u => q.S("userExtRef") != "" && Same(u.ExtRef, q.S("userExtRef"))), "application user with the reference", q.S("userExtRef"));
+                Known(S.AppUsers.FirstOrDefault(u => q.S("userExtRef") != "" && Same(u.ExtRef, q.S("userExtRef"))), "application user with the reference", q.S("userExtRef"));
                 run(q, r, "Group", 0);
             });
             #endregion

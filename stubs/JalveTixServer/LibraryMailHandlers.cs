@@ -22,18 +22,18 @@ namespace JalveTixServer
                 throw new Fail("The customer " + customer.Id + " has no e-mail address.");
             }
             MailMessageNotification mail = new MailMessageNotification { Id = NextId++, Name = subject, ProcessId = processId, To = customer.EMail, Subject = subject, Body = body, StatusDescription = "To send" };
-            L.Mails.Add(mail);
+            S.Mails.Add(mail);
             return mail;
         }
 
         private static MailMessageNotification MailOf(int id)
         {
-            return Known(L.Mails.FirstOrDefault(m => m.Id == id), "mail", id);
+            return Known(S.Mails.FirstOrDefault(m => m.Id == id), "mail", id);
         }
 
         private static void AddLibraryMailRoutes()
         {
-            OnIfMissing<ObjectMailMessageNotification>("MailMessageNotification/GetMailsToSent", (q, r) => r.NotificaitonList = L.Mails.Where(m => m.Status != 1).ToList());
+            On<ObjectMailMessageNotification>("MailMessageNotification/GetMailsToSent", (q, r) => r.NotificaitonList = S.Mails.Where(m => m.Status != 1).ToList());
             Action<ObjectMailMessageNotification, int, int, string> mark = (r, id, status, description) =>
             {
                 MailMessageNotification mail = MailOf(id);
@@ -46,10 +46,10 @@ namespace JalveTixServer
                 r.NotificaitonList = new List<MailMessageNotification> { mail };
                 r.UpdateMailMessageNotificationResult = true;
             };
-            OnIfMissing<ObjectMailMessageNotification>("MailMessageNotification/UpdateMailMessageNotificationId", (q, r) => mark(r, q.I("MailMessageNotificationId"), q.I("status"), q.S("statusdescription")));
-            OnIfMissing<ObjectMailMessageNotification>("MailMessageNotification/UpdateMailMessageNotificationIdAuto", (q, r) =>
+            On<ObjectMailMessageNotification>("MailMessageNotification/UpdateMailMessageNotificationId", (q, r) => mark(r, q.I("MailMessageNotificationId"), q.I("status"), q.S("statusdescription")));
+            On<ObjectMailMessageNotification>("MailMessageNotification/UpdateMailMessageNotificationIdAuto", (q, r) =>
                 mark(r, q.I("aMailMessageNotificationId"), q.B("SendSucessfully") ? 1 : 2, q.S("statusdescription")));
-            OnIfMissing<ObjectMailMessageNotification>("MailMessageNotification/ReCreateMailMessage", (q, r) =>
+            On<ObjectMailMessageNotification>("MailMessageNotification/ReCreateMailMessage", (q, r) =>
             {
                 // Builds the process's mail again from its current state: an unsent one with the same
                 // subject is rebuilt in place unless ForceConfirmation asks for a new one. The template's
@@ -70,7 +70,7 @@ namespace JalveTixServer
                     values[pair.Key] = pair.Value;
                 }
                 string body = values.Aggregate("Dear {Customer}, this is about your {What} for {Service} at {Unit}. Status: {Status}.", (text, pair) => text.Replace(pair.Key, pair.Value));
-                MailMessageNotification mail = q.B("ForceConfirmation") ? null : L.Mails.FirstOrDefault(m => m.ProcessId == process.Id && m.Status != 1 && m.Subject == subject);
+                MailMessageNotification mail = q.B("ForceConfirmation") ? null : S.Mails.FirstOrDefault(m => m.ProcessId == process.Id && m.Status != 1 && m.Subject == subject);
                 if (mail == null)
                 {
                     mail = Queue(process.Id, customer, subject, body);
@@ -79,26 +79,26 @@ namespace JalveTixServer
                 r.NotificaitonList = new List<MailMessageNotification> { mail };
                 r.Id = mail.Id;
             });
-            OnIfMissing<ObjectMailAttachment>("MailAttachment/GetMailMessageNotificationIdAttachemnts", (q, r) =>
-                r.AttachmentsList = L.MailAttachments.Where(a => a.MailMessageNotificationId == MailOf(q.I("aMailMessageNotificationId")).Id).ToList());
-            OnIfMissing<ObjectMailTemporalAttachment>("MailTemporalAttachment/GetMailTemporalAttachment", (q, r) =>
-                r.TemporalAttachmentsList = L.MailTemporalAttachments.Where(a => a.MailMessageNotificationId == MailOf(q.I("aMessageId")).Id && a.ExpirationDate > DateTime.Now).ToList());
-            OnIfMissing<ObjectMimeTypes>("MimeTypes/Get", (q, r) =>
+            On<ObjectMailAttachment>("MailAttachment/GetMailMessageNotificationIdAttachemnts", (q, r) =>
+                r.AttachmentsList = S.MailAttachments.Where(a => a.MailMessageNotificationId == MailOf(q.I("aMailMessageNotificationId")).Id).ToList());
+            On<ObjectMailTemporalAttachment>("MailTemporalAttachment/GetMailTemporalAttachment", (q, r) =>
+                r.TemporalAttachmentsList = S.MailTemporalAttachments.Where(a => a.MailMessageNotificationId == MailOf(q.I("aMessageId")).Id && a.ExpirationDate > DateTime.Now).ToList());
+            On<ObjectMimeTypes>("MimeTypes/Get", (q, r) =>
             {
                 // No extension lists them all.
                 string extension = q.S("aFileExtension").TrimStart('.');
-                r.MimeTypesList = extension == "" ? L.MimeTypes
-                    : new List<MimeType> { Known(L.MimeTypes.FirstOrDefault(m => Same(m.FileExtension, extension)), "MIME type for the extension", extension) };
+                r.MimeTypesList = extension == "" ? S.MimeTypes
+                    : new List<MimeType> { Known(S.MimeTypes.FirstOrDefault(m => Same(m.FileExtension, extension)), "MIME type for the extension", extension) };
                 r.MimeTypeExtension = extension == "" ? "" : r.MimeTypesList[0].ContentType;
             });
-            OnIfMissing<ObjectImage>("OT_ImageResource/GetImages", (q, r) =>
+            On<ObjectImage>("OT_ImageResource/GetImages", (q, r) =>
             {
                 // ImageId 0 lists them all.
                 r.ImageResult = q.I("ImageId") == 0 ? null : Known(S.Images.FirstOrDefault(x => x.Id == q.I("ImageId")), "image", q.I("ImageId"));
                 r.ImagesList = r.ImageResult == null ? S.Images : new List<OT_ImageResource> { r.ImageResult };
             });
-            OnIfMissing<ObjectOT_MailMessage>("OT_MailMessage/MailMessageGetByNotificationMessageId", (q, r) => r.MainMessageResponse = MailOf(q.I("NotificationMessageId")).Status);
-            OnIfMissing<ObjectOT_MailMessage>("OT_MailMessage/MailMessageActivateNotifications", (q, r) =>
+            On<ObjectOT_MailMessage>("OT_MailMessage/MailMessageGetByNotificationMessageId", (q, r) => r.MainMessageResponse = MailOf(q.I("NotificationMessageId")).Status);
+            On<ObjectOT_MailMessage>("OT_MailMessage/MailMessageActivateNotifications", (q, r) =>
             {
                 // Mails the customer a validation code (also in the mail's ExtRef) for ChangeEmailStatus.
                 Customer customer = CustomerOf(q.I("customerId"));
@@ -111,7 +111,7 @@ namespace JalveTixServer
                 };
                 r.MainMessageResponse = mail.Id;
             });
-            OnIfMissing<ObjectVALREVEX_EmailWhiteList>("VALREVEX_EmailWhiteList/ChangeEmailStatus", (q, r) =>
+            On<ObjectVALREVEX_EmailWhiteList>("VALREVEX_EmailWhiteList/ChangeEmailStatus", (q, r) =>
             {
                 VALREVEX_EmailWhiteList entry = Known(WhiteList.ContainsKey(q.I("customerId")) ? WhiteList[q.I("customerId")] : null, "e-mail validation for the customer", q.I("customerId"));
                 if (entry.ValidationCode != q.S("validationCode") || entry.ExpirationDate < DateTime.Now || !Enum.IsDefined(typeof(VALREVEX_EmailWhiteList.EmailStatus), q.I("status")))

@@ -64,7 +64,7 @@ namespace JalveTixServer
         private static UnitStats UnitStatsOf(Unit unit, bool withServices)
         {
             List<ServiceStats> services = S.Services.Where(s => s.UnitId == unit.Id).Select(StatsOf).ToList();
-            List<AppUser> users = L.AppUsers.Where(u => u.CurrentUnitId == unit.Id).ToList();
+            List<AppUser> users = S.AppUsers.Where(u => u.CurrentUnitId == unit.Id).ToList();
             int waiting = services.Sum(s => s.WaitingCount);
             return new UnitStats
             {
@@ -110,9 +110,9 @@ namespace JalveTixServer
                 r.UnitList = (latitude.HasValue && longitude.HasValue ? found.OrderBy(u => u.Distance) : found.OrderBy(u => zip > 0 ? Math.Abs(u.OTZipCode - zip) : 0).ThenBy(u => u.OTUnitName)).ToList();
                 r.Services = services.Where(s => found.Any(u => u.Id == s.UnitId)).ToList();
             };
-            OnIfMissing("Unit/GetUnitsConfigured", units);
-            OnIfMissing("Unit/GetUnitsConfiguredByZipCode", units);
-            OnIfMissing("Unit/GetUnitsConfiguredByZipCodeServiceName", units);
+            On("Unit/GetUnitsConfigured", units);
+            On("Unit/GetUnitsConfiguredByZipCode", units);
+            On("Unit/GetUnitsConfiguredByZipCodeServiceName", units);
             Action<Q, ObjectUnit> located = (q, r) =>
             {
                 if (Coordinate(q, "Latitude") == null || Coordinate(q, "Longitude") == null)
@@ -121,16 +121,16 @@ namespace JalveTixServer
                 }
                 units(q, r);
             };
-            OnIfMissing("Unit/GetUnitsConfiguredByLatLog", located);
-            OnIfMissing("Unit/GetUnitsConfiguredByLatLogServiceName", located);
+            On("Unit/GetUnitsConfiguredByLatLog", located);
+            On("Unit/GetUnitsConfiguredByLatLogServiceName", located);
 
-            OnIfMissing<ObjectService>("Service/GetServicesByFilteringByUnitIdAndName", (q, r) => r.ServiceList = LinkedServices(q));
-            OnIfMissing<ObjectService>("Service/GetServicesByFilteringGroupByName", (q, r) =>
+            On<ObjectService>("Service/GetServicesByFilteringByUnitIdAndName", (q, r) => r.ServiceList = LinkedServices(q));
+            On<ObjectService>("Service/GetServicesByFilteringGroupByName", (q, r) =>
                 r.ServicesListByGroup = LinkedServices(q).GroupBy(s => s.Name).Select((g, i) => new ServiceGroup
                 {
                     Id = i + 1, Name = g.Key, OT_ServiceName = g.Key, ServicesInGroup = g.ToList(), UnitsInGroup = g.Select(s => UnitOf(s.UnitId)).ToList()
                 }).ToList());
-            OnIfMissing<ObjectServiceNameResult>("Service/GetServicesByFilteringGroupByNameAndUnits", (q, r) =>
+            On<ObjectServiceNameResult>("Service/GetServicesByFilteringGroupByNameAndUnits", (q, r) =>
                 r.ServiceNameResult = LinkedServices(q).GroupBy(s => s.Name).Select(g =>
                 {
                     List<ServiceStats> stats = g.Select(StatsOf).ToList();
@@ -141,16 +141,16 @@ namespace JalveTixServer
                         UnitIsOpen = inGroup.Any(OpenNow), ServiceIsOpen = inGroup.Any(OpenNow)
                     };
                 }).ToList());
-            OnIfMissing<ObjectServiceType>("ServiceType/Get", (q, r) =>
+            On<ObjectServiceType>("ServiceType/Get", (q, r) =>
                 r.ListServiceType = q.I("ServiceTypeId") == 0 ? S.ServiceTypes : new List<ServiceType> { Known(S.ServiceTypes.FirstOrDefault(t => t.Id == q.I("ServiceTypeId")), "service type", q.I("ServiceTypeId")) });
-            OnIfMissing<ObjectServiceType>("ServiceType/GetByFiltering", (q, r) =>
+            On<ObjectServiceType>("ServiceType/GetByFiltering", (q, r) =>
             {
                 List<Service> services = LinkedServices(q);
                 r.ListServiceType = S.ServiceTypes.Where(t => services.Any(s => s.ServiceTypeId == t.Id)).ToList();
             });
-            OnIfMissing<ObjectServiceType>("ServiceType/GetByAppointmentTypeName", (q, r) =>
+            On<ObjectServiceType>("ServiceType/GetByAppointmentTypeName", (q, r) =>
                 r.ListServiceType = S.ServiceTypes.Where(t => (t.IsActive || !q.B("ActiveOnly")) && S.AppointmentTypes.Any(a => a.ServiceTypeId == t.Id && Same(a.Name, q.S("qfAppTypeName")))).ToList());
-            OnIfMissing<ObjectAppoimentsTypes>("AppoimentsTypes/Get", (q, r) =>
+            On<ObjectAppoimentsTypes>("AppoimentsTypes/Get", (q, r) =>
             {
                 // One group per appointment type, as GetGropedByFiltering groups them.
                 List<AppointmentType> types = S.AppointmentTypes.Where(t => (q.I("AppointmentTypeId") == 0 || t.Id == q.I("AppointmentTypeId")) && (q.I("ServiceTypeId") == 0 || t.ServiceTypeId == q.I("ServiceTypeId"))).ToList();
@@ -158,28 +158,25 @@ namespace JalveTixServer
                 r.AppoimentsTypes = types.Select(t => new AppointmentsTypes { Id = t.Id, Name = t.Name, ExtRef = t.ExtRef, IsActive = t.IsActive, ServiceTypeId = t.ServiceTypeId, OTName = t.OTAppointmentTypeName, IsLinked = true }).ToList();
                 r.AppointmentsTypesGroup = types.Select(t => new AppointmentTypeGroup { Id = t.Id, Name = t.Name, ExtRef = t.ExtRef, GroupAppTypeDisplayName = t.OTAppointmentTypeName, AppointmentTypesDefinitionList = new List<AppointmentType> { t } }).ToList();
             });
-            if (Routes.ContainsKey("AppoimentsTypes/GetGropedByFiltering") && !Routes.ContainsKey("AppoimentsTypes/GetGropedByFilteringFIFO"))
-            {
-                Routes["AppoimentsTypes/GetGropedByFilteringFIFO"] = Routes["AppoimentsTypes/GetGropedByFiltering"];
-            }
+            Routes["AppoimentsTypes/GetGropedByFilteringFIFO"] = Routes["AppoimentsTypes/GetGropedByFiltering"];
 
-            OnIfMissing<ObjectServiceStats>("ServiceStats/Get", (q, r) => r.ServiceStats = StatsOf(ServiceOf(q.I("ServiceId"))));
-            OnIfMissing<ObjectServiceStats>("ServiceStats/GetAll", (q, r) => r.ServiceStatsList = S.Services.Select(StatsOf).ToList());
-            OnIfMissing<ObjectServiceStats>("ServiceStats/GetAllByUnit", (q, r) => r.ServiceStatsList = S.Services.Where(s => s.UnitId == UnitOf(q.I("UnitId")).Id).Select(StatsOf).ToList());
-            OnIfMissing<ObjectUnitStats>("UnitStats/Get", (q, r) => r.UnitStats = UnitStatsOf(UnitOf(q.I("UnitId")), true));
-            OnIfMissing<ObjectUnitStats>("UnitStats/GetAll", (q, r) => r.UnitStatsList = S.Units.Select(u => UnitStatsOf(u, false)).ToList());
-            OnIfMissing<ObjectUnitStats>("UnitStats/GetAllWithServices", (q, r) => r.UnitStatsList = S.Units.Select(u => UnitStatsOf(u, true)).ToList());
+            On<ObjectServiceStats>("ServiceStats/Get", (q, r) => r.ServiceStats = StatsOf(ServiceOf(q.I("ServiceId"))));
+            On<ObjectServiceStats>("ServiceStats/GetAll", (q, r) => r.ServiceStatsList = S.Services.Select(StatsOf).ToList());
+            On<ObjectServiceStats>("ServiceStats/GetAllByUnit", (q, r) => r.ServiceStatsList = S.Services.Where(s => s.UnitId == UnitOf(q.I("UnitId")).Id).Select(StatsOf).ToList());
+            On<ObjectUnitStats>("UnitStats/Get", (q, r) => r.UnitStats = UnitStatsOf(UnitOf(q.I("UnitId")), true));
+            On<ObjectUnitStats>("UnitStats/GetAll", (q, r) => r.UnitStatsList = S.Units.Select(u => UnitStatsOf(u, false)).ToList());
+            On<ObjectUnitStats>("UnitStats/GetAllWithServices", (q, r) => r.UnitStatsList = S.Units.Select(u => UnitStatsOf(u, true)).ToList());
             #endregion
 
             #region Calendars and appointments
-            OnIfMissing<ObjectGroupCalendarSlots>("Calendar/GetSlotsGrouped", (q, r) =>
+            On<ObjectGroupCalendarSlots>("Calendar/GetSlotsGrouped", (q, r) =>
             {
                 // The booked slots, and unless appointmentsOnly, the vacant and the held ones as asked;
                 // a UserName must be an application user's.
                 Calendar calendar = CalendarOf(q.I("CalendarId"));
                 if (q.S("UserName") != "")
                 {
-                    Known(L.AppUsers.FirstOrDefault(u => Same(u.Name, q.S("UserName"))), "application user named", q.S("UserName"));
+                    Known(S.AppUsers.FirstOrDefault(u => Same(u.Name, q.S("UserName"))), "application user named", q.S("UserName"));
                 }
                 bool others = !q.B("appointmentsOnly");
                 List<CalendarSlot> vacant = (others && q.B("includeVacantTime") ? FreeStarts(calendar, S.SlotMinutes) : new List<int>())
@@ -204,7 +201,7 @@ namespace JalveTixServer
                     };
                 }).ToList();
             });
-            OnIfMissing<ResultObjectBase>("Calendar/CalendarFreeUpSlootsCustom", (q, r) =>
+            On<ResultObjectBase>("Calendar/CalendarFreeUpSlootsCustom", (q, r) =>
             {
                 // Releases what is held at StartTime, so the slot is offered again.
                 Calendar calendar = CalendarOf(q.I("CalendarId"));
@@ -220,30 +217,17 @@ namespace JalveTixServer
                 r.AppointmentSearchResults = list.Select(WithCustomer).OrderBy(a => a.AppointmentDate).ToList();
                 r.AppointmentInformation = Known(r.AppointmentSearchResults.OrderByDescending(Active).FirstOrDefault(), "appointment for the " + what, id);
             };
-            OnIfMissing<ObjectAppointmentGetResults>("Appointment/GetByProcessId", (q, r) => appointments(Appointments.Where(a => a.ProcessId == q.I("ProcessId")), "process", q.I("ProcessId"), r));
-            OnIfMissing<ObjectAppointmentGetResults>("Appointment/GetByCaseId", (q, r) => appointments(Appointments.Where(a => a.CaseId == q.I("CaseId")), "case", q.I("CaseId"), r));
-            if (Routes.ContainsKey("Customer/GetFutureAppointments2") && !Routes.ContainsKey("Customer/GetFutureAppointments"))
-            {
-                Routes["Customer/GetFutureAppointments"] = Routes["Customer/GetFutureAppointments2"];
-            }
-            OnIfMissing<ObjectCustomerGetFutureAppointmentsResults>("Customer/HasAppointmentsInServiceWithName", (q, r) =>
+            On<ObjectAppointmentGetResults>("Appointment/GetByProcessId", (q, r) => appointments(Appointments.Where(a => a.ProcessId == q.I("ProcessId")), "process", q.I("ProcessId"), r));
+            On<ObjectAppointmentGetResults>("Appointment/GetByCaseId", (q, r) => appointments(Appointments.Where(a => a.CaseId == q.I("CaseId")), "case", q.I("CaseId"), r));
+            Routes["Customer/GetFutureAppointments"] = Routes["Customer/GetFutureAppointments2"];
+            On<ObjectCustomerGetFutureAppointmentsResults>("Customer/HasAppointmentsInServiceWithName", (q, r) =>
             {
                 Known(S.Services.FirstOrDefault(s => q.S("ServiceName") != "" && Same(s.Name, q.S("ServiceName"))), "service named", q.S("ServiceName"));
                 r.ListCustomerGetFutureAppointmentsResults = Call<ObjectCustomerGetFutureAppointmentsResults>("Customer/GetFutureAppointments2", q).ListCustomerGetFutureAppointmentsResults
                     .Where(a => Same(a.ServiceName, q.S("ServiceName"))).ToList();
                 r.HasAppointments = r.ListCustomerGetFutureAppointmentsResults.Count > 0;
             });
-            OnIfMissing<ObjectAppointmentCanceAllowance>("AppointmentCancelAllowance/AllowToCancel", (q, r) =>
-            {
-                // Allowed when the site allows cancelling and the ExtRef, if any, is an appointment type of the service.
-                Service service = ServiceOf(q.I("ServiceId"));
-                if (q.S("ExtRef") != "")
-                {
-                    Known(S.AppointmentTypes.FirstOrDefault(t => t.ServiceTypeId == service.ServiceTypeId && Same(t.ExtRef, q.S("ExtRef"))), "appointment type of the service with the reference", q.S("ExtRef"));
-                }
-                r.AppointmentCancelAllowance = new AppointmentCancelAllowance { ServiceId = service.Id, AllowedToCancel = S.Parameters["Appointment_AllowCancelation"] == "true" };
-            });
-            OnIfMissing<ObjectAppointmentCancelationReason>("AppointmentCancelationReason/GetAll", (q, r) =>
+            On<ObjectAppointmentCancelationReason>("AppointmentCancelationReason/GetAll", (q, r) =>
             {
                 AppointmentCancelationReason.CancelationReasonType type;
                 if (!Enum.TryParse(q.S("cancelationType") == "" ? "Any" : q.S("cancelationType"), true, out type) || !Enum.IsDefined(typeof(AppointmentCancelationReason.CancelationReasonType), type))
@@ -253,14 +237,14 @@ namespace JalveTixServer
                 r.AppointmentCancelationResonsList = S.CancelationReasons.Where(x => (x.IsActive || !q.B("activeOnly")) && (type == AppointmentCancelationReason.CancelationReasonType.Any
                     || type == AppointmentCancelationReason.CancelationReasonType.SingleAppointments && x.SingleAppointments || type == AppointmentCancelationReason.CancelationReasonType.EntireCalendars && x.EntireCalendars)).ToList();
             });
-            OnIfMissing<ObjectAppointmentCancelationReason>("AppointmentCancelationReason/Get", (q, r) =>
+            On<ObjectAppointmentCancelationReason>("AppointmentCancelationReason/Get", (q, r) =>
                 r.AppointmentCancelationResonDefiniton = Known(S.CancelationReasons.FirstOrDefault(x => x.Id == q.I("cancelationReasonId")), "cancellation reason", q.I("cancelationReasonId")));
-            OnIfMissing<ObjectAppointmentCancelationReason>("AppointmentCancelationReason/GetByName", (q, r) =>
+            On<ObjectAppointmentCancelationReason>("AppointmentCancelationReason/GetByName", (q, r) =>
                 r.AppointmentCancelationResonDefiniton = Known(S.CancelationReasons.FirstOrDefault(x => q.S("CancelationReasonName") != "" && (Same(x.Name, q.S("CancelationReasonName")) || Same(x.ExtRef, q.S("CancelationReasonName")))), "cancellation reason named", q.S("CancelationReasonName")));
             #endregion
 
             #region Processes, current information, content templates
-            OnIfMissing<ResultObjectBase>("Process/Revive", (q, r) =>
+            On<ResultObjectBase>("Process/Revive", (q, r) =>
             {
                 // A cancelled, served or absent e-ticket waits again, at the end of its queue.
                 Process process = ProcessOf(q.I("ProcessId"));
@@ -280,8 +264,8 @@ namespace JalveTixServer
                 }
                 process.RecentNotes = ((process.RecentNotes ?? "") + "\n" + q.S("TipMessage")).Trim();
             };
-            OnIfMissing<ResultObjectBase>("Process/AddTipToProcessCase", (q, r) => tip(ProcessOf(q.I("ProcessId")), q));
-            OnIfMissing<ResultObjectBase>("Case/AddTipToProcessCase", (q, r) => tip(Known(Processes.FirstOrDefault(p => p.CaseId == q.I("CaseId")), "case", q.I("CaseId")), q));
+            On<ResultObjectBase>("Process/AddTipToProcessCase", (q, r) => tip(ProcessOf(q.I("ProcessId")), q));
+            On<ResultObjectBase>("Case/AddTipToProcessCase", (q, r) => tip(Known(Processes.FirstOrDefault(p => p.CaseId == q.I("CaseId")), "case", q.I("CaseId")), q));
 
             // Save holds the slot for blockingTime minutes as Calendar/CustomLockSlots does; Save2 only stores.
             Action<Q, ObjectOT_WebCurrentInformation, bool> save = (q, r, hold) =>
@@ -309,16 +293,16 @@ namespace JalveTixServer
                 r.CurrentInforationData = information;
                 r.GUID = information.GUID;
             };
-            OnIfMissing<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/Save", (q, r) => save(q, r, true));
-            OnIfMissing<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/Save2", (q, r) => save(q, r, false));
-            OnIfMissing<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/UpdateCurrentData", (q, r) =>
+            On<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/Save", (q, r) => save(q, r, true));
+            On<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/Save2", (q, r) => save(q, r, false));
+            On<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/UpdateCurrentData", (q, r) =>
             {
                 r.CurrentInforationData = InformationOf(q.S("token"));
                 r.CurrentInforationData.XMLCurrentDataInformation = q.S("currentInfoData");
                 r.GUID = r.CurrentInforationData.GUID;
             });
-            OnIfMissing<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/GetByToken", (q, r) => r.GUID = (r.CurrentInforationData = InformationOf(q.S("token"))).GUID);
-            OnIfMissing<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/SetProcessToPayment", (q, r) =>
+            On<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/GetByToken", (q, r) => r.GUID = (r.CurrentInforationData = InformationOf(q.S("token"))).GUID);
+            On<ObjectOT_WebCurrentInformation>("OT_WebCurrentInformation/SetProcessToPayment", (q, r) =>
             {
                 // The information saved under the payment token now names the process (in ExtRef) that awaits the payment.
                 OT_WebCurrentInformation information = InformationOf(q.S("paymentToken"));
@@ -327,7 +311,7 @@ namespace JalveTixServer
                 r.GUID = information.GUID;
             });
 
-            OnIfMissing<ObjectContentTemplate>("ContentTemplate/GetContentTemplate", (q, r) =>
+            On<ObjectContentTemplate>("ContentTemplate/GetContentTemplate", (q, r) =>
                 r.ContentTemplate = Known(S.ContentTemplates.FirstOrDefault(t => q.S("ContentTemplateKey") != "" && (Same(t.ParameterName, q.S("ContentTemplateKey")) || Same(t.ExtRef, q.S("ContentTemplateKey")))
                     && t.ContentItem.ObjectId == q.I("ObjectId") && (string.IsNullOrEmpty(t.ContentItem.LanguageCode) || Same(t.ContentItem.LanguageCode, q.S("LanguageCode")))),
                     "content template " + q.S("ContentTemplateKey") + " for the object", q.I("ObjectId") + " in the language " + q.S("LanguageCode")));

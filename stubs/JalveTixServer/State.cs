@@ -33,6 +33,16 @@ namespace JalveTixServer
         public List<Customer> Customers;
         public List<Account> Accounts;
         public List<OT_ImageResource> Images;
+        // Read only by the library's own calls (Library*Handlers.cs).
+        public List<AppUser> AppUsers;
+        public List<Script> Scripts;
+        public List<CustomProperty> PropertyDefinitions;
+        public List<EntityType> EntityTypes;
+        public List<CustomerIdType> IdTypes;
+        public List<MailMessageNotification> Mails;
+        public List<MailAttachment> MailAttachments;
+        public List<MailTemporalAttachment> MailTemporalAttachments;
+        public List<MimeType> MimeTypes;
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Web;
 using System.Web.Mvc;
 using JalveTix.Library.Class;
 using JalveTix.Library.Result;
@@ -20,12 +18,6 @@ namespace JalveTix.Tests
     /// </summary>
     public class ETicketJobsTests
     {
-        public ETicketJobsTests()
-        {
-            // CurrentInfo.SelectedLanguage reads the request's cookies through HttpContext.Current.
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/en/", ""), new HttpResponse(TextWriter.Null));
-        }
-
         [Fact]
         public void WidgetTakesATicketWhoseDetailShowsNumberBarcodeAndPlace()
         {

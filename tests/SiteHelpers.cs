@@ -13,6 +13,7 @@ using System.Web.Mvc.Razor;
 using System.Web.Razor;
 using System.Web.Routing;
 using System.Web.WebPages;
+using System.Xml.Linq;
 
 namespace JalveTix.Tests
 {
@@ -171,8 +172,9 @@ namespace JalveTix.Tests
                     if (!Compiled.ContainsKey(path))
                     {
                         MvcWebPageRazorHost host = new MvcWebPageRazorHost(path, Root + path.Substring(1)) { DefaultBaseClass = "System.Web.Mvc.WebViewPage" };
-                        foreach (string name in new[] { "System.Web.Mvc", "System.Web.Mvc.Html", "System.Web.Routing", "System.Linq", "System.Collections.Generic", "JalveTix.Library.Class", "VALREVEX", "VALREVEX.Models" })
-                            host.NamespaceImports.Add(name);
+                        // The namespaces the site's views import, as Views/web.config names them.
+                        foreach (XElement name in XDocument.Load(Root + "/Views/web.config").Descendants("namespaces").Elements("add"))
+                            host.NamespaceImports.Add((string)name.Attribute("namespace"));
                         GeneratorResults code;
                         using (StreamReader reader = new StreamReader(Root + path.Substring(1)))
                             code = new RazorTemplateEngine(host).GenerateCode(reader);

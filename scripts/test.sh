@@ -32,8 +32,11 @@ out=tests/bin/Debug/net48
 cp "${nuget_root%/}"/xunit.runner.console/2.9.3/tools/net48/{xunit.console.exe,xunit.runner.*.dll} "$out/"
 cp "$out/JalveTix.Tests.dll.config" "$out/xunit.console.exe.config"
 set +e
-mono "$out/xunit.console.exe" "$out/JalveTix.Tests.dll" -noshadow -noappdomain -parallel none | tee /tmp/xunit-$$.log
+timeout 1800 mono "$out/xunit.console.exe" "$out/JalveTix.Tests.dll" -noshadow -noappdomain -parallel none | tee /tmp/xunit-$$.log
 rc=${PIPESTATUS[0]}
+# The same timer thread can still crash or stall Mono's shutdown after the summary is printed; a run
+# that printed a summary with no failure and no error passed.
+if [ "$rc" != 0 ] && grep -Eq 'Total: [1-9][0-9]*, Errors: 0, Failed: 0,' /tmp/xunit-$$.log; then rc=0; fi
 set -e
 awk '/Total:/ { gsub(",", ""); for (i = 1; i <= NF; i++) { if ($i == "Total:") t = $(i+1); if ($i == "Failed:") f = $(i+1); if ($i == "Errors:") e = $(i+1) } }
      END { print (t - f - e) " passed, " (f + e) " failed" }' /tmp/xunit-$$.log

@@ -32,7 +32,8 @@ nohup mono stubs/JalveTixServer/bin/Debug/net48/JalveTixServer.exe "$backend_por
 echo $! > "$run/backend.pid"
 for _ in $(seq 50); do curl -s -o /dev/null "http://127.0.0.1:$backend_port/" && break; sleep 0.2; done
 
-nohup fastcgi-mono-server4 /applications=/:"$site"/ /socket=tcp:127.0.0.1:$fcgi_port > "$run/fastcgi.log" 2>&1 &
+# The site draws barcodes with the Code 39 font that scripts/install.sh set up.
+FONTCONFIG_FILE="$root/.fonts/fonts.conf" nohup fastcgi-mono-server4 /applications=/:"$site"/ /socket=tcp:127.0.0.1:$fcgi_port > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 
 cat > "$run/nginx/nginx.conf" <<CONF

@@ -76,7 +76,7 @@ namespace JalveTix.Tests
             TestContext visitor = SignedIn();
             int first = TakeTicket(visitor, 1, "11"), second = TakeTicket(visitor, 1, "11");
             Assert.True(Place(visitor, first) < Place(visitor, second));
-            ETicket("CheckIn", visitor).CheckIn(first.Encrypt());
+            Assert.Equal("MyETickets", ((RedirectToRouteResult)ETicket("CheckIn", visitor).CheckIn(first.Encrypt())).RouteValues["controller"]);
             Assert.Contains("Status: Waiting", Summary(visitor, first));
             // Requeue puts the ticket behind the ones that were after it.
             ETicket("Requeue", visitor).Requeue(first.Encrypt());

@@ -124,7 +124,7 @@ namespace JalveTix.Tests
             var auth = new ECustomerAuthentication();
             int id = NewCustomer("K5550002", "Kim");
             ECustomerAuthentication.CreateCustomerAuthentication(Url, id, "kim", "Pass#1", "Pet?", "Tom", "127.0.0.1");
-            auth.ValidateUserName(Url, "kim");
+            Assert.Equal(id, auth.ValidateUserName(Url, "kim").CustomerId);
             Assert.ThrowsAny<Exception>(() => auth.ValidateUserName(Url, "nobody-here"));
             Assert.ThrowsAny<Exception>(() => auth.ChangePassword(Url, id, "wrong", "New#2", MaxInvalidPasswordAttempts: 2));
             Assert.ThrowsAny<Exception>(() => auth.ChangePassword(Url, id, "wrong", "New#2", MaxInvalidPasswordAttempts: 2));
@@ -132,13 +132,13 @@ namespace JalveTix.Tests
             auth.Unlock(Url, id, "127.0.0.1");
             auth.ChangePassword(Url, id, "Pass#1", "New#2");
             auth.ChangePasswordQuestionAndAnswer(Url, id, "New#2", "Town?", "Oslo", "127.0.0.1");
-            auth.GetPasswordQuestion(Url, id);
+            Assert.Equal("Town?", auth.GetPasswordQuestion(Url, id).PasswordQuestion);
             Assert.ThrowsAny<Exception>(() => auth.ResetPassword(Url, id, "Tom", "127.0.0.1"));
             string password = auth.ResetPassword(Url, id, "Oslo", "127.0.0.1", MinRequiredPasswordLength: 10).NewPassword;
             Assert.Equal(10, password.Length);
             Assert.Equal(id, ECustomerAuthentication.ValidateCustomer(Url, "kim", password, "127.0.0.1").CustomerId);
             auth.UpdateCustomerSigInReference(Url, id);
-            auth.GetSigInReference(Url, id.ToString());
+            Assert.Equal(id, auth.GetSigInReference(Url, id.ToString()).CustomerId);
             Assert.Contains("kim@example.org", ECustomerAuthentication.RecoverUserPassword(Url, "K5550002").ReturnMessage);
             Assert.Contains(EMailMessageNotification.GetMailsToSent(Url).NotificaitonList, m => m.To == "kim@example.org" && m.Body.Contains("Town?"));
         }

@@ -117,6 +117,7 @@ namespace JalveTix.Tests
             string calendar = Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(102), "Id")[2];
             string time = Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendar)), "GroupStartTime")[3];
             Assert.Equal("Customer", Next(Page("UnitAppTypeDate").UnitAppTypeDate(Site.Form("ddlAppType", "102", "ddlDates", calendar, "ddlTime", time))));
+            Assert.Equal("Main Street Office", ((CurrentInfo)visitor.Session["CurrentInfoState"]).UnitName);
             AppointmentGetResults booked = Book("N-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Assert.Equal(new[] { 11, 102, 30 }, new[] { booked.ServiceId, booked.AppointmentTypeId, booked.AppointmentDuration });
             Assert.Equal(Convert.ToInt32(time), (int)booked.AppointmentDate.TimeOfDay.TotalMinutes);

@@ -1,3 +1,6 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Net;
 using Xunit;
@@ -13,7 +16,7 @@ namespace JalveTix.Tests
         public void HomePageLinksToEachJob()
         {
             string page = new Site.Browser().Text("/");
-            foreach (string path in new[] { "/en/WizardAppt/SetFlow", "/en/MobileAppt/SetFlow", "/en/WidgetETicket/SetFlow", "/en/MobileETicket/SetFlow",
+            foreach (string path in new[] { "/en/Appointment/Create", "/en/MobileAppt/SetFlow", "/en/WidgetETicket/SetFlow", "/en/MobileETicket/SetFlow",
                 "/en/MyAppointments/Appointments", "/en/MyETickets/ETickets", "/en/SignIn/SignIn", "/en/SignUp/SignUp",
                 "/en/Profile/UpdateProfile", "/en/Support/RecoveryPassword", "/en/TrustedDevice" })
                 Assert.Contains("href=\"" + path + "\"", page);
@@ -51,6 +54,14 @@ namespace JalveTix.Tests
             Site.Browser browser = new Site.Browser();
             byte[] barcode = Body(browser.Send("/Handler/BarcodeGenerator.ashx?cId=12345"));
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { barcode[0], barcode[1] });
+            // The same steps in this process, which lacks the site's fontconfig file, draw the text in
+            // the fallback font; the site draws Code 39 bars, so its image differs.
+            var text = new TextImageGenerator.TextImage { Font = new Font("Free 3 of 9", 100f, FontStyle.Regular, GraphicsUnit.Pixel), Text = "*12345*" };
+            MemoryStream drawn = new MemoryStream(), fallback = new MemoryStream();
+            text.GenerateBMP().Save(drawn, ImageFormat.Jpeg);
+            Image picture = Image.FromStream(drawn);
+            new Bitmap(picture, Math.Min(250, picture.Width), Math.Min(70, picture.Height)).Save(fallback, ImageFormat.Jpeg);
+            Assert.NotEqual(fallback.ToArray(), barcode);
             Assert.Empty(Body(browser.Send("/Handler/BarcodeGenerator.ashx")));
             byte[] image = Body(browser.Send("/Handler/ImageFramework.ashx?ImgId=1"));
             Assert.Equal(0x89, image[0]);

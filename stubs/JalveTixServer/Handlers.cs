@@ -70,7 +70,7 @@ namespace JalveTixServer
             On<ObjectCustomer>("Customer/Get", (q, r) => r.Customer = CustomerOf(q.I("CustomerId")));
             On<ObjectCustomer>("Customer/GetByName", (q, r) => r.Customer = CustomerOf(Known(AccountOf(q.S("userName")), "account with the user name", q.S("userName")).CustomerId));
             On<ObjectCustomer>("Customer/GetByPersonalId", (q, r) =>
-                r.Customer = Known(S.Customers.FirstOrDefault(x => q.S("PersonalId") != "" && Same(x.PersonalId, q.S("PersonalId"))), "customer with the personal id", q.S("PersonalId")));
+                r.Customer = Known(S.Customers.FirstOrDefault(x => q.S("PersonalId") != "" && Same(x.PersonalId, q.S("PersonalId"))), "customer with the personal id", q.S("PersonalId"), 58715));
             // The phone searches lead to a confirmation by e-mail, so they find only customers with a
             // name and an e-mail address.
             Func<Q, Customer, bool> byPhone = (q, c) => Digits(q.S("phoneNumber")) != "" && (Digits(c.TelNumber1) == Digits(q.S("phoneNumber")) || Digits(c.TelNumber2) == Digits(q.S("phoneNumber")))
@@ -475,7 +475,9 @@ namespace JalveTixServer
                 r.ReturnExtraMessage = string.Concat(S.Images.Select(i => "[IMAGE:" + i.Id + "]")) + what + "<p>" + service.Name + ", " + service.UnitName + ", " + service.UnitAddress + "</p><p>" + customer.Name + "</p><p>Status: " + process.CurrentEntityStatus + "</p>"
                     + "<p>[BARCODE:" + (appointment != null ? appointment.QCode : process.EntityId) + "]</p>";
             });
-            On<ObjectVALREVEX_EmailWhiteList>("VALREVEX_EmailWhiteList/IsEmailValid", (q, r) => r.IsEmailValid = (CustomerOf(q.I("customerId")).EMail ?? "").Contains("@"));
+            // An address sent for validation answers from its white-list status; others need an "@".
+            On<ObjectVALREVEX_EmailWhiteList>("VALREVEX_EmailWhiteList/IsEmailValid", (q, r) => r.IsEmailValid = WhiteList.ContainsKey(q.I("customerId"))
+                ? WhiteList[q.I("customerId")].Status == VALREVEX_EmailWhiteList.EmailStatus.Valid : (CustomerOf(q.I("customerId")).EMail ?? "").Contains("@"));
             On<ObjectImage>("Mail/GetImage", (q, r) => r.ImageResult = Known(S.Images.FirstOrDefault(x => x.Id == q.I("ImageId")), "image", q.I("ImageId")));
             On<ObjectContentTemplate>("ContentTemplate/GetObjectContentTemplatesItems", (q, r) =>
                 r.ContentTemplateItems = S.ContentTemplates.Where(t => t.ObjectType == q.I("objectType") && t.ContentItem.ObjectId == q.I("objectId") && (string.IsNullOrEmpty(t.ContentItem.LanguageCode) || Same(t.ContentItem.LanguageCode, q.S("languageCode")))).ToList());

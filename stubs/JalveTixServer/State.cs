@@ -117,11 +117,11 @@ namespace JalveTixServer
             }
         }
 
-        private static T Known<T>(T item, string what, object id) where T : class
+        private static T Known<T>(T item, string what, object id, int code = -1) where T : class
         {
             if (item == null)
             {
-                throw new Fail("There is no " + what + " " + id + ".");
+                throw new Fail("There is no " + what + " " + id + ".", code);
             }
             return item;
         }

@@ -189,6 +189,8 @@ namespace JalveTix.Library.Interfase
                 {
                     throw new Exception(jalveTixResult.ReturnException);
                 }
+
+                oCustomerAuthenticationResult = jalveTixResult;
             }
             catch (Exception)
             {
@@ -504,6 +506,8 @@ namespace JalveTix.Library.Interfase
                     throw new Exception(jalveTixResult.ReturnException);
                 }
 
+                oCustomerAuthenticationResult = jalveTixResult;
+
             }
             catch (Exception)
             {
@@ -575,6 +579,8 @@ namespace JalveTix.Library.Interfase
                 {
                     throw new Exception(jalveTixResult.ReturnException);
                 }
+
+                oCustomerAuthenticationResult = jalveTixResult;
 
             }
             catch (Exception)

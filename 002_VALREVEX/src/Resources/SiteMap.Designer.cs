@@ -105,6 +105,15 @@ namespace Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Mobile.
+        /// </summary>
+        public static string HomeMobileIndex {
+            get {
+                return ResourceManager.GetString("HomeMobileIndex", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Summary.
         /// </summary>
         public static string HomeMobileSummary {

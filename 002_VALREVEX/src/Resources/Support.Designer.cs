@@ -204,7 +204,7 @@ namespace Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Data successfully validated. Username is: &quot;{0}&quot;.
+        ///   Looks up a localized string similar to Data successfully validated. Username is: &quot;#customerEmail&quot;.
         /// </summary>
         public static string successusername {
             get {

@@ -100,7 +100,7 @@ namespace VALREVEX.Controllers
 
                 if (CurrentCustomerState.Id == 0)
                 {
-                    return RedirectToAction("ETicketSearch", "MyEtickets");
+                    return RedirectToAction("ETicketSearch", "MyETickets");
                 }
 
                 url = Util.MainURL();
@@ -119,7 +119,7 @@ namespace VALREVEX.Controllers
 
                     if (String.IsNullOrEmpty(resultEmail.ReturnExtraMessage) || String.IsNullOrWhiteSpace(resultEmail.ReturnExtraMessage))
                     {
-                        return RedirectToAction("ETickets", "MyEtickets");
+                        return RedirectToAction("ETickets", "MyETickets");
                     }
 
 
@@ -184,7 +184,7 @@ namespace VALREVEX.Controllers
 
                 if (String.IsNullOrEmpty(resultEmail.ReturnExtraMessage) || String.IsNullOrWhiteSpace(resultEmail.ReturnExtraMessage) || CurrentInfo == null)
                 {
-                    return RedirectToAction("ETicketsMobile", "MyEtickets");
+                    return RedirectToAction("ETicketsMobile", "MyETickets");
                 }
 
                 BarCode _barCode = new BarCode(Request.Url.Scheme, Request.Url.Authority, Url.Content("~"));
@@ -258,7 +258,7 @@ namespace VALREVEX.Controllers
                 ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
-            return RedirectToAction("ETickets", "MyEtickets");
+            return RedirectToAction("ETickets", "MyETickets");
         }//Cancel
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace VALREVEX.Controllers
                 ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
-            return RedirectToAction("ETickets", "MyEtickets");
+            return RedirectToAction("ETickets", "MyETickets");
         }
 
         [HttpPost]
@@ -323,7 +323,7 @@ namespace VALREVEX.Controllers
             }//catch
 
 
-            return RedirectToAction("ETickets", "MyEtickets");
+            return RedirectToAction("ETickets", "MyETickets");
         }
 
 
@@ -353,7 +353,7 @@ namespace VALREVEX.Controllers
                 ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
-            return RedirectToAction("ETicketsMobile", "MyEtickets");
+            return RedirectToAction("ETicketsMobile", "MyETickets");
         }
 
      
@@ -382,7 +382,7 @@ namespace VALREVEX.Controllers
                 ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
-            return RedirectToAction("ETicketsMobile", "MyEtickets");
+            return RedirectToAction("ETicketsMobile", "MyETickets");
         }
 
         [MVCEncrypt.MVCDecryptFilter(secret = "VALREVEXKey")]
@@ -411,7 +411,7 @@ namespace VALREVEX.Controllers
             }//catch
 
 
-            return RedirectToAction("ETicketsMobile", "MyEtickets");
+            return RedirectToAction("ETicketsMobile", "MyETickets");
         }
         #endregion
 

@@ -1814,6 +1814,7 @@ namespace VALREVEX.Controllers
                 if (objectService.ServiceInfoExtended.ServiceInformation.Id > 0)
                 {
                     CurrentInfo.UnitId = objectService.ServiceInfoExtended.UnitInformation.Id;
+                    CurrentInfo.UnitName = objectService.ServiceInfoExtended.UnitInformation.Name;
 
                     string[] splUltext = objectService.ServiceInfoExtended.UnitInformation.OTDescription.Split('|');
                     if (splUltext.Length == 2)

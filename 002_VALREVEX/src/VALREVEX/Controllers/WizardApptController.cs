@@ -2512,13 +2512,13 @@ namespace VALREVEX.Controllers
                 if (form["ddlTime"] != null) { selectedDatetime = Convert.ToInt32(form["ddlTime"]); }
 
 
-                List<JalveTix.Library.Class.GroupCalendarSlot> listCalendarSlots = ECalendar.GetSlotsGrouped(result, calendarId, this.CurrentInfo.ServiceAppointmentTypeId, 0, "").GroupCalendarSlots;
+                List<JalveTix.Library.Class.GroupCalendarSlot> listCalendarSlots = ECalendar.GetSlotsGrouped(Util.MainURL(), calendarId, this.CurrentInfo.ServiceAppointmentTypeId, 0, "").GroupCalendarSlots;
                 if (!listCalendarSlots.Exists(x => x.GroupStartTime == selectedDatetime))
                 {
                     throw new Exception(Resources.WizardAppt.TimeNotLongerAvailable.ToString());
                 }
 
-                var objResult = ECalendar.CustomLockSlots(result, calendarId, 20, 0, selectedDatetime, this.CurrentInfo.ServiceAppointmentTypeId, "");
+                var objResult = ECalendar.CustomLockSlots(Util.MainURL(), calendarId, 20, 0, selectedDatetime, this.CurrentInfo.ServiceAppointmentTypeId, "");
 
                 // The slot check and lock above use the appointment type already in state, and
                 // only then is the newly posted type stored.
@@ -2541,6 +2541,7 @@ namespace VALREVEX.Controllers
                 if (objService.ServiceInfoExtended.ServiceInformation.Id > 0)
                 {
                     this.CurrentInfo.UnitId = objService.ServiceInfoExtended.UnitInformation.Id;
+                    this.CurrentInfo.UnitName = objService.ServiceInfoExtended.UnitInformation.Name;
                     string[] myStringArray = objService.ServiceInfoExtended.UnitInformation.OTDescription.Split('|');
                     if (myStringArray.Length == 2)
                     {
@@ -2570,7 +2571,7 @@ namespace VALREVEX.Controllers
                     this.CurrentInfo.ServiceAppointmentTypeName = objService.ServiceInfoExtended.AllowedAppointmentsTypes.Find(x => x.Id == selectedAppType).Name;
                 }
         
-                objCalendar = ECalendar.GetCalendarById(result, calendarId, "");
+                objCalendar = ECalendar.GetCalendarById(Util.MainURL(), calendarId, "");
                 if (objCalendar.ReturnCode == 0)
                 {
                     this.CurrentInfo.SelectedDate = objCalendar.Calendar.CalendarDate;

@@ -2510,15 +2510,16 @@ namespace VALREVEX.Controllers
                 if (form["ddlAppType"] != null) { selectedAppType = Convert.ToInt32(form["ddlAppType"]); }
                 if (form["ddlDates"] != null) { calendarId = Convert.ToInt32(form["ddlDates"]); }
                 if (form["ddlTime"] != null) { selectedDatetime = Convert.ToInt32(form["ddlTime"]); }
+                result = Util.MainURL();
 
 
-                List<JalveTix.Library.Class.GroupCalendarSlot> listCalendarSlots = ECalendar.GetSlotsGrouped(Util.MainURL(), calendarId, this.CurrentInfo.ServiceAppointmentTypeId, 0, "").GroupCalendarSlots;
+                List<JalveTix.Library.Class.GroupCalendarSlot> listCalendarSlots = ECalendar.GetSlotsGrouped(result, calendarId, this.CurrentInfo.ServiceAppointmentTypeId, 0, "").GroupCalendarSlots;
                 if (!listCalendarSlots.Exists(x => x.GroupStartTime == selectedDatetime))
                 {
                     throw new Exception(Resources.WizardAppt.TimeNotLongerAvailable.ToString());
                 }
 
-                var objResult = ECalendar.CustomLockSlots(Util.MainURL(), calendarId, 20, 0, selectedDatetime, this.CurrentInfo.ServiceAppointmentTypeId, "");
+                var objResult = ECalendar.CustomLockSlots(result, calendarId, 20, 0, selectedDatetime, this.CurrentInfo.ServiceAppointmentTypeId, "");
 
                 // The slot check and lock above use the appointment type already in state, and
                 // only then is the newly posted type stored.
@@ -2535,9 +2536,7 @@ namespace VALREVEX.Controllers
                 this.CurrentInfo.SelectedTime = selectedDatetime;
                 this.CurrentInfo.FirstLockSlot = objResult.fistLockedSlot;
 
-                result = Util.MainURL();
                 objService = EService.GetExtended(result, this.CurrentInfo.ServiceId, this.CurrentInfo.SelectedLanguage, true, true, "");
-                result = objService.ReturnCode.ToString();
                 if (objService.ServiceInfoExtended.ServiceInformation.Id > 0)
                 {
                     this.CurrentInfo.UnitId = objService.ServiceInfoExtended.UnitInformation.Id;
@@ -2571,7 +2570,7 @@ namespace VALREVEX.Controllers
                     this.CurrentInfo.ServiceAppointmentTypeName = objService.ServiceInfoExtended.AllowedAppointmentsTypes.Find(x => x.Id == selectedAppType).Name;
                 }
         
-                objCalendar = ECalendar.GetCalendarById(Util.MainURL(), calendarId, "");
+                objCalendar = ECalendar.GetCalendarById(result, calendarId, "");
                 if (objCalendar.ReturnCode == 0)
                 {
                     this.CurrentInfo.SelectedDate = objCalendar.Calendar.CalendarDate;

@@ -46,14 +46,6 @@ namespace JalveTix.Tests
         }
 
         /// <summary>
-        /// One property of each item of a JSON list the cascading actions return.
-        /// </summary>
-        private static List<string> Json(JsonResult result, string property)
-        {
-            return ((System.Collections.IEnumerable)result.Data).Cast<object>().Select(o => Convert.ToString(o.GetType().GetProperty(property).GetValue(o))).ToList();
-        }
-
-        /// <summary>
         /// Follows a step's redirect to Index and Index's redirect to the next step; returns that step.
         /// </summary>
         private string Next(ActionResult result)
@@ -113,9 +105,9 @@ namespace JalveTix.Tests
             List<GroupCalendarSlot> slots = (List<GroupCalendarSlot>)Json(Page("GetUnitDatesNextAvailableSlotsTime").GetUnitDatesNextAvailableSlotsTime("11", "1", date)).Result;
             Assert.Equal("UnitAppTypeDate", Next(Page("UnitDatesNextAvailable").UnitDatesNextAvailable(Site.Form("PickedserviceId", "11", "Pickeddateselected", date, "Pickedstartime", slots[0].GroupStartTime.ToString(), "PickedunitId", "1"))));
             Assert.Equal(new[] { "Mon-Fri 9:00-12:00", "Mon-Fri 13:00-17:00" }, Model<UnitAppTypeDate>(Page("UnitAppTypeDate").UnitAppTypeDate()).WorkingHrsOperation);
-            Assert.Equal(new[] { "101", "102" }, Json(Page("Cascading_Get_UnitAppTypes").Cascading_Get_UnitAppTypes(), "Id"));
-            string calendar = Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(102), "Id")[2];
-            string time = Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendar)), "GroupStartTime")[3];
+            Assert.Equal(new[] { "101", "102" }, Site.Json(Page("Cascading_Get_UnitAppTypes").Cascading_Get_UnitAppTypes(), "Id"));
+            string calendar = Site.Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(102), "Id")[2];
+            string time = Site.Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendar)), "GroupStartTime")[3];
             Assert.Equal("Customer", Next(Page("UnitAppTypeDate").UnitAppTypeDate(Site.Form("ddlAppType", "102", "ddlDates", calendar, "ddlTime", time))));
             Assert.Equal("Main Street Office", ((CurrentInfo)visitor.Session["CurrentInfoState"]).UnitName);
             AppointmentGetResults booked = Book("N-" + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -162,19 +154,19 @@ namespace JalveTix.Tests
             Next(Page("UnitDatesNextAvailableBookNow").UnitDatesNextAvailableBookNow(21, 2, 21001, 480, DateTime.Today.AddDays(1)));
             Model<UnitAppTypeDate>(Page("UnitAppTypeDate").UnitAppTypeDate());
             // The service's appointment types only; another service type's type offers no dates.
-            Assert.Equal(new[] { "101", "102" }, Json(Page("Cascading_Get_UnitAppTypes").Cascading_Get_UnitAppTypes(), "Id"));
-            Assert.Empty(Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(201), "Id"));
+            Assert.Equal(new[] { "101", "102" }, Site.Json(Page("Cascading_Get_UnitAppTypes").Cascading_Get_UnitAppTypes(), "Id"));
+            Assert.Empty(Site.Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(201), "Id"));
             // The dates are the service's calendars; a longer type leaves fewer times on a date.
-            List<string> calendars = Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(101), "Id");
+            List<string> calendars = Site.Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(101), "Id");
             Assert.All(calendars, c => Assert.Equal(21, Convert.ToInt32(c) / 1000));
-            List<string> short15 = Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendars[1])), "GroupStartTime");
+            List<string> short15 = Site.Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendars[1])), "GroupStartTime");
             // Asking the dates for a type makes it the type whose times are offered.
-            Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(102), "Id");
-            List<string> long30 = Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendars[1])), "GroupStartTime");
+            Site.Json(Page("Cascading_Get_AvailableDates").Cascading_Get_AvailableDates(102), "Id");
+            List<string> long30 = Site.Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(Convert.ToInt32(calendars[1])), "GroupStartTime");
             Assert.Subset(new HashSet<string>(short15), new HashSet<string>(long30));
             Assert.Contains("885", short15);
             Assert.DoesNotContain("885", long30);
-            Assert.Empty(Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(0), "GroupStartTime"));
+            Assert.Empty(Site.Json(Page("Cascading_Get_AvailableTimes").Cascading_Get_AvailableTimes(0), "GroupStartTime"));
         }
     }
 }

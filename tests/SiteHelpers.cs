@@ -191,6 +191,14 @@ namespace JalveTix.Tests
         }
 
         /// <summary>
+        /// One property of each item of a JSON list that an action returns.
+        /// </summary>
+        public static List<string> Json(JsonResult result, string property)
+        {
+            return ((IEnumerable)result.Data).Cast<object>().Select(o => Convert.ToString(o.GetType().GetProperty(property).GetValue(o))).ToList();
+        }
+
+        /// <summary>
         /// Form values as a posted form collection.
         /// </summary>
         public static FormCollection Form(params string[] namesAndValues)

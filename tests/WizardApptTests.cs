@@ -148,9 +148,8 @@ namespace JalveTix.Tests
             string date = ((string)((JsonResponse)((JsonResult)gil.Do("GetUnitDatesNextAvailableCalendars", c => c.GetUnitDatesNextAvailableCalendars("11", "1"))).Data).Result).Split('&')[0];
             var slots = (List<GroupCalendarSlot>)((JsonResponse)((JsonResult)gil.Do("GetUnitDatesNextAvailableSlotsTime", c => c.GetUnitDatesNextAvailableSlotsTime("11", "1", date))).Data).Result;
             Assert.Equal("UnitAppTypeDate", gil.Next(gil.Do("UnitDatesNextAvailable", c => c.UnitDatesNextAvailable(Site.Form("PickedserviceId", "11", "Pickeddateselected", date, "Pickedstartime", slots[0].GroupStartTime.ToString(), "PickedunitId", "1")))));
-            Func<JsonResult, string, string> first = (list, at) => Convert.ToString(((System.Collections.IEnumerable)list.Data).Cast<object>().Select(o => o.GetType().GetProperty("id").GetValue(o)).ElementAt(int.Parse(at)));
-            string calendar = first((JsonResult)gil.Do("Cascading_Get_AvailableDates", c => c.Cascading_Get_AvailableDates(102)), "2");
-            string time = first((JsonResult)gil.Do("Cascading_Get_AvailableTimes", c => c.Cascading_Get_AvailableTimes(Convert.ToInt32(calendar))), "3");
+            string calendar = Site.Json((JsonResult)gil.Do("Cascading_Get_AvailableDates", c => c.Cascading_Get_AvailableDates(102)), "id")[2];
+            string time = Site.Json((JsonResult)gil.Do("Cascading_Get_AvailableTimes", c => c.Cascading_Get_AvailableTimes(Convert.ToInt32(calendar))), "id")[3];
             Assert.Equal("Customer", gil.Next(gil.Do("UnitAppTypeDate", c => c.UnitAppTypeDate(Site.Form("ddlAppType", "102", "ddlDates", calendar, "ddlTime", time)))));
             Assert.Equal("Confirmation", gil.Customer(Id()));
             Assert.Contains("<td>Main Street Office,", gil.Page(gil.Do("Confirmation", c => c.Confirmation())));

@@ -141,8 +141,8 @@ namespace JalveTix.Library.Class
         public bool IsEmailValid { get; set; }
 
         /// <summary>
-        /// A null backing list yields a fresh empty list on each read. Items added to that list are
-        /// lost until a list is assigned through the setter.
+        /// A null backing list is replaced by a new empty list on first read, so items added to
+        /// that list are kept.
         /// </summary>
         public List<Step> FormSteps
         {
@@ -150,7 +150,7 @@ namespace JalveTix.Library.Class
             {
                 if (_FormSteps == null)
                 {
-                    return new List<Step>();
+                    _FormSteps = new List<Step>();
                 }
                 return _FormSteps;
             }

@@ -16,12 +16,12 @@ namespace JalveTix.Library.Class
     public class Util
     {        
         /// <summary>
-        /// Returns DBNull only when the value prints the same as the current clock, down to the
-        /// second. Any other date is passed through.
+        /// Returns DBNull only when the value prints the same as the default (empty) date, down to
+        /// the second. Any other date is passed through.
         /// </summary>
         public static Object EmptyDateToNull(DateTime value)
         {
-            string emptydate = DateTime.Now.ToString();
+            string emptydate = new DateTime().ToString();
 
             if (value.ToString() != emptydate)
             {

@@ -41,9 +41,9 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder SB = new StringBuilder();
-                // Parameter values are appended as given, without URL encoding. If data, name,
-                // command or gotopage contain characters such as '&', '=', '#' or spaces, the
-                // query string is split or cut off, and the server reads different parameters.
+                // Apart from data, parameter values are appended as given, without URL encoding.
+                // If name, command or gotopage contain characters such as '&', '=', '#' or spaces,
+                // the query string is split or cut off, and the server reads different parameters.
                 SB.Append(MainURL + "ACFScripting/ExecuteGroupScript?");
                 SB.Append("userExtRef=");
                 SB.Append(userExtRef);
@@ -66,7 +66,7 @@ namespace JalveTix.Library.Interfase
                 SB.Append("&gotopage=");
                 SB.Append(gotopage);
                 SB.Append("&data=");
-                SB.Append(data);
+                SB.Append(Uri.EscapeDataString(data ?? ""));
                 SB.Append("&debuggMode=");
                 // A bool is appended through its ToString, so the server receives "True" or
                 // "False" with a capital first letter.
@@ -159,9 +159,9 @@ namespace JalveTix.Library.Interfase
                 SB.Append("&gotopage=");
                 SB.Append(gotopage);
                 SB.Append("&data=");
-                // data is sent as raw text, so JSON in it must not contain '&' or '#'; otherwise
-                // the query is cut short.
-                SB.Append(data);
+                // data is URL-encoded, so JSON in it may contain '&' or '#' without cutting the
+                // query short.
+                SB.Append(Uri.EscapeDataString(data ?? ""));
                 SB.Append("&TypeSerializer=");
                 SB.Append(TypeSerializer);
                 SB.Append("&rnd=");
@@ -234,9 +234,9 @@ namespace JalveTix.Library.Interfase
                 SB.Append("&gotopage=");
                 SB.Append(gotopage);
                 SB.Append("&data=");
-                // data and the other string values are not URL-encoded, so reserved characters in
+                // data is URL-encoded; the other string values are not, so reserved characters in
                 // them change how the server parses the query.
-                SB.Append(data);
+                SB.Append(Uri.EscapeDataString(data ?? ""));
                 SB.Append("&TypeSerializer=");
                 SB.Append(TypeSerializer);
                 SB.Append("&rnd=");
@@ -319,7 +319,7 @@ namespace JalveTix.Library.Interfase
                 SB.Append("&gotopage=");
                 SB.Append(gotopage);
                 SB.Append("&data=");
-                SB.Append(data);
+                SB.Append(Uri.EscapeDataString(data ?? ""));
                 SB.Append("&TypeSerializer=");
                 SB.Append(TypeSerializer);
                 SB.Append("&rnd=");

@@ -138,10 +138,9 @@ namespace JalveTix.Library.Interfase
             {
                 StringBuilder SB = new StringBuilder();
                 SB.Append(MainURL + "Appointment/GetByRelatedPhoneNumber?");
-                // phoneNumber is not URL-encoded. A leading '+' reaches the server as a literal
-                // '+', which form decoding commonly reads as a space. A null value throws from
-                // ToString.
-                SB.Append("phoneNumber=" + phoneNumber.ToString());
+                // phoneNumber is URL-encoded, so a leading '+' reaches the server as "%2B". A null
+                // value throws from ToString.
+                SB.Append("phoneNumber=" + Uri.EscapeDataString(phoneNumber.ToString()));
                 string response = EClassResultBase.WRequest(SB.ToString(), "GET", "");
                 result = ObjectAppointmentGetResults.Deserialization(response);
 

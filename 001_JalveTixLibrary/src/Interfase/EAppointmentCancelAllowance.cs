@@ -26,9 +26,9 @@ namespace JalveTix.Library.Interfase
             {
                 SB.Append(MainURL + "AppointmentCancelAllowance/AllowToCancel?");
                 SB.Append("ServiceId=" + ServiceId.ToString());
-                // ExtRef is not URL-encoded, and a null value throws NullReferenceException from
+                // ExtRef is URL-encoded, and a null value throws NullReferenceException from
                 // ToString.
-                SB.Append("&ExtRef=" + ExtRef.ToString());
+                SB.Append("&ExtRef=" + Uri.EscapeDataString(ExtRef.ToString()));
                 // The key is spelled "TypeSerilizer" here, unlike "TypeSerializer" elsewhere, so
                 // the server only sees it if it uses that same spelling.
                 SB.Append("&TypeSerilizer=" + TypeSerializer);

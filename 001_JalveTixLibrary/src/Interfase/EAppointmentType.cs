@@ -48,9 +48,8 @@ namespace JalveTix.Library.Interfase
                 SB.Append("&IsLink=");
                 SB.Append(IsLink.ToString());
                 SB.Append("&ServiceName=");
-                // ServiceName is not encoded, unlike qfAppTypeName, and a null value throws from
-                // ToString.
-                SB.Append(ServiceName.ToString());
+                // ServiceName is URL-encoded, like qfAppTypeName.
+                SB.Append(System.Web.HttpUtility.UrlEncode(ServiceName));
                 SB.Append("&QueueManagment=");
                 // QueueManagment defaults to 2 and is always sent.
                 SB.Append(QueueManagment.ToString());

@@ -34,10 +34,9 @@ namespace JalveTix.Library.Interfase
                 // already being present.
                 _PostData.Append(MainURL + "Calendar/GetCalendarById?");
                 _PostData.Append("CalendarId=" + CalendarId.ToString());
-                // This pair has no "=" sign, so the service receives a key made from
-                // "TypeSerializer" plus the value, not a named parameter. With the default empty
-                // value the key is just "TypeSerializer".
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                // This pair sends TypeSerializer as a named parameter. With the default empty
+                // value it is sent as "TypeSerializer=".
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 // The raw response text is handed straight to the deserializer. A non-200 reply
                 // arrives as a "Server Error MW: ..." string and is not thrown by WRequest.
                 _resultado = ObjectCalendar.Deserialization(EClassResultBase.WRequest(_PostData.ToString(), "GET", ""));
@@ -89,7 +88,7 @@ namespace JalveTix.Library.Interfase
                 _PostData.Append("&slotOrdinal=" + slotOrdinal.ToString());
                 _PostData.Append("&startTime=" + startTime.ToString());
                 _PostData.Append("&appointmentTypeId=" + appointmentTypeId.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 // The endpoint is the same one CalendarCustomLockSlots calls, but the parameter
                 // names differ in case (calendarId vs CalendarId) and this method sends no UserId.
                 _resultado = JalveTix.Library.Result.ResultObjectBase.Deserialization(EClassResultBase.WRequest(MainURL + "Calendar/CustomLockSlots", "POST", _PostData.ToString()));
@@ -133,7 +132,7 @@ namespace JalveTix.Library.Interfase
                 _PostData.Append("&StartTime=" + StartTime.ToString());
                 _PostData.Append("&AppointmentType=" + AppointmentType.ToString());
                 _PostData.Append("&UserId=" + UserId.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 // The body is sent via POST, so WRequest does not append the rnd cache-buster.
                 _resultado = JalveTix.Library.Result.ResultObjectBase.Deserialization(EClassResultBase.WRequest(MainURL + "Calendar/CalendarFreeUpSlootsCustom", "POST", _PostData.ToString()));
                 if (_resultado.ReturnCode != 0)
@@ -183,7 +182,7 @@ namespace JalveTix.Library.Interfase
                 _PostData.Append("&UserName=" + UserName.ToString());
                 _PostData.Append("&includeVacantTime=" + includeVacantTime.ToString());
                 _PostData.Append("&includeReservedTime=" + includeReservedTime.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 _resultado = ObjectGroupCalendarSlots.Deserialization(EClassResultBase.WRequest(_PostData.ToString(), "GET", ""));
                 if (_resultado.ReturnCode != 0)
                 {
@@ -223,7 +222,7 @@ namespace JalveTix.Library.Interfase
                 _PostData.Append("CalendarId=" + CalendarId.ToString());
                 _PostData.Append("&AppointmentTypeId=" + AppointmentTypeId.ToString());
                 _PostData.Append("&UserId=" + UserId.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 _resultado = ObjectGroupCalendarSlots.Deserialization(EClassResultBase.WRequest(_PostData.ToString(), "GET", ""));
                 if (_resultado.ReturnCode != 0)
                 {
@@ -278,7 +277,7 @@ namespace JalveTix.Library.Interfase
                 _PostData.Append("&slotOrdinal=" + slotOrdinal.ToString());                
                 _PostData.Append("&blockingTime=" + blockingTime.ToString());
                 _PostData.Append("&UserId=" + UserId.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 // The route is the same one CustomLockSlots uses, so any change to that endpoint
                 // affects both methods.
                 _resultado = JalveTix.Library.Result.ResultObjectBase.Deserialization(EClassResultBase.WRequest(MainURL + "Calendar/CustomLockSlots", "POST", _PostData.ToString()));
@@ -324,7 +323,7 @@ namespace JalveTix.Library.Interfase
                 // firstLockedSlots has no default, so callers must always give a count.
                 _PostData.Append("&firstLockedSlots=" + firstLockedSlots.ToString());
                 _PostData.Append("&UserId=" + UserId.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 _resultado = JalveTix.Library.Result.ResultObjectBase.Deserialization(EClassResultBase.WRequest(MainURL + "Calendar/CalendarUnlockSlots", "POST", _PostData.ToString()));
                 if (_resultado.ReturnCode != 0)
                 {
@@ -382,9 +381,8 @@ namespace JalveTix.Library.Interfase
                 _PostData.Append("&ToDate=" + Util.DTToDTMiddleware(endDate));
                 _PostData.Append("&unitId=" + unitId.ToString());
                 _PostData.Append("&appointmentTypeId=" + appointmentTypeId.ToString());
-                // appointmentTypeName is appended without escaping and throws on null.
-                _PostData.Append("&appointmentTypeName=" + appointmentTypeName.ToString());
-                _PostData.Append("&TypeSerializer" + TypeSerializer.ToString());
+                _PostData.Append("&appointmentTypeName=" + System.Web.HttpUtility.UrlEncode(appointmentTypeName));
+                _PostData.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 _resultado = ObjectCalendar.Deserialization(EClassResultBase.WRequest(_PostData.ToString(), "GET", ""));
                 if (_resultado.ReturnCode != 0)
                 {

@@ -89,15 +89,15 @@ namespace JalveTix.Library.Interfase
                 }
                 else
                 {
-                    // With the proxy disabled, the request's default proxy is reused. The cast
-                    // throws if that default is not a WebProxy, and the caller swallows the error.
+                    // With the proxy disabled, the request's default proxy is reused. If that
+                    // default is not a WebProxy, null is returned and the caller keeps the default.
                     if (request.Proxy == null)
                     {
                         return null;
                     }
                     else
                     {
-                        return (WebProxy)request.Proxy;
+                        return request.Proxy as WebProxy;
                     }
                 }
             }
@@ -270,7 +270,7 @@ namespace JalveTix.Library.Interfase
                     // If proxy or credential setup fails, for example because of missing settings
                     // or a failed cast, the request goes out with whatever defaults it already
                     // had.
-                    webRequest.Proxy = GetProxy(webRequest);                    
+                    webRequest.Proxy = GetProxy(webRequest) ?? webRequest.Proxy;
                     webRequest.Credentials = GetCredentials(webRequest);
 
                 }                

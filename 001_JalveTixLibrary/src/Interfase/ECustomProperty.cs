@@ -91,9 +91,9 @@ namespace JalveTix.Library.Interfase
                 parameters.Append(MainURL + "CustomProperty/GetAllByExtRef?");
                 parameters.Append("activeOnly=" + activeOnly.ToString());
                 parameters.Append("&PropertyObjectType=" + Convert.ToInt32(objectType).ToString());
-                // extRef is appended as given, without encoding; values with '&', '=' or spaces
-                // change the query string.
-                parameters.Append("&extRef=" + extRef);
+                // extRef is URL-encoded so that values with '&', '=' or spaces keep the
+                // query string intact.
+                parameters.Append("&extRef=" + Uri.EscapeDataString(extRef ?? ""));
                 parameters.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 result = ObjectCustomProperty.Deserialization(EClassResultBase.WRequest(parameters.ToString(), "GET", ""));
                 if (result.ReturnCode != 0)

@@ -45,6 +45,7 @@ namespace JalveTix.Library.Interfase
                 sbURL.Append("&FirstName=" + HttpUtility.UrlEncode(FirstName));
                 sbURL.Append("&Active=" + HttpUtility.UrlEncode(Active));
                 sbURL.Append("&IsCustomerGroup=" + HttpUtility.UrlEncode(IsCustomerGroup));
+                sbURL.Append("&IsMemberOfGroups=" + HttpUtility.UrlEncode(IsMemberOfGroups));
                 sbURL.Append("&LanguageCode=" + HttpUtility.UrlEncode(LanguageCode));
                 sbURL.Append("&LastName=" + HttpUtility.UrlEncode(LastName));
                 sbURL.Append("&Name=" + HttpUtility.UrlEncode(Name));
@@ -55,6 +56,7 @@ namespace JalveTix.Library.Interfase
                 sbURL.Append("&TelNumber2=" + HttpUtility.UrlEncode(TelNumber2));
                 sbURL.Append("&UserId=" + HttpUtility.UrlEncode(UserId));
                 sbURL.Append("&CustomerId=" + HttpUtility.UrlEncode(CustomerId));
+                sbURL.Append("&IsSignUp=" + HttpUtility.UrlEncode(IsSignUp));
 
                 // An empty DOB leaves the DOB parameter out of the query entirely, rather than
                 // sending it blank.

@@ -27,13 +27,13 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder MyBuffer = new StringBuilder();
-                // Free-text values such as Comment are appended without URL encoding, so a "&" or
-                // "=" in them splits the body into extra fields.
+                // Free-text values such as Comment are URL encoded, so a "&" or "=" in them cannot
+                // split the body into extra fields.
                 MyBuffer.Append("ProccessId=" + ProccessId);                
                 MyBuffer.Append("&CancelReasonId=" + CancelReasonId.ToString());
                 MyBuffer.Append("&ParentCaseId=" + ParentCaseId.ToString());
                 MyBuffer.Append("&CancelationType=" + CancelationType.ToString());
-                MyBuffer.Append("&Comment=" + Comment);
+                MyBuffer.Append("&Comment=" + System.Web.HttpUtility.UrlEncode(Comment));
                 MyBuffer.Append("&RemoveWaitingListRequest=" + RemoveWaitingListRequest.ToString());
                 // The wire name CustomerTretmentPlaneId is spelled as the server expects; renaming
                 // it here would stop the value from reaching the server.
@@ -76,9 +76,9 @@ namespace JalveTix.Library.Interfase
                 MyBuffer.Append("&DateandTime=" + Util.DTToDTMiddleware(DateandTime));
                 MyBuffer.Append("&AppoimentTypeId=" + AppoimentTypeId.ToString());
                 MyBuffer.Append("&TreatmentPlantype=" + TreatmentPlantype.ToString());
-                MyBuffer.Append("&Subject=" + Subject);
-                MyBuffer.Append("&Notes=" + Notes);
-                MyBuffer.Append("&ExtRef=" + ExtRef);
+                MyBuffer.Append("&Subject=" + System.Web.HttpUtility.UrlEncode(Subject));
+                MyBuffer.Append("&Notes=" + System.Web.HttpUtility.UrlEncode(Notes));
+                MyBuffer.Append("&ExtRef=" + System.Web.HttpUtility.UrlEncode(ExtRef));
                 MyBuffer.Append("&PreventAutoQueue=" + PreventAutoQueue.ToString());
                 MyBuffer.Append("&RemoveWaitingListRequest=" + RemoveWaitingListRequest.ToString());
                 MyBuffer.Append("&CustomerTretmentPlaneId=" + CustomerTreatmentPlan.ToString());
@@ -93,7 +93,7 @@ namespace JalveTix.Library.Interfase
                 // A null ClassificationsIdinJson list is passed straight to Util.ListIntToString.
                 MyBuffer.Append("&ClassificationsIdinJson=" + Util.ListIntToString(ClassificationsIdinJson));
                 MyBuffer.Append("&SlotOrdinalNumber=" + SlotOrdinalNumber.ToString());
-                MyBuffer.Append("&Comment=" + Comment.ToString());
+                MyBuffer.Append("&Comment=" + System.Web.HttpUtility.UrlEncode(Comment));
                 // Custom properties are sent only when given; they are URL encoded because the
                 // serialized dictionary can contain separator characters.
                 if (proCustomProperties != null)
@@ -169,10 +169,10 @@ namespace JalveTix.Library.Interfase
                 MyBuffer.Append("&UserId=" + UserId.ToString());
                 MyBuffer.Append("&ReceptionPointId=" + ReceptionPointId.ToString());
                 MyBuffer.Append("&CustomerId=" + CustomerId.ToString());
-                MyBuffer.Append("&LanguageCode=" + LanguageCode);
-                MyBuffer.Append("&Subject=" + Subject);
-                MyBuffer.Append("&Notes=" + Notes);
-                MyBuffer.Append("&ExtRef=" + ExtRef);
+                MyBuffer.Append("&LanguageCode=" + System.Web.HttpUtility.UrlEncode(LanguageCode));
+                MyBuffer.Append("&Subject=" + System.Web.HttpUtility.UrlEncode(Subject));
+                MyBuffer.Append("&Notes=" + System.Web.HttpUtility.UrlEncode(Notes));
+                MyBuffer.Append("&ExtRef=" + System.Web.HttpUtility.UrlEncode(ExtRef));
                 MyBuffer.Append("&ListIntClassificationId=" + Util.ListIntToString(ListIntClassificationId));
                 MyBuffer.Append("&PrintTicket=" + PrintTicket.ToString());
                 MyBuffer.Append("&AssingToUserId=" + AssingToUserId.ToString());
@@ -299,8 +299,8 @@ namespace JalveTix.Library.Interfase
                 StringBuilder MyBuffer = new StringBuilder();
 
                 MyBuffer.Append("ProcessId=" + ProcessId.ToString());
-                // TipMessage is neither encoded nor null-checked; null appends as an empty value.
-                MyBuffer.Append("&TipMessage=" + TipMessage);
+                // TipMessage is URL encoded but not null-checked; null appends as an empty value.
+                MyBuffer.Append("&TipMessage=" + System.Web.HttpUtility.UrlEncode(TipMessage));
                 MyBuffer.Append("&TipGroupId=" + TipGroupId.ToString());
                 MyBuffer.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 _result = ResultObjectBase.Deserialization(EClassResultBase.WRequest(MainURL + "Process/AddTipToProcessCase", "POST", MyBuffer.ToString()));

@@ -42,14 +42,14 @@ namespace JalveTix.Library.Interfase
                 // capitalised booleans.
                 QueryString.Append("&OnlyLinked=" + OnlyLinked.ToString());
                 QueryString.Append("&TypeSerializer=" + TypeSerializer.ToString());
-                // Only this free-text field is URL-encoded. LanguageCode, TypeSerializer and
-                // AppTypeName go out raw, so a "&" or space in them would split or break the
-                // query.
+                // The free-text fields QFServiceName and AppTypeName are URL-encoded.
+                // LanguageCode and TypeSerializer go out raw, so a "&" or space in them would
+                // split or break the query.
                 QueryString.Append("&QFServiceName=" + System.Web.HttpUtility.UrlEncode(QFServiceName.ToString()));
                 QueryString.Append("&WithServiceQFActiveOnly=" + WithServiceQFActiveOnly.ToString());
                 QueryString.Append("&WSFilterFIFOWHW=" + WSFilterFIFOWHW.ToString());
                 QueryString.Append("&FilterUnitWH=" + UnitFilterWHW.ToString());
-                QueryString.Append("&AppTypeName=" + AppTypeName);
+                QueryString.Append("&AppTypeName=" + System.Web.HttpUtility.UrlEncode(AppTypeName));
                 // The same ReturnCode check follows every request. A server-side error becomes a
                 // plain Exception carrying ReturnException as its message.
                 resul = ObjectService.Deserialization(EClassResultBase.WRequest(QueryString.ToString(), "GET", ""));
@@ -86,7 +86,7 @@ namespace JalveTix.Library.Interfase
                 QueryString.Append("&WithServiceQFActiveOnly=" + WithServiceQFActiveOnly.ToString());
                 QueryString.Append("&FilterFIFOWHW=" + WSFilterFIFOWHW.ToString());
                 QueryString.Append("&FilterUnitWH=" + UnitFilterWHW.ToString());
-                QueryString.Append("&AppTypeName=" + AppTypeName);
+                QueryString.Append("&AppTypeName=" + System.Web.HttpUtility.UrlEncode(AppTypeName));
                 QueryString.Append("&ServiceTypeId=" + ServiceTypeId.ToString());
                 resul = ObjectServiceNameResult.Deserialization(EClassResultBase.WRequest(QueryString.ToString(), "GET", ""));
                 if (resul.ReturnCode != 0)
@@ -122,7 +122,7 @@ namespace JalveTix.Library.Interfase
                 QueryString.Append("&WithServiceQFActiveOnly=" + WithServiceQFActiveOnly.ToString());
                 QueryString.Append("&FilterFIFOWHW=" + WSFilterFIFOWHW.ToString());
                 QueryString.Append("&FilterUnitWH=" + UnitFilterWHW.ToString());
-                QueryString.Append("&AppTypeName=" + AppTypeName);
+                QueryString.Append("&AppTypeName=" + System.Web.HttpUtility.UrlEncode(AppTypeName));
                 QueryString.Append("&ServiceTypeId=" + ServiceTypeId.ToString());
                 // searchPhrase is trimmed before encoding, so leading and trailing spaces never
                 // reach the server. A null searchPhrase throws NullReferenceException here.
@@ -167,7 +167,7 @@ namespace JalveTix.Library.Interfase
                 QueryString.Append("&WithServiceQFActiveOnly=" + WithServiceQFActiveOnly.ToString());
                 QueryString.Append("&WSFilterFIFOWHW=" + WSFilterFIFOWHW.ToString());
                 QueryString.Append("&FilterUnitWH=" + UnitFilterWHW.ToString());
-                QueryString.Append("&AppTypeName=" + AppTypeName);
+                QueryString.Append("&AppTypeName=" + System.Web.HttpUtility.UrlEncode(AppTypeName));
                 QueryString.Append("&ServiceTypeId=" + ServiceTypeId.ToString());
                 resul = ObjectService.Deserialization(EClassResultBase.WRequest(QueryString.ToString(), "GET", ""));
                 if (resul.ReturnCode != 0)
@@ -201,7 +201,7 @@ namespace JalveTix.Library.Interfase
                 QueryString.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 QueryString.Append("&WithServiceQFActiveOnly=" + WithServiceQFActiveOnly.ToString());
                 QueryString.Append("&FilterUnitWH=" + UnitFilterWHW.ToString());
-                QueryString.Append("&AppTypeName=" + AppTypeName);
+                QueryString.Append("&AppTypeName=" + System.Web.HttpUtility.UrlEncode(AppTypeName));
                 resul = ObjectService.Deserialization(EClassResultBase.WRequest(QueryString.ToString(), "GET", ""));
                 if (resul.ReturnCode != 0)
                     throw new Exception(resul.ReturnException);
@@ -308,6 +308,7 @@ namespace JalveTix.Library.Interfase
                 QueryString.Append("&parentCaseId=" + parentCaseId.ToString());
                 QueryString.Append("&AppoimentTypeId=" + AppoimentTypeId.ToString());
                 QueryString.Append("&Subject=" + System.Web.HttpUtility.UrlEncode(Subject));
+                QueryString.Append("&Notes=" + System.Web.HttpUtility.UrlEncode(Notes));
                 QueryString.Append("&PreventAutoQueue=" + PreventAutoQueue.ToString());
                 QueryString.Append("&LanguageCode=" + LanguageCode.ToString());
                 QueryString.Append("&IsWalkIn=" + IsWalkIn.ToString());
@@ -327,9 +328,7 @@ namespace JalveTix.Library.Interfase
                 QueryString.Append("&SimulationOnly=" + SimulationOnly.ToString());
                 QueryString.Append("&ForceNoDynamicVacancy=" + ForceNoDynamicVacancy.ToString());
                 QueryString.Append("&UserId=" + UserId.ToString());
-                // ExtRef is not URL-encoded, unlike Subject. Notes is accepted as a parameter but
-                // never added to the query.
-                QueryString.Append("&ExtRef=" + ExtRef.ToString());
+                QueryString.Append("&ExtRef=" + System.Web.HttpUtility.UrlEncode(ExtRef));
                 // ProcessCP is sent only when custom properties are supplied. A null dictionary
                 // leaves the parameter out entirely.
                 if (proCustomProperties != null)

@@ -142,9 +142,9 @@ namespace JalveTix.Library.Interfase
                 StringBuilder queryString = new StringBuilder();
                 queryString.Append(MainURL + "ServiceType/GetByFilteringWithPaging?");
                 queryString.Append("serviceTypeId=" + serviceTypeId.ToString());
-                // appointmentTypeName is not URL-encoded, so names containing spaces or "&" would
-                // corrupt the query.
-                queryString.Append("&appointmentTypeName=" + appointmentTypeName.ToString());
+                // appointmentTypeName is URL-encoded, so names containing spaces or "&" keep the
+                // query intact.
+                queryString.Append("&appointmentTypeName=" + System.Web.HttpUtility.UrlEncode(appointmentTypeName));
                 queryString.Append("&queueManagment=" + Convert.ToInt32(queueManagment).ToString());
                 queryString.Append("&languageCode=" + languageCode.ToString());
                 queryString.Append("&onlyLinked=" + onlyLinked.ToString());

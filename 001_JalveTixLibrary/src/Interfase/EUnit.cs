@@ -170,8 +170,8 @@ namespace JalveTix.Library.Interfase
                 // ServiceName and AppTypeName are always sent, even when empty, as
                 // "&ServiceName=&AppTypeName=". Per the parameter docs, AppTypeName needs
                 // ServiceName to be set too.
-                _URL.Append("&ServiceName=" + ServiceName);
-                _URL.Append("&AppTypeName=" + AppTypeName);
+                _URL.Append("&ServiceName=" + HttpUtility.UrlEncode(ServiceName));
+                _URL.Append("&AppTypeName=" + HttpUtility.UrlEncode(AppTypeName));
                 
                 _ou = ObjectUnit.Deserialization(EClassResultBase.WRequest(_URL.ToString(), "GET", ""));
 
@@ -264,7 +264,7 @@ namespace JalveTix.Library.Interfase
                 StringBuilder _URL = new StringBuilder();
                 _URL.Append(MailURL + "Unit/GetUnitsConfiguredByZipCodeServiceName?UnitId=" + UnitId);
                 _URL.Append("&ZipCode=" + ZipCode);
-                _URL.Append("&ServiceName=" + ServiceName);
+                _URL.Append("&ServiceName=" + HttpUtility.UrlEncode(ServiceName));
                 _URL.Append("&QueueManagment=" + QueueManagment);
                 _URL.Append("&LanguageCode=" + LanguageCode);
                 _URL.Append("&OnlyLinked=" + OnlyLinked);
@@ -273,7 +273,7 @@ namespace JalveTix.Library.Interfase
                 _URL.Append("&FilterUnitWH=" + FilterUnitWH.ToString());
                 // AppTypeName.ToString() throws NullReferenceException if null is passed in
                 // explicitly. The empty-string default is safe.
-                _URL.Append("&AppTypeName=" + AppTypeName.ToString());
+                _URL.Append("&AppTypeName=" + HttpUtility.UrlEncode(AppTypeName));
                 _ou = ObjectUnit.Deserialization(EClassResultBase.WRequest(_URL.ToString(), "GET", ""));
             }
             catch (Exception _e)
@@ -325,16 +325,16 @@ namespace JalveTix.Library.Interfase
                 _URL.Append(MailURL + "Unit/GetUnitsConfiguredByLatLogServiceName");
                  _URL.Append("?Latitude=" + Latitude);
                 _URL.Append("&Longitude=" + Longitude);
-                _URL.Append("&ServiceName=" + ServiceName);
+                _URL.Append("&ServiceName=" + HttpUtility.UrlEncode(ServiceName));
                 
-                // UnitId is accepted as a parameter but never appended to this URL, so its value
-                // has no effect on the request.
+                // UnitId is appended after ServiceName, so its value filters the request.
+                _URL.Append("&UnitId=" + UnitId);
                 _URL.Append("&QueueManagment=" + QueueManagment);
                 _URL.Append("&LanguageCode=" + LanguageCode);
                 _URL.Append("&OnlyLinked=" + OnlyLinked);
                 _URL.Append("&filterWHW=" + filterWHW.ToString());
                 _URL.Append("&TypeSerializer=" + TypeSerializer);
-                _URL.Append("&AppTypeName=" + AppTypeName);
+                _URL.Append("&AppTypeName=" + HttpUtility.UrlEncode(AppTypeName));
                 _ou = ObjectUnit.Deserialization(EClassResultBase.WRequest(_URL.ToString(), "GET", ""));
             }
             catch (Exception _e)
@@ -411,8 +411,8 @@ namespace JalveTix.Library.Interfase
                 // and each pairs with its own argument.
                 _URL.Append("&FilterUWH=" + filterUnitsWithUnitsWorkingHours.ToString());
                 _URL.Append("&FilterSWH=" + filterUnitsWithServiceWorkingHours.ToString());
-                // Only the free-text fields are URL-encoded here. The other methods in this class
-                // send their text unencoded.
+                // Only the free-text fields are URL-encoded here, as the service and appointment
+                // type names are in the other methods of this class.
                 _URL.Append("&serviceName=" + HttpUtility.UrlEncode(serviceName));
                 _URL.Append("&serviceTypeId=" + serviceTypeId.ToString());
                 _URL.Append("&appointmentTypeName=" + HttpUtility.UrlEncode(appointmentTypeName));

@@ -77,7 +77,9 @@ namespace JalveTix.Tests
             Assert.Equal("/en/Home/MobileSummary", Location(browser.Send("/en/SignIn/SignInMobile" + device, "UserName=" + name + "&Password=Pw1")));
             Site.Browser phone = new Site.Browser();
             Assert.Equal("/", Location(phone.Send("/en/SignIn/SignInMobile" + device)));
-            Assert.Contains("value=\"" + name + "\"", new Site.Browser().Text("/en/Profile/UpdateProfileMobile" + device));
+            Site.Browser revived = new Site.Browser();
+            Assert.Equal("/en/Profile/UpdateProfileMobile" + device, Location(revived.Send("/en/Profile/UpdateProfileMobile" + device)));
+            Assert.Contains("value=\"" + name + "\"", revived.Text("/en/Profile/UpdateProfileMobile" + device));
             Assert.Contains("dev-" + name, phone.Text("/en/TrustedDevice"));
             string other = SignUp(new Site.Browser(), "Mobile");
             Assert.Contains(ExceptionManager.GetMessage(100014), new Site.Browser().Text("/en/SignIn/SignInMobile" + device, "UserName=" + other + "&Password=Pw1"));

@@ -350,7 +350,7 @@ namespace VALREVEX
                 VALREVEX.ACFClass.Util.ReviveTrustedDeviceSessionByRoute(this.RouteData.Values, this.Session, out hasSessionExpired, out isUsingCookies);
                 if (isUsingCookies && hasSessionExpired)
                 {
-                    this.RedirectToAction(action, controller, this.RouteData.Values);
+                    this.Response.Redirect(this.Url.Action(action, controller, this.RouteData.Values));
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult Index(int flowId)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             string action = string.Empty;
             JalveTix.Library.Result.ObjectFlow OFlow = null;
@@ -74,7 +74,7 @@ namespace VALREVEX.Controllers
 
         public ActionResult SetFlow()
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             JalveTix.Library.Result.ObjectFlow OFlow = null;
 
             try
@@ -104,7 +104,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult Units(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var viewModel = new List<Unit>();
 
             int pageCount = 0;
@@ -155,7 +155,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult NextUnits(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             var viewModel = new List<Unit>();
             int pageCount = 0;
@@ -201,7 +201,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult PreviousUnits(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             var viewModel = new List<Unit>();
             int pageCount = 0;
@@ -247,7 +247,7 @@ namespace VALREVEX.Controllers
         // GET: UseLocation
         public ActionResult UseLocation(string lat, string lng, string input,bool visibleGoogleMaps)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var viewModel = new List<Unit>();
             int pageCount = 0;
             int rowCount = 0;
@@ -290,7 +290,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult UseZipCode(FormCollection form)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var viewModel = new List<Unit>();
             string input = string.Empty;
             bool visibleGoogleMaps = false;
@@ -338,7 +338,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult SelectedUnit(int unitId)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var currentInfo = new CurrentInfo();
             try
             {
@@ -366,7 +366,7 @@ namespace VALREVEX.Controllers
         // GET: Services
         public ActionResult Services(string input = "", int groupBy = 0)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             object viewModel = null;
             int pageCount = 0;
@@ -409,7 +409,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult NextServices(int groupBy)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             object viewModel = null;
             int pageCount = 0;
             int rowCount = 0;
@@ -449,7 +449,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult PreviousServices(int groupBy)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             object viewModel = null;
             int pageCount = 0;
             int rowCount = 0;
@@ -488,7 +488,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult SelectedService(int groupBy, string value)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var currentInfo = new CurrentInfo();
             CurrentInfo.AppointmentTypeIsRequired = false;
 
@@ -525,7 +525,7 @@ namespace VALREVEX.Controllers
         // GET: AppointmentTypes
         public ActionResult AppointmentTypes(string input = "", int groupBy = 0)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var viewModel = new List<JalveTix.Library.Class.AppointmentTypeGroup>();
 
 
@@ -582,7 +582,7 @@ namespace VALREVEX.Controllers
         // GET: NextAppointmentTypes
         public ActionResult NextAppointmentTypes(string input = "", int groupBy = 0)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var viewModel = new List<JalveTix.Library.Class.AppointmentTypeGroup>();
             //Import to recover the next steps if the user back to this step
             CurrentInfo.ServiceAppointmentTypeId = 0;
@@ -635,7 +635,7 @@ namespace VALREVEX.Controllers
         // GET: PreviousAppointmentTypes
         public ActionResult PreviousAppointmentTypes(string input = "", int groupBy = 0)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             var viewModel = new List<JalveTix.Library.Class.AppointmentTypeGroup>();
             //Import to recover the next steps if the user back to this step
             CurrentInfo.ServiceAppointmentTypeId = 0;
@@ -689,7 +689,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult SelectAppointmentType(string apptType)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             JalveTix.Library.Result.ObjectAppoimentsTypes data;
             List<JalveTix.Library.Class.AppointmentTypeGroup> viewModel = new List<JalveTix.Library.Class.AppointmentTypeGroup>();
             //Import to recover the next steps if the user back to this step
@@ -772,7 +772,7 @@ namespace VALREVEX.Controllers
         // GET: ServiceTypes
         public ActionResult ServiceTypes(string input = "")
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             CurrentInfo.ServiceTypeId = 0;
             List<ServiceType> lstServiceType = new List<ServiceType>();
             JalveTix.Library.Result.ObjectServiceType objectSType = new JalveTix.Library.Result.ObjectServiceType();
@@ -813,7 +813,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult NextServiceType(string input = "")
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             CurrentInfo.ServiceTypeId = 0;
             List<ServiceType> lstServiceType = new List<ServiceType>();
             int pageCount = 0;
@@ -853,7 +853,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult PreviousServiceType(string input = "")
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             CurrentInfo.ServiceTypeId = 0;
             List<ServiceType> lstServiceType = new List<ServiceType>();
             int pageCount = 0;
@@ -893,7 +893,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "<ENCRYPTION_SECRET>")]
         public ActionResult SelectServiceType(string serviceType)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             List<ServiceType> lstServiceType = new List<ServiceType>();
             int pageCount = 0;
             int rowCount = 0;
@@ -931,7 +931,7 @@ namespace VALREVEX.Controllers
         #region DateTime
         public ActionResult DateAndTime()
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             string viewModel = string.Empty;
             int ServiceId = 0;
@@ -998,7 +998,7 @@ namespace VALREVEX.Controllers
         [HttpPost]
         public ActionResult DateAndTime(FormCollection form)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             string viewModel = String.Empty;
             DateTime date = DateTime.MinValue;
             try
@@ -1042,7 +1042,7 @@ namespace VALREVEX.Controllers
 
         public JsonResult SlotsTime(string date)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             JsonResponse response = new JsonResponse();
             DateTime selectedDate = new DateTime();
             try
@@ -1088,7 +1088,7 @@ namespace VALREVEX.Controllers
         #region Customer
         public ActionResult Customer()
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             List<JalveTix.Library.Class.CustomerForm> viewModel = new List<JalveTix.Library.Class.CustomerForm>();
             try
             {
@@ -1108,7 +1108,7 @@ namespace VALREVEX.Controllers
         [HttpPost]
         public ActionResult Customer(FormCollection form)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             List<JalveTix.Library.Class.CustomerForm> viewModel = new List<JalveTix.Library.Class.CustomerForm>();
             int customerId = 0;
             string urlMain = "";
@@ -1136,14 +1136,14 @@ namespace VALREVEX.Controllers
         #region Confirmation
         public ActionResult Confirmation()
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             CurrentInfo.SelectedStep = GetNumberStep(Constants.CONFIRMATION, CurrentInfo.SelectedFlowId, CurrentInfo.SelectedLanguage);
             return View();
         }
         [HttpPost]
         public ActionResult Confirmation(FormCollection form)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             int confirmation = 0;
             List<int> lstClassificationsMark = new List<int>();
             string urlMain = "";
@@ -1178,7 +1178,7 @@ namespace VALREVEX.Controllers
         // GET: Unit
         public ActionResult UnitDatesNextAvailable(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             VALREVEX.Models.ModelUnitsNextAvailable UnitModelList = new Models.ModelUnitsNextAvailable();
             List<Unit> viewModel = new List<Unit>();
             visibleGoogleMaps = false; //except visibleGoogleMaps on UnitDatesNextAvailable
@@ -1230,7 +1230,7 @@ namespace VALREVEX.Controllers
         // GET: NextUnits
         public ActionResult UnitDatesNextAvailableNextUnits(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             VALREVEX.Models.ModelUnitsNextAvailable UnitModelList = new Models.ModelUnitsNextAvailable();
             List<Unit> viewModel = new List<Unit>();
             visibleGoogleMaps = false; //except visibleGoogleMaps on UnitDatesNextAvailable
@@ -1281,7 +1281,7 @@ namespace VALREVEX.Controllers
         // GET: PreviousUnits
         public ActionResult UnitDatesNextAvailablePreviousUnits(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             VALREVEX.Models.ModelUnitsNextAvailable UnitModelList = new Models.ModelUnitsNextAvailable();
             List<Unit> viewModel = new List<Unit>();
             visibleGoogleMaps = false; //except visibleGoogleMaps on UnitDatesNextAvailable
@@ -1332,7 +1332,7 @@ namespace VALREVEX.Controllers
         // GET: BookNow
         public ActionResult UnitDatesNextAvailableBookNow(int serviceId, int unitId, int calendarId, int startime, DateTime dateselected, string serviceName = "", string unitName = "", string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             try
             {
@@ -1360,7 +1360,7 @@ namespace VALREVEX.Controllers
 
         public JsonResult GetUnitDatesNextAvailableCalendars(string sId, string uId)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             JsonResponse response = new JsonResponse();
             string viewModel = string.Empty;
@@ -1421,7 +1421,7 @@ namespace VALREVEX.Controllers
 
         public JsonResult GetUnitDatesNextAvailableSlotsTime(string sId, string uId, string date)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             JsonResponse response = new JsonResponse();
             DateTime selectedDate = new DateTime();
             try
@@ -1476,7 +1476,7 @@ namespace VALREVEX.Controllers
         [HttpPost]
         public ActionResult UnitDatesNextAvailable(FormCollection form, string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             VALREVEX.Models.ModelUnitsNextAvailable UnitModelList = new Models.ModelUnitsNextAvailable();
             List<Unit> viewModel = new List<Unit>();
@@ -1639,7 +1639,7 @@ namespace VALREVEX.Controllers
 
         public ActionResult UnitAppTypeDate()
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             VALREVEX.Models.UnitAppTypeDate UnitAppTypeDateModel = new VALREVEX.Models.UnitAppTypeDate();
             JalveTix.Library.Result.ObjectService objectService = new JalveTix.Library.Result.ObjectService();
@@ -1693,7 +1693,7 @@ namespace VALREVEX.Controllers
         }
 
         public ActionResult UnitAppTypeDateTrainig() {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             VALREVEX.Models.UnitAppTypeDate UnitAppTypeDateModel = new VALREVEX.Models.UnitAppTypeDate();
             
             return View(UnitAppTypeDateModel);
@@ -1702,7 +1702,7 @@ namespace VALREVEX.Controllers
 
         public JsonResult Cascading_Get_UnitAppTypes()
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             string urlMain = string.Empty;
             JalveTix.Library.Result.ObjectService objectService = new JalveTix.Library.Result.ObjectService();
             try
@@ -1719,7 +1719,7 @@ namespace VALREVEX.Controllers
 
         public JsonResult Cascading_Get_AvailableDates(int? ddlAppType)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             List<JalveTix.Library.Class.Calendar> listCalendar = new List<JalveTix.Library.Class.Calendar>();
             int ServiceId = 0;
@@ -1745,7 +1745,7 @@ namespace VALREVEX.Controllers
 
         public JsonResult Cascading_Get_AvailableTimes(int? ddlDates)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
             JalveTix.Library.Result.ObjectGroupCalendarSlots objSlots = new JalveTix.Library.Result.ObjectGroupCalendarSlots();
             JalveTix.Library.Result.ObjectCalendar objectCalendar = new JalveTix.Library.Result.ObjectCalendar();
             try
@@ -1783,7 +1783,7 @@ namespace VALREVEX.Controllers
         [HttpPost]
         public ActionResult UnitAppTypeDate(FormCollection form)
         {
-            ReviveMobileSession(Constants.MOBILEAPPT, Constants.STEP_SET_FLOW);
+            ReviveMobileSession(Constants.STEP_SET_FLOW, Constants.MOBILEAPPT);
 
             VALREVEX.Models.UnitAppTypeDate UnitAppTypeDateModel = new VALREVEX.Models.UnitAppTypeDate();
             JalveTix.Library.Result.ObjectService objectService = new JalveTix.Library.Result.ObjectService();

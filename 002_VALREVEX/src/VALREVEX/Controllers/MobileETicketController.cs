@@ -26,10 +26,9 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult Index(int flowId)
         {
-            // Every action in this controller starts by restoring the mobile session. If the
-            // session cannot be restored, "SetFlow" is the action named as the place to start
-            // again.
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            // Every action in this controller starts by restoring the mobile session. When a
+            // trusted device restores it, the request starts again at the "SetFlow" action.
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             string step = string.Empty;
             ObjectFlow flow = null;
@@ -85,7 +84,7 @@ namespace VALREVEX.Controllers
         /// <returns></returns>
         public ActionResult SetFlow()
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             ObjectFlow flows = null;
             try
@@ -125,7 +124,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult Units(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<Unit> unitsCurrentLocation = new List<Unit>();
             int pageCount = 0;
@@ -203,7 +202,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult NextUnits(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<Unit> unitsCurrentLocation = new List<Unit>();
             int pageCount = 0;
@@ -268,7 +267,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult PreviousUnits(string input = "", bool visibleGoogleMaps = false)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<Unit> unitsCurrentLocation = new List<Unit>();
             int pageCount = 0;
@@ -335,7 +334,7 @@ namespace VALREVEX.Controllers
         /// <returns></returns>
         public ActionResult UseLocation(string lat, string lng, string input, bool visibleGoogleMaps)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<Unit> units = new List<Unit>();
             int pageCount = 0;
@@ -404,7 +403,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult UseZipCode(FormCollection form)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<Unit> units = new List<Unit>();
             string input = string.Empty;
@@ -483,7 +482,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult SelectedUnit(int unitId)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             try
             {
@@ -523,7 +522,7 @@ namespace VALREVEX.Controllers
         /// <returns></returns>
         public ActionResult Services(int groupBy = 0)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             object services = null;
             int count = 0;
@@ -585,7 +584,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult NextServices(int groupBy)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             object services = null;
             int count = 0;
@@ -646,7 +645,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult PreviousServices(int groupBy)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             object services = null;
             int count = 0;
@@ -706,7 +705,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult SelectedService(int groupBy, string value)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             try
             {
@@ -746,7 +745,7 @@ namespace VALREVEX.Controllers
         /// <returns></returns>
         public ActionResult ServiceTypes(string input = "")
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             // The service type id is cleared because it is also passed as the filter, and 0 lists
             // the service types without narrowing them to one type.
@@ -806,7 +805,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult NextServiceType(string input = "")
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             CurrentInfo.ServiceTypeId = 0;
             List<ServiceType> lstST = new List<ServiceType>();
@@ -864,7 +863,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult PreviousServiceType(string input = "")
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             CurrentInfo.ServiceTypeId = 0;
             List<ServiceType> lstST = new List<ServiceType>();
@@ -921,7 +920,7 @@ namespace VALREVEX.Controllers
         [MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult SelectServiceType(int serviceType)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<ServiceType> lstST = new List<ServiceType>();
             int count = 0;
@@ -970,7 +969,7 @@ namespace VALREVEX.Controllers
 
         public ActionResult Customer()
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<CustomerForm> LstFormulario = new List<CustomerForm>();
             try
@@ -999,7 +998,7 @@ namespace VALREVEX.Controllers
         [HttpPost]
         public ActionResult Customer(FormCollection collection)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<CustomerForm> LstFormulario = new List<CustomerForm>();
             int customerId = 0;
@@ -1034,7 +1033,7 @@ namespace VALREVEX.Controllers
         /// <returns></returns>
         public ActionResult Confirmation()
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
             // The confirmation page only records the step. The ticket is issued when the form is
             // posted.
             CurrentInfo.SelectedStep = GetNumberStep("Confirmation", CurrentInfo.SelectedFlowId, CurrentInfo.SelectedLanguage);
@@ -1049,7 +1048,7 @@ namespace VALREVEX.Controllers
         [HttpPost]
         public ActionResult Confirmation(FormCollection form)
         {
-            ReviveMobileSession("MobileETicket", "SetFlow");
+            ReviveMobileSession("SetFlow", "MobileETicket");
 
             List<int> lstClass = new List<int>();
             int id = 0;

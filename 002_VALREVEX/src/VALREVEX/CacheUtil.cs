@@ -50,9 +50,7 @@ namespace VALREVEX
         {
             if (_cache != null)
             {
-                _cache = null;
-
-                return null;
+                return _cache.Remove(key);
             }
             else
             {

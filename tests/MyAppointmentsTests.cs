@@ -146,10 +146,18 @@ namespace JalveTix.Tests
             int calendar = 11 * 1000 + (booked.AppointmentDate.Date - DateTime.Today).Days;
             Func<bool> offered = () => ECalendar.GetSlotsGrouped(Url, calendar, 0, 0).GroupCalendarSlots.Any(s => s.GroupStartTime == (int)booked.AppointmentDate.TimeOfDay.TotalMinutes);
             Assert.False(offered());
-            Assert.Equal("MyAppointments/Appointments", Target(Site.Controller<AppointmentController>("Cancel").Cancel(ids[0])));
+            TestContext context = new TestContext();
+            context.Session["CurrentCustomerState"] = customer;
+            Assert.Equal("MyAppointments/Appointments", Target(Site.Controller<AppointmentController>("Cancel", context: context).Cancel(ids[0])));
             Assert.True(offered());
-            Assert.Equal("MyAppointments/AppointmentsMobile", Target(Site.Controller<AppointmentController>("CancelMobile", licensed: false).CancelMobile(ids[1])));
+            AppointmentController mobile = Site.Controller<AppointmentController>("CancelMobile", licensed: false, context: context);
+            Assert.Equal("MyAppointments/AppointmentsMobile", Target(mobile.CancelMobile(ids[1])));
+            Assert.Equal(Resources.MyAppointments.AppointmentCancelSucess, ((VALREVEX.ACFClass.MessageView)mobile.TempData["MessageView"]).Message);
             Assert.Empty(Future(customer));
+            Customer other = Booked(out int[] others, 11);
+            Site.Controller<AppointmentController>("Cancel", context: context).Cancel(others[0]);
+            Site.Controller<AppointmentController>("CancelMobile", context: context).CancelMobile(others[0]);
+            Assert.Equal(others, Future(other));
             Assert.Equal(1, EAppointment.Get(Url, ids[0].ToString()).AppointmentInformation.CancelationReasonId);
         }
 
@@ -160,7 +168,9 @@ namespace JalveTix.Tests
             string list = SignedIn(customer).Text("/en/MyAppointments/Appointments");
             Assert.Single(Regex.Matches(list, "/en/Appointment/Cancel\\?"));
             Assert.Equal(2, Regex.Matches(list, "/en/Appointment/Reschedule\\?").Count);
-            Site.Controller<AppointmentController>("Cancel").Cancel(ids[1]);
+            TestContext context = new TestContext();
+            context.Session["CurrentCustomerState"] = customer;
+            Site.Controller<AppointmentController>("Cancel", context: context).Cancel(ids[1]);
             Assert.Contains(ids[1], Future(customer));
         }
 

@@ -214,6 +214,11 @@ namespace VALREVEX.Controllers
                     throw new Exception(Resources.Appointment.AppointmentNotAvailable);
                 }
 
+                if (CurrentCustomerState.Id != appointment.AppointmentInformation.CustomerId)
+                {
+                    throw new Exception(Resources.Appointment.InvalidAppointmentOwner);
+                }
+
                 resultEmail = EMail.GetBody(url, appointment.AppointmentInformation.ProcessId.ToString(), "1", CurrentInfo.SelectedLanguage);
                 if (String.IsNullOrEmpty(resultEmail.ReturnExtraMessage) || String.IsNullOrWhiteSpace(resultEmail.ReturnExtraMessage))
                     return RedirectToAction("AppointmentsMobile", "MyAppointments");
@@ -275,6 +280,8 @@ namespace VALREVEX.Controllers
 
                 appointment = new ObjectAppointmentGetResults();
                 appointment = EAppointment.Get(url, appointmentId.ToString());
+                if (CurrentCustomerState.Id != appointment.AppointmentInformation.CustomerId)
+                    throw new Exception(Resources.Appointment.InvalidAppointmentOwner);
                 CurrentInfo.ProcessId = appointment.AppointmentInformation.ProcessId;
 
 
@@ -297,11 +304,11 @@ namespace VALREVEX.Controllers
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }//catch
 
 
@@ -325,6 +332,8 @@ namespace VALREVEX.Controllers
 
                 appointment = new ObjectAppointmentGetResults();
                 appointment = EAppointment.Get(url, appointmentId.ToString());
+                if (CurrentCustomerState.Id != appointment.AppointmentInformation.CustomerId)
+                    throw new Exception(Resources.Appointment.InvalidAppointmentOwner);
                 CurrentInfo.ProcessId = appointment.AppointmentInformation.ProcessId;
 
 
@@ -337,11 +346,11 @@ namespace VALREVEX.Controllers
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }//catch
 
 
@@ -377,19 +386,21 @@ namespace VALREVEX.Controllers
 
 
                 _appointment = EAppointment.Get(Util.MainURL(), appointmentId.ToString());
+                if (CurrentCustomerState.Id != _appointment.AppointmentInformation.CustomerId)
+                    throw new Exception(Resources.Appointment.InvalidAppointmentOwner);
 
 
                 int.TryParse(ESystemParameters.Get(url, "Appointment_ACROnCancel").SystemParameter.ParameterValue, out ACRCode);
                 EProcess.ProcessCancelAppointment(url, _appointment.AppointmentInformation.ProcessId, ACRCode, 0, 0, "", false);
-                ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.MyAppointments.AppointmentCancelSucess);
+                TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.MyAppointments.AppointmentCancelSucess);
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }//catch
 
             return RedirectToAction("Appointments", "MyAppointments");
@@ -414,19 +425,21 @@ namespace VALREVEX.Controllers
 
 
                 _appointment = EAppointment.Get(Util.MainURL(), appointmentId.ToString());
+                if (CurrentCustomerState.Id != _appointment.AppointmentInformation.CustomerId)
+                    throw new Exception(Resources.Appointment.InvalidAppointmentOwner);
 
 
                 int.TryParse(ESystemParameters.Get(url, "Appointment_ACROnCancel").SystemParameter.ParameterValue, out ACRCode);
                 EProcess.ProcessCancelAppointment(url, _appointment.AppointmentInformation.ProcessId, ACRCode, 0, 0, "", false);
-                ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.MyAppointments.AppointmentCancelSucess);
+                TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.MyAppointments.AppointmentCancelSucess);
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(otex, MessageView.Types.Error);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
             }//catch
 
             return RedirectToAction("AppointmentsMobile", "MyAppointments");

@@ -61,10 +61,12 @@ namespace VALREVEX.Controllers
             catch (JalveTix.Library.Class.JalveTixException ex)
             {
                 ViewData[Resources.Constants.MESSAGE_VIEW] = new MessageView(ex, MessageView.Types.Error);
+                return View("SetFlow", new List<JalveTix.Library.Class.JalveTixFlow>());
             }
             catch (Exception ex)
             {
                 ViewData[Resources.Constants.MESSAGE_VIEW] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
+                return View("SetFlow", new List<JalveTix.Library.Class.JalveTixFlow>());
             }
             return RedirectToAction(action, Constants.MOBILEAPPT, route);
         }

@@ -68,10 +68,12 @@ namespace VALREVEX.Controllers
             catch (JalveTixException oex)
             {
                 ViewData["MessageView"] = new MessageView(oex, MessageView.Types.Error);
+                return View("SetFlow");
             }
             catch (Exception ex)
             {
                 ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex), MessageView.Types.Error);
+                return View("SetFlow");
             }
             // The redirect goes to whichever action the flow step named, always within this
             // controller.

@@ -45,6 +45,7 @@ namespace VALREVEX.Controllers
             return View(devices);
         }
 
+        [HttpPost]
         public ActionResult Delete(string UUID)
         {
             DeleteDevice(UUID);

@@ -50,7 +50,8 @@ namespace VALREVEX.Handler
                     var image = new TextImageGenerator.TextImage();
                     MemoryStream memory1 = new MemoryStream();
 
-                    image.Font = new System.Drawing.Font("Free 3 of 9", 100.0F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+                    System.Drawing.Font barcodeFont = new System.Drawing.Font("Free 3 of 9", 100.0F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+                    image.Font = barcodeFont;
                     // Code 39 requires the asterisk as start and stop character. For example, code
                     // 123 is drawn as "*123*".
                     image.Text = "*" + code + "*";
@@ -58,7 +59,8 @@ namespace VALREVEX.Handler
 
                     // The bitmap is saved as JPEG and read back so that its real pixel size is
                     // known before scaling.
-                    image.GenerateBMP().Save(memory1, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    using (var generatedBmp = image.GenerateBMP())
+                        generatedBmp.Save(memory1, System.Drawing.Imaging.ImageFormat.Jpeg);
                                        
                     // The stream must be rewound, otherwise Image.FromStream would start reading
                     // at the end of the data.
@@ -80,6 +82,12 @@ namespace VALREVEX.Handler
                     context.Response.ContentType = "image/jpg";
     
                     context.Response.BinaryWrite(memory2.ToArray());
+
+                    resizedbmp.Dispose();
+                    barcodeImage.Dispose();
+                    memory2.Dispose();
+                    memory1.Dispose();
+                    barcodeFont.Dispose();
                 }
 
             }

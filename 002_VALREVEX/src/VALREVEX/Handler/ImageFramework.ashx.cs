@@ -55,16 +55,21 @@ namespace VALREVEX.Handler
                             {
                                 Bitmap _img = new System.Drawing.Bitmap(originalImage, _objectInfo.ImageResult.DisplayWidth, _objectInfo.ImageResult.DisplayHigh);
                                 _img.Save(outStream, System.Drawing.Imaging.ImageFormat.Png);
+                                _img.Dispose();
                                 context.Response.ContentType = "image/png";
                             }
                             else
                             {
                                 Bitmap _img = new System.Drawing.Bitmap(originalImage, _objectInfo.ImageResult.DisplayWidth, _objectInfo.ImageResult.DisplayHigh);
                                 _img.Save(outStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                _img.Dispose();
                                 context.Response.ContentType = "image/jpg";
                             }
 
                             context.Response.BinaryWrite(outStream.ToArray());
+                            originalImage.Dispose();
+                            ms.Dispose();
+                            outStream.Dispose();
                         }
                     }
                 }               

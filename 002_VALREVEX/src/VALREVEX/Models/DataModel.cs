@@ -187,6 +187,7 @@ namespace VALREVEX.Models
                                 // The case labels accept both the spaced and unspaced spellings of
                                 // some forms, because either may appear in the step definition.
                                 case "ServiceType":
+                                case "Service Type":
                                     currentFlowInfromation.ServiceTypeId = 0;
                                     break;
                                 case "Service":
@@ -333,14 +334,13 @@ namespace VALREVEX.Models
         public void DoPayment(double amount)
         {
             string responseString = "";
-            // Values are joined into the form body without URL encoding, so any credential or
-            // token containing '&' or '=' would split into extra fields. The amount is written
-            // using the current culture's number format.
-            string requestData = "username=" + UserName +
-                                 "&password=" + Password +
-                                 "&type=sale&amount=" + amount +
-                                 "&payment_token=" + PaymentToken +
-                                 "&payment_token="+ PaymentToken;
+            // Values are URL encoded before being joined into the form body. The amount is written
+            // using the invariant culture's number format.
+            string requestData = "username=" + HttpUtility.UrlEncode(UserName) +
+                                 "&password=" + HttpUtility.UrlEncode(Password) +
+                                 "&type=sale&amount=" + amount.ToString(System.Globalization.CultureInfo.InvariantCulture) +
+                                 "&payment_token=" + HttpUtility.UrlEncode(PaymentToken) +
+                                 "&payment_token="+ HttpUtility.UrlEncode(PaymentToken);
             StreamWriter requestWriter = null;
             HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(PaymentUrl);
             webRequest.Method = "POST";

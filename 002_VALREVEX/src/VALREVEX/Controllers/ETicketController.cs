@@ -244,18 +244,18 @@ namespace VALREVEX.Controllers
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
                     EProcess.CancelCase(Util.MainURL(), pid);
-                    ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.SucessETicket);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.SucessETicket);
                 }
 
 
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex);
+                TempData["MessageView"] = new MessageView(otex);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
             return RedirectToAction("ETickets", "MyETickets");
@@ -339,18 +339,18 @@ namespace VALREVEX.Controllers
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
                     EProcess.CancelCase(Util.MainURL(), pid);
-                    ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.SucessETicket);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.SucessETicket);
                 }
 
 
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex);
+                TempData["MessageView"] = new MessageView(otex);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
             return RedirectToAction("ETicketsMobile", "MyETickets");

@@ -35,14 +35,14 @@ namespace VALREVEX.Controllers
 
                     if (objUnits.Unit != null)
                     {
-                        New.UnitName = (string.IsNullOrEmpty(objUnits.Unit.OTUnitName) || string.IsNullOrWhiteSpace(objUnits.Unit.OTUnitName))    // TWN-254542
+                        New.UnitName = (string.IsNullOrEmpty(objUnits.Unit.OTUnitName) || string.IsNullOrWhiteSpace(objUnits.Unit.OTUnitName))
                             ? New.UnitName
                             : objUnits.Unit.OTUnitName;
                     }
 
-                    if (oService != null && oService.ServiceList.Count > 0)   // TWN-254542
+                    if (oService != null && oService.ServiceList.Count > 0)
                     {
-                        New.ServiceName = (string.IsNullOrEmpty(oService.ServiceList[0].OTServiceName) || string.IsNullOrWhiteSpace(oService.ServiceList[0].OTServiceName))    // TWN-254542
+                        New.ServiceName = (string.IsNullOrEmpty(oService.ServiceList[0].OTServiceName) || string.IsNullOrWhiteSpace(oService.ServiceList[0].OTServiceName))
                             ? New.ServiceName
                             : oService.ServiceList[0].OTServiceName;
                     }
@@ -71,15 +71,12 @@ namespace VALREVEX.Controllers
 
             try
             {
-                #region TWN-193709
                 if (!Configurations.VALREVEXLicenseValid)
                 {
                     return RedirectToAction("Index", "Home");
                 }
-                #endregion
 
-                GetCustomControl();   // TWN-261786
-                                      // TWN-261786 Begins
+                GetCustomControl();
                 if (CurrentInfo != null)
                 {
                     objCustomerForm = ShowLabelPersonalId(CurrentInfo.SelectedLanguage);
@@ -90,7 +87,6 @@ namespace VALREVEX.Controllers
                 }
 
                 ViewData["LabelPersonalId"] = objCustomerForm.Name;
-                // TWN-261786 Ends
             }
             catch (JalveTixException objJalveTixException)
             {
@@ -104,7 +100,7 @@ namespace VALREVEX.Controllers
             return View();
         }
 
-        [HttpPost]   // TWN-248345
+        [HttpPost]
         public ActionResult CancelReschedule(FormCollection collection)
         {
             string PersonalId = "";
@@ -116,12 +112,11 @@ namespace VALREVEX.Controllers
             string TelNumber2 = "";
             string UserId = "0";
             string URL = string.Empty;
-            CustomerForm objCustomerForm = new CustomerForm();   // TWN-261786
+            CustomerForm objCustomerForm = new CustomerForm();
 
             try
             {
-                GetCustomControl();   // TWN-261786
-                                      // TWN-261786 Begins
+                GetCustomControl();
                 if (CurrentInfo != null)
                 {
                     objCustomerForm = ShowLabelPersonalId(CurrentInfo.SelectedLanguage);
@@ -132,24 +127,22 @@ namespace VALREVEX.Controllers
                 }
 
                 ViewData["LabelPersonalId"] = objCustomerForm.Name;
-                // TWN-261786 Ends
                 URL = Util.MainURL();
-                #region TWN-193710
-                if (collection["PersonalId"] != null && !string.IsNullOrWhiteSpace(collection["PersonalId"]) && !string.IsNullOrEmpty(collection["PersonalId"]))   // TWN-210495
+                if (collection["PersonalId"] != null && !string.IsNullOrWhiteSpace(collection["PersonalId"]) && !string.IsNullOrEmpty(collection["PersonalId"]))
                 {
                     PersonalId = collection["PersonalId"].ToString();
 
                     GetCustomControl();
                     PersonalId = collection["PersonalId"].ToString();
-                    int IdTypeFromConf = Convert.ToInt32(collection["IdType"]);   // TWN-236572
-                    Customer objCustomer = ECustomer.GetByPersonalId(URL, PersonalId, IdTypeFromConf.ToString(), string.Empty).Customer;   // TWN-236572
+                    int IdTypeFromConf = Convert.ToInt32(collection["IdType"]);
+                    Customer objCustomer = ECustomer.GetByPersonalId(URL, PersonalId, IdTypeFromConf.ToString(), string.Empty).Customer;
 
                     if (objCustomer.Id <= 0)
                     {
                         throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
 
-                    if (collection.AllKeys.Contains("EMail"))  // TWN-241968
+                    if (collection.AllKeys.Contains("EMail"))
                     {
                         EMail = collection["EMail"].ToString();
                         if (objCustomer.EMail.Trim().ToUpper() != EMail.Trim().ToUpper())
@@ -157,7 +150,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("FirstName"))  // TWN-241968
+                    else if (collection.AllKeys.Contains("FirstName"))
                     {
                         FirstName = collection["FirstName"].ToString();
                         if (objCustomer.FirstName.Trim().ToUpper() != FirstName.Trim().ToUpper())
@@ -165,7 +158,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("LastName"))  // TWN-241968
+                    else if (collection.AllKeys.Contains("LastName"))
                     {
                         LastName = collection["LastName"].ToString();
                         if (objCustomer.LastName.Trim().ToUpper() != LastName.Trim().ToUpper())
@@ -173,7 +166,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("Name"))  // TWN-241968
+                    else if (collection.AllKeys.Contains("Name"))
                     {
                         Name = collection["Name"].ToString();
                         if (objCustomer.Name.Trim().ToUpper() != Name.Trim().ToUpper())
@@ -181,7 +174,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("TelNumber1"))   // TWN-241968
+                    else if (collection.AllKeys.Contains("TelNumber1"))
                     {
                         TelNumber1 = collection["TelNumber1"].ToString();
                         if (objCustomer.TelNumber1.Trim().ToUpper() != TelNumber1.Trim().ToUpper())
@@ -189,7 +182,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("TelNumber2"))   // TWN-241968
+                    else if (collection.AllKeys.Contains("TelNumber2"))
                     {
                         TelNumber2 = collection["TelNumber2"].ToString();
                         if (objCustomer.TelNumber2.Trim().ToUpper() != TelNumber2.Trim().ToUpper())
@@ -197,7 +190,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("UserId"))   // TWN-241968
+                    else if (collection.AllKeys.Contains("UserId"))
                     {
                         UserId = collection["UserId"].ToString();
                         if (objCustomer.Id.ToString() != UserId)
@@ -213,14 +206,11 @@ namespace VALREVEX.Controllers
                     CurrentCustomerState = objCustomer;
                     return RedirectToAction("Appointments");
                 }
-                #endregion
 
-                #region TWN-248345
                 else if (collection["customPhoneSearch"] != null && !string.IsNullOrWhiteSpace(collection["customPhoneSearch"]) && !string.IsNullOrEmpty(collection["customPhoneSearch"]))
                 {
                     return RedirectToAction("AppointmentSearch", new { phoneNumber = Extensions.Encrypt(collection["customPhoneSearch"].ToString()) });
                 }
-                #endregion
             }
             catch (JalveTixException exJalveTix)
             {
@@ -269,19 +259,16 @@ namespace VALREVEX.Controllers
         /// <returns></returns>
         /// 
         [MVCDecryptFilter(secret = "VALREVEXKey")]
-        public ActionResult AppointmentSearch(string phoneNumber)  /* TWN-256879 */
+        public ActionResult AppointmentSearch(string phoneNumber)
         {
             List<AppointmentGetResults> lstresult = new List<AppointmentGetResults>();
 
             try
             {
-                #region TWN-193710
                 if (!Configurations.VALREVEXLicenseValid)
                 {
                     return RedirectToAction("Index", "Home");
                 }
-                #endregion
-                #region TWN-199570
                 if (TempData["MessageView"] != null)
                 {
                     MessageView objMessageView = (MessageView)TempData["MessageView"];
@@ -293,7 +280,6 @@ namespace VALREVEX.Controllers
 
                     TempData["MessageView"] = null;
                 }
-                #endregion
 
                 lstresult = EAppointment.GetByRelatedPhoneNumber(Util.MainURL(), phoneNumber, string.Empty).AppointmentSearchResults;
 
@@ -327,7 +313,7 @@ namespace VALREVEX.Controllers
 
 
         [MVCDecryptFilter(secret = "VALREVEXKey")]
-        public ActionResult VerifyAppointmentOwnership(int appointmentId)  /* TWN-256879 */
+        public ActionResult VerifyAppointmentOwnership(int appointmentId)
         {
             Dictionary<string, string> vDictionary = new Dictionary<string, string>();
             AppointmentGetResults objAppointmentGetResults = new AppointmentGetResults();
@@ -357,7 +343,7 @@ namespace VALREVEX.Controllers
                     Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
                     CurrentCustomerState = vCustomer;
 
-                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });
                 }
 
                 vDictionary.Add("AppointmentId", appointmentId.ToString());
@@ -369,7 +355,7 @@ namespace VALREVEX.Controllers
                     Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
                     CurrentCustomerState = vCustomer;
 
-                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });
                 }
                 else
                 {
@@ -391,7 +377,7 @@ namespace VALREVEX.Controllers
                         Customer vCustomer = ECustomer.Get(URL, objAppointmentGetResults.CustomerId.ToString(), "").Customer;
                         CurrentCustomerState = vCustomer;
 
-                        return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 - There
+                        return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });
                     }
                 }
             }
@@ -418,25 +404,23 @@ namespace VALREVEX.Controllers
 
             try
             {
-                #region TWN-193710
                 if (!Configurations.VALREVEXLicenseValid)
                 {
                     return RedirectToAction("Index", "Home");
                 }
-                #endregion
 
                 if ((collection["apptId"] == null))
                 {
                     TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100004);
 
-                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345
+                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });
                 }
 
                 if ((collection["emailConfirm"] == null))
                 {
                     TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100005);
 
-                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345
+                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });
                 }
 
                 int.TryParse(collection["apptId"], out appointmentId);
@@ -452,13 +436,13 @@ namespace VALREVEX.Controllers
                 {
                     CurrentCustomerState = objCustomer;
 
-                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });  // TWN-248345 From Here
+                    return RedirectToAction("Detail", "Appointment", new { appointmentId = Extensions.Encrypt(appointmentId) });
                 }
                 else
                 {
                     TempData["MessageView"] = new MessageView(MessageView.Types.Error, JalveTix.Library.Properties.ErrorMessages.ERR_100003);
 
-                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });   // TWN-248345 To Here
+                    return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });
                 }
             }
             catch (JalveTixException exJalveTix)
@@ -470,7 +454,7 @@ namespace VALREVEX.Controllers
                 ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex, true));
             }
 
-            return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });    // TWN-248345
+            return RedirectToAction("VerifyAppointmentOwnership", new { appointmentId = Extensions.Encrypt(appointmentId) });
         }
     }
 }

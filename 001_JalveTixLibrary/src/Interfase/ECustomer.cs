@@ -385,7 +385,7 @@ namespace JalveTix.Library.Interfase
             return resultObinedsebaseReturn;
         }
 
-        #region CustomerTrustedDevice RWA-248
+        #region CustomerTrustedDevice
         /// <summary>
         /// Saves a trusted device for the customer. UUID and UUName are trimmed before sending, so
         /// " abc " is stored as "abc". A null for either throws a NullReferenceException before any

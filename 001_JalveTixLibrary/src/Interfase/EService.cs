@@ -15,9 +15,6 @@ namespace JalveTix.Library.Interfase
     /// </summary>
     public class EService
     {
-         /// <summary>
-        /// MPA-321
-        /// </summary>
         /// <param name="MainURL"></param>
         /// <returns></returns>        
         public static ObjectService GetServicesByFiltering(string MainURL, int ServiceTypeId = 0, int UnitId = 0, int ServiceId = 0, ServiceQueueManagment QueueManagment = ServiceQueueManagment.ALL, string LanguageCode = "en", bool OnlyLinked = false, string TypeSerializer = "", string QFServiceName = "", bool WithServiceQFActiveOnly = false, bool WSFilterFIFOWHW = false,bool UnitFilterWHW = false, string AppTypeName = "")
@@ -213,9 +210,6 @@ namespace JalveTix.Library.Interfase
             return resul;
         }
 
-        /// <summary>
-        /// MPA-320
-        /// </summary>
         /// <param name="MainURL"></param>
         /// <param name="ServiceId"></param>
         /// <param name="FromDate"></param>
@@ -251,9 +245,6 @@ namespace JalveTix.Library.Interfase
             return resul;
         }
 
-        /// <summary>
-        /// MPA-341
-        /// </summary>
         /// <param name="MainURL"></param>
         /// <param name="ServiceId"></param>
         /// <param name="DateandTime"></param>

@@ -11,7 +11,7 @@ namespace JalveTix.Library.Interfase
     public class EServiceType
     {
         /// <summary>
-        /// MPA-900 Get service types by appointment type name.
+        /// Get service types by appointment type name.
         /// </summary>
         /// <param name="MainURL">URL of Services</param>
         /// <param name="qfAppTypeName">Name of appotiment type</param>
@@ -58,9 +58,6 @@ namespace JalveTix.Library.Interfase
             return result;
         }
 
-        /// <summary>
-        /// MPA-373
-        /// </summary>
         /// <param name="MainURL"></param>       
         /// <param name="ServiceTypeId"></param>
         /// <param name="TypeSerializer"></param>
@@ -87,9 +84,6 @@ namespace JalveTix.Library.Interfase
             return result;
         }
 
-        /// <summary>
-        /// MPA-372
-        /// </summary>
         /// <param name="MainURL"></param>        
         /// <param name="ServiceTypeId"></param>
         /// <param name="QueueManagment"></param>
@@ -122,9 +116,6 @@ namespace JalveTix.Library.Interfase
             return result;
         }
 
-        /// <summary>
-        /// MPA-776
-        /// </summary>
         /// <param name="MainURL"></param>        
         /// <param name="serviceTypeId"></param>
         /// <param name="queueManagment"></param>

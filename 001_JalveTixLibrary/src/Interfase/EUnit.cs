@@ -15,7 +15,7 @@ namespace JalveTix.Library.Interfase
         /// <summary>
         ///  Retrive a list of all units configured in the scheduling system.
         /// </summary>
-        /// <param name="MailURL">MainURL of JalveTix_WEBAPI.</param>
+        /// <param name="MainURL">MainURL of JalveTix_WEBAPI.</param>
         /// <param name="UnitId">[Parameter UnitID].</param>
         /// <param name="QueueManagment">[Parameter QueueManagment].</param>
         /// <param name="LanguageCode">[Parameter LanguageCode].</param>
@@ -23,7 +23,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="TypeSerializer">[Parameter TypeSerializer: null, json or xml].</param>
         /// <param name="FilterUnitWH">[Parameter FilterUnitWorkingHours] Whether or not to filter all units working hour types on a one day basis.</param>
         /// <returns>ObjectUnit.</returns>
-        public static ObjectUnit GetAll(string MailURL,
+        public static ObjectUnit GetAll(string MainURL,
                                         string UnitId = "0",
                                         string QueueManagment = "2",
                                         string LanguageCode = "en",
@@ -37,16 +37,16 @@ namespace JalveTix.Library.Interfase
             try
             {
                 // A missing trailing slash would join the base address and the route into one path
-                // segment, so one slash is added. MailURL must not be null, or EndsWith throws.
-                if (!MailURL.EndsWith("/"))
+                // segment, so one slash is added. MainURL must not be null, or EndsWith throws.
+                if (!MainURL.EndsWith("/"))
                 {
-                    MailURL = MailURL + "/";
+                    MainURL = MainURL + "/";
                 }
 
                 StringBuilder _URL = new StringBuilder();
                 // Values are appended without URL encoding, so a parameter holding '&', '=' or
                 // spaces changes the query string the service receives.
-                _URL.Append(MailURL + "Unit/GetUnitsConfigured?UnitId=" + UnitId);
+                _URL.Append(MainURL + "Unit/GetUnitsConfigured?UnitId=" + UnitId);
                 _URL.Append("&QueueManagment=" + QueueManagment);
                 _URL.Append("&LanguageCode=" + LanguageCode);
                 _URL.Append("&OnlyLinked=" + OnlyLinked);
@@ -71,7 +71,7 @@ namespace JalveTix.Library.Interfase
         /// <summary>
         ///  Retrive a list of all units configured in the scheduling system, sorted by nearest location using "Lat" and "Lon".
         /// </summary>
-        /// <param name="MailURL">MainURL of JalveTix_WEBAPI.</param>
+        /// <param name="MainURL">MainURL of JalveTix_WEBAPI.</param>
         /// <param name="Latitude">[Parameter Latitude].</param>
         /// <param name="Longitude">[Parameter Longitude],</param>
         /// <param name="UnitId">[Parameter UnitID].</param>
@@ -81,7 +81,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="TypeSerializer">[Parameter TypeSerializer: null, json or xml].</param>
         /// <param name="filterWHW">[Parameter FilterWeekWorkingPeriod]  Whether or not to filter the units working hour day period based on a weeks period.</param>
         /// <returns>ObjectUnit.</returns>
-        public static ObjectUnit GetByLocation(string MailURL,
+        public static ObjectUnit GetByLocation(string MainURL,
                                                string Latitude,
                                                string Longitude,
                                                string UnitId = "0",
@@ -94,15 +94,15 @@ namespace JalveTix.Library.Interfase
             ObjectUnit _ou = new ObjectUnit();
             try
             {
-                if (!MailURL.EndsWith("/"))
+                if (!MainURL.EndsWith("/"))
                 {
-                    MailURL = MailURL + "/";
+                    MainURL = MainURL + "/";
                 }
 
                 StringBuilder _URL = new StringBuilder();
                 // Latitude and Longitude are strings and go through untouched, so the caller
                 // controls the decimal separator and formatting.
-                _URL.Append(MailURL + "Unit/GetUnitsConfiguredByLatLog?UnitId=" + UnitId);
+                _URL.Append(MainURL + "Unit/GetUnitsConfiguredByLatLog?UnitId=" + UnitId);
                 _URL.Append("&Latitude=" + Latitude);
                 _URL.Append("&Longitude=" + Longitude);
                 _URL.Append("&QueueManagment=" + QueueManagment);
@@ -127,7 +127,7 @@ namespace JalveTix.Library.Interfase
         /// Retrive a list of all units configured in the scheduling system,
         /// sorted by nereast location, using a zipcode as parameter.
         /// </summary>
-        /// <param name="MailURL">MainURL of JalveTix_WEBAPI.</param>
+        /// <param name="MainURL">MainURL of JalveTix_WEBAPI.</param>
         /// <param name="ZipCode">[Parameter ZipCode].</param>
         /// <param name="UnitId">[Parameter UnitID].</param>
         /// <param name="QueueManagment">[Parameter QueueManagment].</param>
@@ -138,7 +138,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="ServiceName">[Parameter ServiceName: Returned Units should contain the service name specified here]</param>
         /// <param name="AppTypeName">[Parameter AppTypeName: Returned Units should contain the service name|appointment type name specified here. ServiceName must also be provided]</param>
         /// <returns>ObjectUnit.</returns>
-        public static ObjectUnit GetByZipCode(string MailURL,
+        public static ObjectUnit GetByZipCode(string MainURL,
                                               string ZipCode,                                              
                                               string UnitId = "0",
                                               string QueueManagment = "2",
@@ -152,15 +152,15 @@ namespace JalveTix.Library.Interfase
             ObjectUnit _ou = new ObjectUnit();
             try
             {
-                if (!MailURL.EndsWith("/"))
+                if (!MainURL.EndsWith("/"))
                 {
-                    MailURL = MailURL + "/";
+                    MainURL = MainURL + "/";
                 }
 
                 StringBuilder _URL = new StringBuilder();
                 // UnitId is the first query parameter, so it carries the '?' and every later
                 // parameter starts with '&'.
-                _URL.Append(MailURL + "Unit/GetUnitsConfiguredByZipCode?UnitId=" + UnitId);
+                _URL.Append(MainURL + "Unit/GetUnitsConfiguredByZipCode?UnitId=" + UnitId);
                 _URL.Append("&ZipCode=" + ZipCode);
                 _URL.Append("&QueueManagment=" + QueueManagment);
                 _URL.Append("&LanguageCode=" + LanguageCode);
@@ -229,7 +229,7 @@ namespace JalveTix.Library.Interfase
         ///  Retrive a list of all units configured in the scheduling system,
         ///  sorted by nereast location, using a zipcode as parameter.
         /// </summary>
-        /// <param name="MailURL">MainURL of JalveTix_WEBAPI.</param>
+        /// <param name="MainURL">MainURL of JalveTix_WEBAPI.</param>
         /// <param name="ZipCode">[Parameter ZipCode].</param>
         /// <param name="UnitId">[Parameter UnitID].</param>
         /// <param name="QueueManagment">[Parameter QueueManagment].</param>
@@ -241,7 +241,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="FilterUnitWH">[Parameter FilterUnitWorkingHours] Whether or not to filter the response based on all units FIFO and working hour ponit properties.</param>
         /// <param name="AppTypeName">[Parameter AppointmentTypeName] Return only units which are related to the provided appointment type name. When this parameter is used, service name parameter also has to be provided.</param>
         /// <returns>ObjectUnit.</returns>
-        public static ObjectUnit GetByZipCodeServiceName(string MailURL,
+        public static ObjectUnit GetByZipCodeServiceName(string MainURL,
                                                          string ZipCode,
                                                          string ServiceName,
                                                          string UnitId = "0",
@@ -256,13 +256,13 @@ namespace JalveTix.Library.Interfase
             ObjectUnit _ou = new ObjectUnit();
             try
             {
-                if (!MailURL.EndsWith("/"))
+                if (!MainURL.EndsWith("/"))
                 {
-                    MailURL = MailURL + "/";
+                    MainURL = MainURL + "/";
                 }
 
                 StringBuilder _URL = new StringBuilder();
-                _URL.Append(MailURL + "Unit/GetUnitsConfiguredByZipCodeServiceName?UnitId=" + UnitId);
+                _URL.Append(MainURL + "Unit/GetUnitsConfiguredByZipCodeServiceName?UnitId=" + UnitId);
                 _URL.Append("&ZipCode=" + ZipCode);
                 _URL.Append("&ServiceName=" + HttpUtility.UrlEncode(ServiceName));
                 _URL.Append("&QueueManagment=" + QueueManagment);
@@ -287,7 +287,7 @@ namespace JalveTix.Library.Interfase
         /// Retrive a list of all units configured in the scheduling system,
         ///  sorted by nereast location, using the customers mobile location.
         /// </summary>
-        /// <param name="MailURL">MainURL of JalveTix_WEBAPI.</param>
+        /// <param name="MainURL">MainURL of JalveTix_WEBAPI.</param>
         /// <param name="Latitude">[Parameter Latitude].</param>
         /// <param name="Longitude">[Parameter Longitude].</param>
         /// <param name="ServiceName">[Parameter ServiceName].</param>
@@ -299,7 +299,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="filterWHW">[Parameter FilterWeekWorkingPeriod],  Whether or not to filter the units working hour day period based on a weeks period</param>
         /// <param name="AppTypeName">[Parameter AppointmentTypeName] Return only units which are related to the provided appointment type name. When this parameter is used, service name parameter also has to be provided.</param>
         /// <returns>ObjectUnit.</returns>
-        public static ObjectUnit GetByLocationServiceName(string MailURL,
+        public static ObjectUnit GetByLocationServiceName(string MainURL,
                                                           string Latitude,
                                                           string Longitude,
                                                           string ServiceName,
@@ -314,15 +314,15 @@ namespace JalveTix.Library.Interfase
             ObjectUnit _ou = new ObjectUnit();
             try
             {
-                if (!MailURL.EndsWith("/"))
+                if (!MainURL.EndsWith("/"))
                 {
-                    MailURL = MailURL + "/";
+                    MainURL = MainURL + "/";
                 }
 
                 StringBuilder _URL = new StringBuilder();
                 // Unlike the other routes, this one starts the query with Latitude rather than
                 // UnitId, so the '?' moves onto the next line.
-                _URL.Append(MailURL + "Unit/GetUnitsConfiguredByLatLogServiceName");
+                _URL.Append(MainURL + "Unit/GetUnitsConfiguredByLatLogServiceName");
                  _URL.Append("?Latitude=" + Latitude);
                 _URL.Append("&Longitude=" + Longitude);
                 _URL.Append("&ServiceName=" + HttpUtility.UrlEncode(ServiceName));

@@ -6,7 +6,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 root=$(pwd)
 run="$root/.run"
-site="$root/002_VALREVEX/src/VALREVEX"
+site="$root/VALREVEX/src/VALREVEX"
 web_port=${WEB_PORT:-8080}
 fcgi_port=${FCGI_PORT:-9000}
 

@@ -7,10 +7,10 @@ cd "$(dirname "$0")/.."
 trap 'bash scripts/start.sh stop' EXIT
 bash scripts/start.sh
 nuget_root=$(dotnet msbuild tests/JalveTix.Tests.csproj -getProperty:NuGetPackageRoot)
-port=$(grep -o 'key="MAINURL" value="http://127.0.0.1:[0-9]*' 002_VALREVEX/src/VALREVEX/Web.config | grep -o '[0-9]*$')
+port=$(grep -o 'key="MAINURL" value="http://127.0.0.1:[0-9]*' VALREVEX/src/VALREVEX/Web.config | grep -o '[0-9]*$')
 
 # The tests' app settings are the site's (Web.config), with MAINURL at the backend and SITEURL at the site, and the proxy and credential keys the library reads.
-python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" "http://127.0.0.1:${WEB_PORT:-8080}/" 002_VALREVEX/src/VALREVEX/Web.config <<'PY'
+python3 - tests/bin/Debug/net48/JalveTix.Tests.dll.config "http://127.0.0.1:$port/" "http://127.0.0.1:${WEB_PORT:-8080}/" VALREVEX/src/VALREVEX/Web.config <<'PY'
 import os, sys, xml.etree.ElementTree as ET
 path, url, site = sys.argv[1], sys.argv[2], sys.argv[3]
 web = [(a.get('key'), a.get('value')) for a in ET.parse(sys.argv[4]).getroot().find('appSettings').findall('add')]

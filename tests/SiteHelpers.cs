@@ -134,7 +134,7 @@ namespace JalveTix.Tests
         /// </summary>
         private class PageEngine : IViewEngine
         {
-            private static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../002_VALREVEX/src/VALREVEX"));
+            private static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../VALREVEX/src/VALREVEX"));
             private static readonly Dictionary<string, Type> Compiled = new Dictionary<string, Type>();
 
             public static ViewEngineResult Find(ControllerContext context, string name)

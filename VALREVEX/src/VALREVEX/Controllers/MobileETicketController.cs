@@ -53,7 +53,7 @@ namespace VALREVEX.Controllers
                 // asked to pick an action from an empty step list.
                 if (flow.Flow.Steps.Count == 0)
                 {
-                    throw EExceptionManager.EGetException(Util.MainURL(), 100002);
+                    throw EExceptionManager.EGetException(Util.MainURL(), (int)JalveTix.Library.Enums.ExceptionCode.FlowEmptySteps);
                 }
                 // The step list is kept in CurrentInfo so later actions can work with the flow
                 // without loading it again.
@@ -1078,7 +1078,7 @@ namespace VALREVEX.Controllers
                 }
                 else
                 {
-                    throw EExceptionManager.EGetException(Util.MainURL(), 100005);
+                    throw EExceptionManager.EGetException(Util.MainURL(), (int)EExceptionManager.ExceptionCode.AppointmentRequired);
                 }
 
             }

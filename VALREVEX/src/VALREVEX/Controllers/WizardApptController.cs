@@ -47,7 +47,7 @@ namespace VALREVEX.Controllers
                 // than redirected.
                 if (objFlow.Flow.Steps.Count == 0)
                 {
-                    throw EExceptionManager.EGetException(Util.MainURL(), 100002);
+                    throw EExceptionManager.EGetException(Util.MainURL(), (int)JalveTix.Library.Enums.ExceptionCode.FlowEmptySteps);
                 }
 
                 CurrentInfo.FormSteps = objFlow.Flow.Steps;
@@ -1666,7 +1666,7 @@ namespace VALREVEX.Controllers
                 // with error 100005.
                 if (Util.ValidateServiceHasClassification(this.Configurations.VALREVEXClassificationMark, this.CurrentInfo.ServiceId) == false)
                 {
-                    throw EExceptionManager.EGetException(Util.MainURL(), 100005);
+                    throw EExceptionManager.EGetException(Util.MainURL(), (int)EExceptionManager.ExceptionCode.AppointmentRequired);
                 }
 
                 processClasificationIds.Add(this.Configurations.VALREVEXClassificationMark);
@@ -1714,7 +1714,7 @@ namespace VALREVEX.Controllers
             {
                 if (Util.ValidateServiceHasClassification(this.Configurations.VALREVEXClassificationMark, this.CurrentInfo.ServiceId) == false)
                 {
-                    throw EExceptionManager.EGetException(Util.MainURL(), 100005);
+                    throw EExceptionManager.EGetException(Util.MainURL(), (int)EExceptionManager.ExceptionCode.AppointmentRequired);
                 }
 
                 // The appointment type's cost takes precedence over the service's cost when the

@@ -26,6 +26,7 @@ namespace JalveTix.Tests
             ViewResult index = (ViewResult)Widget("Index", visitor).Index(2);
             Assert.Contains((List<CustomerForm>)index.Model, f => f.ColumnName == "EMail");
             Assert.Contains(Result<List<Unit>>(Widget("Units", visitor).Units()), u => u.Id == 1);
+            Assert.Equal(-1, ((JsonResponse)Widget("UseZipCode", visitor).UseZipCode("1000A").Data).Code);
             Widget("SelectUnit", visitor).SelectUnit(1);
             Assert.Contains(Result<List<Service>>(Widget("Services", visitor).Services()), s => s.Id == 11);
             Widget("SelectService", visitor).SelectService("11");
@@ -76,7 +77,16 @@ namespace JalveTix.Tests
             TestContext visitor = SignedIn();
             int first = TakeTicket(visitor, 1, "11"), second = TakeTicket(visitor, 1, "11");
             Assert.True(Place(visitor, first) < Place(visitor, second));
-            Assert.Equal("MyETickets", ((RedirectToRouteResult)ETicket("CheckIn", visitor).CheckIn(first.Encrypt())).RouteValues["controller"]);
+            // Another visitor's requests leave the ticket as it is.
+            string before = Summary(visitor, first);
+            TestContext stranger = new TestContext();
+            ETicket("CheckIn", stranger).CheckIn(first.Encrypt());
+            ETicket("Requeue", stranger).Requeue(first.Encrypt());
+            ETicket("Cancel", stranger).Cancel(first.Encrypt());
+            Assert.Equal(before, Summary(visitor, first));
+            ETicketController checkIn = ETicket("CheckIn", visitor);
+            Assert.Equal("MyETickets", ((RedirectToRouteResult)checkIn.CheckIn(first.Encrypt())).RouteValues["controller"]);
+            Assert.Equal(Resources.ETicket.CheckInSucess, ((VALREVEX.ACFClass.MessageView)checkIn.TempData["MessageView"]).Message);
             Assert.Contains("Status: Waiting", Summary(visitor, first));
             // Requeue puts the ticket behind the ones that were after it.
             ETicket("Requeue", visitor).Requeue(first.Encrypt());
@@ -97,8 +107,17 @@ namespace JalveTix.Tests
             int ticket = TakeTicket(visitor, 2, "21");
             ETicket("DetailsMobile", visitor).DetailsMobile(ticket);
             Assert.Contains("Status: Expected", Info(visitor).HtmlSummary);
+            // Another visitor neither sees nor cancels the ticket, and a link cannot cancel it.
+            TestContext stranger = new TestContext();
+            ETicket("DetailsMobile", stranger).DetailsMobile(ticket);
+            Assert.Null(Info(stranger)?.HtmlSummary);
+            ETicket("CancelMobile", stranger).CancelMobile(ticket.Encrypt());
+            using (HttpWebResponse link = new Site.Browser().Send("/en/ETicket/CancelMobile?processId=" + ticket.Encrypt()))
+                Assert.Equal(HttpStatusCode.NotFound, link.StatusCode);
             ETicket("CheckInMobile", visitor).CheckInMobile(ticket.Encrypt());
-            ETicket("RequeueMobile", visitor).RequeueMobile(ticket.Encrypt());
+            ETicketController requeue = ETicket("RequeueMobile", visitor);
+            requeue.RequeueMobile(ticket.Encrypt());
+            Assert.Equal(Resources.ETicket.RequeueSuccess, ((VALREVEX.ACFClass.MessageView)requeue.TempData["MessageView"]).Message);
             ViewResult tracker = (ViewResult)Site.Controller<QTrackerController>("IndexMobile", true, visitor).IndexMobile(ticket.ToString());
             Assert.Equal(ticket.ToString(), tracker.ViewData["QTracker"]);
             Assert.Equal(EntityType.EntityStatus.Waiting, ((ObjectVALREVEX_QueueTracker)tracker.Model).ProcessQueueTrackerInfo.Last().CurrentEntityStatus);

@@ -180,6 +180,9 @@ namespace VALREVEX.Controllers
 
                 url = Util.MainURL();
 
+                if (CurrentCustomerState.Id != EProcess.Get(url, processId).ProcessInfo.CustomerId)
+                    throw new Exception(Resources.ETicket.InvalidTicketOwner);
+
                 resultEmail = EMail.GetBody(url, processId.ToString(), "5", CurrentInfo.SelectedLanguage);
 
                 if (String.IsNullOrEmpty(resultEmail.ReturnExtraMessage) || String.IsNullOrWhiteSpace(resultEmail.ReturnExtraMessage) || CurrentInfo == null)
@@ -243,6 +246,8 @@ namespace VALREVEX.Controllers
 
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
+                    if (CurrentCustomerState.Id != EProcess.Get(Util.MainURL(), pid).ProcessInfo.CustomerId)
+                        throw new Exception(Resources.ETicket.InvalidTicketOwner);
                     EProcess.CancelCase(Util.MainURL(), pid);
                     TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.SucessETicket);
                 }
@@ -279,18 +284,20 @@ namespace VALREVEX.Controllers
 
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
+                    if (CurrentCustomerState.Id != EProcess.Get(Util.MainURL(), pid).ProcessInfo.CustomerId)
+                        throw new Exception(Resources.ETicket.InvalidTicketOwner);
                     EProcess.UnfrezzeCase(Util.MainURL(), pid);
-                    ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.CheckInSucess);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.CheckInSucess);
                 }
 
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex);
+                TempData["MessageView"] = new MessageView(otex);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
             return RedirectToAction("ETickets", "MyETickets");
@@ -307,19 +314,21 @@ namespace VALREVEX.Controllers
 
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
+                    if (CurrentCustomerState.Id != EProcess.Get(Util.MainURL(), pid).ProcessInfo.CustomerId)
+                        throw new Exception(Resources.ETicket.InvalidTicketOwner);
                     EProcess.RequeueAbsent(Util.MainURL(), pid);
-                    ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.RequeueSuccess);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.RequeueSuccess);
                 }
 
 
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex);
+                TempData["MessageView"] = new MessageView(otex);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
 
@@ -328,6 +337,7 @@ namespace VALREVEX.Controllers
 
 
 
+        [HttpPost]
         [MVCEncrypt.MVCDecryptFilter(secret = "VALREVEXKey")]
         public ActionResult CancelMobile(string processId)
         {
@@ -338,6 +348,8 @@ namespace VALREVEX.Controllers
 
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
+                    if (CurrentCustomerState.Id != EProcess.Get(Util.MainURL(), pid).ProcessInfo.CustomerId)
+                        throw new Exception(Resources.ETicket.InvalidTicketOwner);
                     EProcess.CancelCase(Util.MainURL(), pid);
                     TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.SucessETicket);
                 }
@@ -368,18 +380,20 @@ namespace VALREVEX.Controllers
 
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
+                    if (CurrentCustomerState.Id != EProcess.Get(Util.MainURL(), pid).ProcessInfo.CustomerId)
+                        throw new Exception(Resources.ETicket.InvalidTicketOwner);
                     EProcess.UnfrezzeCase(Util.MainURL(), pid);
-                    ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.CheckInSucess);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.CheckInSucess);
                 }
 
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex);
+                TempData["MessageView"] = new MessageView(otex);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
             return RedirectToAction("ETicketsMobile", "MyETickets");
@@ -395,19 +409,21 @@ namespace VALREVEX.Controllers
 
                 if (Int32.TryParse(Convert.ToString(MVCEncrypt.Extensions.Decrypt(processId)), out pid))
                 {
+                    if (CurrentCustomerState.Id != EProcess.Get(Util.MainURL(), pid).ProcessInfo.CustomerId)
+                        throw new Exception(Resources.ETicket.InvalidTicketOwner);
                     EProcess.RequeueAbsent(Util.MainURL(), pid);
-                    ViewData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.RequeueSuccess);
+                    TempData["MessageView"] = new MessageView(MessageView.Types.Success, Resources.ETicket.RequeueSuccess);
                 }
 
 
             }//try
             catch (JalveTixException otex)
             {
-                ViewData["MessageView"] = new MessageView(otex);
+                TempData["MessageView"] = new MessageView(otex);
             }//catch
             catch (Exception ex)
             {
-                ViewData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
+                TempData["MessageView"] = new MessageView(EExceptionManager.EGetException(Util.MainURL(), ex));
             }//catch
 
 

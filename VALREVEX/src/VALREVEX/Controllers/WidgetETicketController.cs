@@ -180,6 +180,7 @@ namespace VALREVEX.Controllers
                     CurrentInfo = curtemInf;
                 }
 
+                jsonResp.Code = 0;
             }
             catch (Exception exc)
             {
@@ -187,7 +188,6 @@ namespace VALREVEX.Controllers
                 jsonResp.Code = -1;
             }
 
-            jsonResp.Code = 0;
             return Json(jsonResp, JsonRequestBehavior.AllowGet);
         }
 
@@ -252,7 +252,8 @@ namespace VALREVEX.Controllers
             }
             catch (Exception excGetUnits)
             {
-                ViewData["MessageView"] = new MessageView(MessageView.Types.Error, excGetUnits.Message);
+                jsonResp.Message = new MessageView(MessageView.Types.Error, excGetUnits.Message);
+                jsonResp.Code = -1;
             }
 
             return Json(jsonResp, JsonRequestBehavior.AllowGet);
@@ -347,6 +348,7 @@ namespace VALREVEX.Controllers
                     CurrentInfo = curtemInf;
                 }
 
+                jsonResp.Code = 0;
             }
             catch (Exception exc)
             {
@@ -354,7 +356,6 @@ namespace VALREVEX.Controllers
                 jsonResp.Code = -1;
             }
 
-            jsonResp.Code = 0;
             return Json(jsonResp, JsonRequestBehavior.AllowGet);
         }
 

@@ -77,6 +77,8 @@ namespace JalveTix.Tests
             search = Site.Controller<MyAppointmentsController>("CancelReschedule", context: context);
             Assert.IsType<ViewResult>(search.CancelReschedule(Site.Form("IdType", "0", "PersonalId", customer.PersonalId, "EMail", "someone@example.org")));
             Assert.Equal(Resources.MyAppointments.ErrorInfo, ((VALREVEX.ACFClass.MessageView)search.ViewData["MessageView"]).Message);
+            // Another field than the one the site asks for proves nothing.
+            Site.Controller<MyAppointmentsController>("CancelReschedule", context: context).CancelReschedule(Site.Form("IdType", "0", "PersonalId", customer.PersonalId, "FirstName", customer.FirstName));
             Assert.Null(context.Session["CurrentCustomerState"]);
             Assert.Equal("MyAppointments/Appointments", Target(Site.Controller<MyAppointmentsController>("CancelReschedule", context: context)
                 .CancelReschedule(Site.Form("IdType", "0", "PersonalId", customer.PersonalId, "EMail", customer.EMail))));

@@ -58,7 +58,7 @@ namespace JalveTix.Tests
         }
 
         [Fact]
-        public void ETicketSearchMatchesThePersonalIdWithTheFirstFormFieldSentOrGoesToThePhoneSearch()
+        public void ETicketSearchMatchesThePersonalIdWithTheAskedFieldOrGoesToThePhoneSearch()
         {
             Customer customer = CustomerWithTicket("Lois", "555-0612");
             Assert.Equal("Index", Target(Page("ETicketSearch", new TestContext(), false).ETicketSearch()));
@@ -69,7 +69,10 @@ namespace JalveTix.Tests
 
             ViewResult wrong = (ViewResult)Page("ETicketSearch", visitor).ETicketSearch(Site.Form("PersonalId", customer.PersonalId, "EMail", "other@example.org", "FirstName", "Lois"));
             Assert.Equal(Resources.MyETickets.ErrorInfo, ((MessageView)wrong.ViewData["MessageView"]).Message);
-            Assert.Equal("ETickets", Target(Page("ETicketSearch", visitor).ETicketSearch(Site.Form("PersonalId", customer.PersonalId, "IdType", "0", "FirstName", " lois "))));
+            // The site asks for the e-mail, so another field of the customer's proves nothing.
+            Assert.IsType<ViewResult>(Page("ETicketSearch", visitor).ETicketSearch(Site.Form("PersonalId", customer.PersonalId, "IdType", "0", "FirstName", "Lois")));
+            Assert.NotEqual(customer.Id, ((Customer)visitor.Session["CurrentCustomerState"])?.Id);
+            Assert.Equal("ETickets", Target(Page("ETicketSearch", visitor).ETicketSearch(Site.Form("PersonalId", customer.PersonalId, "IdType", "0", "EMail", " LOIS.kent@example.org "))));
             Assert.Equal(customer.Id, ((Customer)visitor.Session["CurrentCustomerState"]).Id);
 
             RedirectToRouteResult phone = (RedirectToRouteResult)Page("ETicketSearch", visitor).ETicketSearch(Site.Form("PersonalId", "", "customPhoneSearch", "555 0612"));

@@ -142,7 +142,9 @@ namespace VALREVEX.Controllers
                         throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
 
-                    if (collection.AllKeys.Contains("EMail"))
+                    // The field checked is the one the site asks for, not whichever one is posted.
+                    string ColumnName = collection.AllKeys.FirstOrDefault(x => x == (ViewData["CustomControl"] as CustomerForm)?.ColumnName);
+                    if (ColumnName == "EMail")
                     {
                         EMail = collection["EMail"].ToString();
                         if (objCustomer.EMail.Trim().ToUpper() != EMail.Trim().ToUpper())
@@ -150,7 +152,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("FirstName"))
+                    else if (ColumnName == "FirstName")
                     {
                         FirstName = collection["FirstName"].ToString();
                         if (objCustomer.FirstName.Trim().ToUpper() != FirstName.Trim().ToUpper())
@@ -158,7 +160,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("LastName"))
+                    else if (ColumnName == "LastName")
                     {
                         LastName = collection["LastName"].ToString();
                         if (objCustomer.LastName.Trim().ToUpper() != LastName.Trim().ToUpper())
@@ -166,7 +168,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("Name"))
+                    else if (ColumnName == "Name")
                     {
                         Name = collection["Name"].ToString();
                         if (objCustomer.Name.Trim().ToUpper() != Name.Trim().ToUpper())
@@ -174,7 +176,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("TelNumber1"))
+                    else if (ColumnName == "TelNumber1")
                     {
                         TelNumber1 = collection["TelNumber1"].ToString();
                         if (objCustomer.TelNumber1.Trim().ToUpper() != TelNumber1.Trim().ToUpper())
@@ -182,7 +184,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("TelNumber2"))
+                    else if (ColumnName == "TelNumber2")
                     {
                         TelNumber2 = collection["TelNumber2"].ToString();
                         if (objCustomer.TelNumber2.Trim().ToUpper() != TelNumber2.Trim().ToUpper())
@@ -190,7 +192,7 @@ namespace VALREVEX.Controllers
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                         }
                     }
-                    else if (collection.AllKeys.Contains("UserId"))
+                    else if (ColumnName == "UserId")
                     {
                         UserId = collection["UserId"].ToString();
                         if (objCustomer.Id.ToString() != UserId)

@@ -121,43 +121,45 @@ namespace VALREVEX.Controllers
                     if (vCustomer.Id <= 0)
                         throw new Exception(Resources.MyAppointments.ErrorInfo);
                     
-                    if (collection.AllKeys.Contains("EMail"))
+                    // The field checked is the one the site asks for, not whichever one is posted.
+                    string vColumnName = collection.AllKeys.FirstOrDefault(x => x == (ViewData["CustomControl"] as CustomerForm)?.ColumnName);
+                    if (vColumnName == "EMail")
                     {
                         vEmail = collection["EMail"].ToString();
                         if (vCustomer.EMail.Trim().ToUpper() != vEmail.Trim().ToUpper())
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
-                    else if (collection.AllKeys.Contains("FirstName"))
+                    else if (vColumnName == "FirstName")
                     {
                         vName = collection["FirstName"].ToString();
                         if (vCustomer.FirstName.Trim().ToUpper() != vName.Trim().ToUpper())
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
-                    else if (collection.AllKeys.Contains("LastName"))
+                    else if (vColumnName == "LastName")
                     {
                         vLastName = collection["LastName"].ToString();
                         if (vCustomer.LastName.Trim().ToUpper() != vLastName.Trim().ToUpper())
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
-                    else if (collection.AllKeys.Contains("Name"))
+                    else if (vColumnName == "Name")
                     {
                         vFullName = collection["Name"].ToString();
                         if (vCustomer.Name.Trim().ToUpper() != vFullName.Trim().ToUpper())
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
-                    else if (collection.AllKeys.Contains("TelNumber1"))
+                    else if (vColumnName == "TelNumber1")
                     {
                         vPhoneNumber = collection["TelNumber1"].ToString();
                         if (vCustomer.TelNumber1.Trim().ToUpper() != vPhoneNumber.Trim().ToUpper())
                             throw new Exception(Resources.MyAppointments.ErrorInfo);
                     }
-                    else if (collection.AllKeys.Contains("TelNumber2"))
+                    else if (vColumnName == "TelNumber2")
                     {
                         vPhoneNumber2 = collection["TelNumber2"].ToString();
                         if (vCustomer.TelNumber2.Trim().ToUpper() != vPhoneNumber2.Trim().ToUpper())
                             throw new Exception(Resources.MyETickets.ErrorInfo);
                     }
-                    else if (collection.AllKeys.Contains("UserId"))
+                    else if (vColumnName == "UserId")
                     {
                         vUserId = collection["UserId"].ToString();
                         if (vCustomer.Id.ToString() != vUserId)

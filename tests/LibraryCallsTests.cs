@@ -52,7 +52,9 @@ namespace JalveTix.Tests
         [Fact]
         public void ScriptsResolveTheirDataWithTheCallersContext()
         {
-            Assert.Equal("Hello Jane, customer 1001 (Jane Doe)", EACFScripting.ExecuteSystemScript(Url, "Greeting", name: "Jane", customerId: "1001").DefaultHelperInfo.Data);
+            DefaultHelper greeting = EACFScripting.ExecuteSystemScript(Url, "Greeting", name: "Jane", customerId: "1001").DefaultHelperInfo;
+            Assert.Equal("Hello Jane, customer 1001 (Jane Doe)", greeting.Data);
+            Assert.Equal("1001", greeting.ScriptContextParams["#CustomerId"]);
             Assert.Equal("Customer 1001: Jane Doe", EACFScripting.ExecuteGroupScript(Url, "AGENT7", "GetCustomerInfo", customerId: "1001").DefaultHelperInfo.Data);
             Assert.Equal("CheckIn?service=11", EACFScripting.ExecuteServiceScript(Url, 11, "CheckIn", serviceId: 11).DefaultHelperInfo.GotoPage);
             Assert.Equal("Looked up 42 for unit 2", EACFScripting.ExecuteQFScript(Url, 301, "Lookup", "Run", unitId: 2, data: "42").DefaultHelperInfo.Data);
@@ -64,7 +66,7 @@ namespace JalveTix.Tests
         public void ApplicationUsersAreFoundByIdAndUserName()
         {
             Assert.Equal("Ann Agent", EAppUser.AppUserGetById(Url, 7).UserInformation.FullName);
-            Assert.Equal(8, EAppUser.AppUserGetByUsername(Url, 4712).UserInformation.Id);
+            Assert.Equal(8, EAppUser.AppUserGetByUsername(Url, "ben.clerk").UserInformation.Id);
             Assert.NotEqual(0, EAppUser.AppUserGetById(Url, 99).ReturnCode);
         }
 
@@ -137,8 +139,9 @@ namespace JalveTix.Tests
             string password = auth.ResetPassword(Url, id, "Oslo", "127.0.0.1", MinRequiredPasswordLength: 10).NewPassword;
             Assert.Equal(10, password.Length);
             Assert.Equal(id, ECustomerAuthentication.ValidateCustomer(Url, "kim", password, "127.0.0.1").CustomerId);
+            DateTime before = auth.GetSigInReference(Url, id.ToString()).LastSignInDate;
             auth.UpdateCustomerSigInReference(Url, id);
-            Assert.Equal(id, auth.GetSigInReference(Url, id.ToString()).CustomerId);
+            Assert.True(auth.GetSigInReference(Url, id.ToString()).LastSignInDate > before);
             Assert.Contains("kim@example.org", ECustomerAuthentication.RecoverUserPassword(Url, "K5550002").ReturnMessage);
             Assert.Contains(EMailMessageNotification.GetMailsToSent(Url).NotificaitonList, m => m.To == "kim@example.org" && m.Body.Contains("Town?"));
         }
@@ -158,7 +161,8 @@ namespace JalveTix.Tests
             Assert.True(EAppointmentCancelAllowance.AllowToCancel(Url, 21, "REN").AppointmentCancelAllowance.AllowedToCancel);
             Assert.Contains(EAppointmentCancelationReason.GetAll(Url, true).AppointmentCancelationResonsList, r => r.Id == 1);
             Assert.Equal("Cancelled by the customer on the web", EAppointmentCancelationReason.GeByIdt(Url, 1).AppointmentCancelationResonDefiniton.Name);
-            Assert.ThrowsAny<Exception>(() => EAppointmentCancelationReason.GeByName(Url, 77));
+            Assert.Equal(2, EAppointmentCancelationReason.GeByName(Url, "Rescheduled by the customer on the web").AppointmentCancelationResonDefiniton.Id);
+            Assert.ThrowsAny<Exception>(() => EAppointmentCancelationReason.GeByName(Url, "No such reason"));
             EProcess.ProcessCancelAppointment(Url, id, 1);
             Assert.False(ECustomer.HasAppointmentsInServiceWithName(Url, customer, "Driving licence").HasAppointments);
         }

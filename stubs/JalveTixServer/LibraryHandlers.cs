@@ -181,19 +181,17 @@ namespace JalveTixServer
             });
             On<ObjectCustomerAuthentication>("CustomerAuthentication/ValidateUserName", (q, r) =>
             {
-                // With a UserName it checks that an account has it; with a CustomerId
-                // (UpdateCustomerSigInReference) it records a sign-in now.
-                if (q.S("UserName") == "")
-                {
-                    Account account = AccountOf(q.I("CustomerId"));
-                    r.PreviousSignInDate = account.LastSignInDate;
-                    r.LastSignInDate = account.LastSignInDate = new DateTime(DateTime.Now.Ticks);
-                    r.CustomerId = account.CustomerId;
-                    r.WasSignInActualize = true;
-                    return;
-                }
                 r.CustomerId = Known(AccountOf(q.S("UserName")), "account with the user name", q.S("UserName")).CustomerId;
                 r.IsValidUserName = true;
+            });
+            On<ObjectCustomerAuthentication>("CustomerAuthentication/UpdateCustomerSigInReference", (q, r) =>
+            {
+                // Records a sign-in now.
+                Account account = AccountOf(q.I("CustomerId"));
+                r.PreviousSignInDate = account.LastSignInDate;
+                r.LastSignInDate = account.LastSignInDate = new DateTime(DateTime.Now.Ticks);
+                r.CustomerId = account.CustomerId;
+                r.WasSignInActualize = true;
             });
             On<ObjectCustomerAuthentication>("CustomerAuthentication/GetSigInReference", (q, r) =>
             {

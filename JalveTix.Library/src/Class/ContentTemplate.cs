@@ -48,20 +48,16 @@ namespace JalveTix.Library.Class
 
 		#region Enumerations
 
-		/// <summary>
-		/// Movie and Flag share the value 2, so they cannot be told apart once stored; a value of 2
-		/// parses back as whichever name the runtime picks.
-		/// </summary>
 		public enum ContentTemplateContentType : int
 		{
 			All = 9,
 			Text = 0,
 			Image = 1,
 			Movie = 2,
-			Flag = 2,
+			Flag = 3,
 			ValueList = 4,
 			Date = 5,
-			Property = 3
+			Property = 6
 		}
 
 		public enum ContentTemplateObjectType : int

@@ -15,7 +15,7 @@ namespace JalveTix.Library.Class
 
         public string Command { get; set; }
 
-        private SerializableDictionary<string, string> ScriptContextParams { get; set; }
+        public SerializableDictionary<string, string> ScriptContextParams { get; set; }
 
         #region Context Parameters
 

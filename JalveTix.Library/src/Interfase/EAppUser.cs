@@ -52,7 +52,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="username">Username of a specific agent in the OT3 Platform.</param>
         /// <param name="TypeSerializer">Optional parameter, the serializer by default is a json format, but it is posible to return the results in json or xml. For Json put json and for Xml put xml (json/xml)</param>
         /// <returns>Returns a list of records: ObjectAppUserResults</returns>
-        public static ObjectAppUserResults AppUserGetByUsername(string MainURL, int username, string TypeSerializer = "")
+        public static ObjectAppUserResults AppUserGetByUsername(string MainURL, string username, string TypeSerializer = "")
         {
             // No ReturnCode check is made, so a missing user comes back inside the result rather
             // than as an exception.
@@ -61,10 +61,9 @@ namespace JalveTix.Library.Interfase
             if (!MainURL.EndsWith("/")) { MainURL = MainURL + "/"; }
             try
             {
-                // The route is "AppUserGetByUserName". username is declared as int, so only its
-                // decimal digits are sent.
+                // The route is "AppUserGetByUserName".
                 SB.Append(MainURL + "AppUser/AppUserGetByUserName?username=");
-                SB.Append(username.ToString());
+                SB.Append(Uri.EscapeDataString(username));
                 SB.Append("&TypeSerializer=");
                 SB.Append(TypeSerializer);
                 SB.Append("&rnd=");

@@ -97,7 +97,7 @@ namespace JalveTix.Library.Interfase
         /// <param name="cancelationReasonName">Name of a specific Cancelation Reason.</param>
         /// <param name="TypeSerializer">Optional parameter, the serializer by default is a json format, but it is posible to return the results in json or xml. For Json put json and for Xml put xml (json/xml)</param>
         /// <returns>Returns list of records as ObjectAppointmentCancelationReason</returns>
-        public static JalveTix.Library.Result.ObjectAppointmentCancelationReason GeByName(string MainURL, int cancelationReasonName, string TypeSerializer = "")
+        public static JalveTix.Library.Result.ObjectAppointmentCancelationReason GeByName(string MainURL, string cancelationReasonName, string TypeSerializer = "")
         {
             // A null MainURL throws here, before the request is built.
             if (!MainURL.EndsWith("/")) { MainURL = MainURL + "/"; }
@@ -106,9 +106,7 @@ namespace JalveTix.Library.Interfase
             {
                 StringBuilder SB = new StringBuilder();
                 SB.Append(MainURL + "AppointmentCancelationReason/GetByName?");
-                // cancelationReasonName is declared as int, so only its decimal digits are sent
-                // under CancelationReasonName.
-                SB.Append("CancelationReasonName=" + cancelationReasonName.ToString());
+                SB.Append("CancelationReasonName=" + Uri.EscapeDataString(cancelationReasonName));
                 // A null TypeSerializer throws NullReferenceException from ToString.
                 SB.Append("&TypeSerializer=" + TypeSerializer.ToString());
                 string response = EClassResultBase.WRequest(SB.ToString(), "GET", "");

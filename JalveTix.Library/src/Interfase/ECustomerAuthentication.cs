@@ -22,7 +22,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/CreateCustomerAuthentication?CustomerId=");
+                sb.Append("CustomerId=");
                 sb.Append(CustomerId.ToString());
                 sb.Append("&UserName=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(UserName.Trim()));
@@ -45,7 +45,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/CreateCustomerAuthentication", "POST", sb.ToString()));
 
                 if (jalveTixResult.ReturnCode != 0)
                 {
@@ -82,7 +82,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/ChangePassword?CustomerId=");
+                sb.Append("CustomerId=");
                 sb.Append(CustomerId.ToString());
                 sb.Append("&OldPassword=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(OldPassword.Trim()));
@@ -101,7 +101,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/ChangePassword", "POST", sb.ToString()));
 
                 if (jalveTixResult.ReturnCode != 0)
                 {
@@ -131,7 +131,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/ChangePasswordQuestionAndAnswer?CustomerId=");
+                sb.Append("CustomerId=");
                 sb.Append(CustomerId.ToString());
                 sb.Append("&Password=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(Password.Trim()));
@@ -148,7 +148,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/ChangePasswordQuestionAndAnswer", "POST", sb.ToString()));
 
                 if (jalveTixResult.ReturnCode != 0)
                 {
@@ -301,7 +301,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/ResetPassword?CustomerId=");
+                sb.Append("CustomerId=");
                 sb.Append(CustomerId.ToString());
                 sb.Append("&PasswordAnswer=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(PasswordAnswer.ToString().Trim()));
@@ -318,7 +318,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                oCustomerAuthenticationResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                oCustomerAuthenticationResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/ResetPassword", "POST", sb.ToString()));
 
                 if (oCustomerAuthenticationResult.ReturnCode != 0)
                 {
@@ -350,7 +350,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/ResetPassword2?CustomerId=");
+                sb.Append("CustomerId=");
                 sb.Append(CustomerId.ToString());
                 sb.Append("&PasswordAnswer=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(PasswordAnswer.ToString().Trim()));
@@ -365,7 +365,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/ResetPassword2", "POST", sb.ToString()));
 
                 if (jalveTixResult.ReturnCode != 0)
                 {
@@ -433,7 +433,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/ValidateCustomer?UserName=");
+                sb.Append("UserName=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(UserName.Trim().ToString()));
                 sb.Append("&Password=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(Password.ToString().Trim()));
@@ -449,7 +449,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/ValidateCustomer", "POST", sb.ToString()));
 
                 if (jalveTixResult.ReturnCode != 0)
                 {
@@ -530,7 +530,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/ValidateUserName?CustomerId=");
+                sb.Append(MainURL + "CustomerAuthentication/UpdateCustomerSigInReference?CustomerId=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(CustomerId.ToString().Trim().ToString()));
                 sb.Append("&TypeSerializer=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(TypeSerializer.ToString().Trim()));
@@ -644,7 +644,7 @@ namespace JalveTix.Library.Interfase
             try
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(MainURL + "CustomerAuthentication/CustomerAuthenticationUpdate?customerid=");
+                sb.Append("customerid=");
                 sb.Append(Convert.ToString(customerid));
                 sb.Append("&userName=");
                 sb.Append(System.Web.HttpUtility.UrlEncode(UserName));
@@ -659,7 +659,7 @@ namespace JalveTix.Library.Interfase
                 sb.Append("&rnd=");
                 sb.Append(new System.Random().Next());
 
-                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(sb.ToString(), "GET", ""));
+                ObjectCustomerAuthentication jalveTixResult = ObjectCustomerAuthentication.Deserialization(EClassResultBase.WRequest(MainURL + "CustomerAuthentication/CustomerAuthenticationUpdate", "POST", sb.ToString()));
 
                 if (jalveTixResult.ReturnCode != 0)
                 {

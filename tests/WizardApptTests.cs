@@ -91,7 +91,7 @@ namespace JalveTix.Tests
 
             public string Customer(string personalId)
             {
-                return Next(Do("Customer", c => c.Customer(Site.Form("PersonalId", personalId, "FirstName", "Ann", "LastName", "Lee", "EMail", personalId + "@example.org", "pcp1", "Renewal"))));
+                return Next(Do("Customer", c => c.Customer(Site.Form("PersonalId", personalId, "FirstName", "Ann", "LastName", "Lee", "EMail", personalId + "@example.org", "pcp1", "Renewal", "pcp12", "2"))));
             }
 
             /// <summary>
@@ -130,6 +130,7 @@ namespace JalveTix.Tests
             Assert.Contains("name=\"pcp1\"", ann.Page(ann.Do("Customer", c => c.Customer())));
             string personalId = Id();
             Assert.Equal("Confirmation", ann.Customer(personalId));
+            Assert.Equal(new[] { "Renewal", "2" }, new[] { ann.Info.ProCustomProperties[1], ann.Info.ProCustomProperties[12] });
             Assert.Contains("<td>Driving licence</td>", ann.Page(ann.Do("Confirmation", c => c.Confirmation())));
 
             AppointmentGetResults booked = ann.Booked(ann.Do("Confirmation", c => c.Confirmation(Site.Form())));
@@ -147,7 +148,12 @@ namespace JalveTix.Tests
             Assert.Equal("UnitDatesNextAvailable", gil.Next(gil.Do("SelectServiceType", c => c.SelectServiceType("1"))));
             string date = ((string)((JsonResponse)((JsonResult)gil.Do("GetUnitDatesNextAvailableCalendars", c => c.GetUnitDatesNextAvailableCalendars("11", "1"))).Data).Result).Split('&')[0];
             var slots = (List<GroupCalendarSlot>)((JsonResponse)((JsonResult)gil.Do("GetUnitDatesNextAvailableSlotsTime", c => c.GetUnitDatesNextAvailableSlotsTime("11", "1", date))).Data).Result;
+            int picked = gil.Info.CalendarId;
             Assert.Equal("UnitAppTypeDate", gil.Next(gil.Do("UnitDatesNextAvailable", c => c.UnitDatesNextAvailable(Site.Form("PickedserviceId", "11", "Pickeddateselected", date, "Pickedstartime", slots[0].GroupStartTime.ToString(), "PickedunitId", "1")))));
+            // The step opens by releasing the time held on the date picked before.
+            Assert.DoesNotContain(slots[0].GroupStartTime, Free(picked));
+            gil.Do("UnitAppTypeDate", c => c.UnitAppTypeDate());
+            Assert.Contains(slots[0].GroupStartTime, Free(picked));
             string calendar = Site.Json((JsonResult)gil.Do("Cascading_Get_AvailableDates", c => c.Cascading_Get_AvailableDates(102)), "id")[2];
             string time = Site.Json((JsonResult)gil.Do("Cascading_Get_AvailableTimes", c => c.Cascading_Get_AvailableTimes(Convert.ToInt32(calendar))), "id")[3];
             Assert.Equal("Customer", gil.Next(gil.Do("UnitAppTypeDate", c => c.UnitAppTypeDate(Site.Form("ddlAppType", "102", "ddlDates", calendar, "ddlTime", time)))));
@@ -155,6 +161,25 @@ namespace JalveTix.Tests
             Assert.Contains("<td>Main Street Office,", gil.Page(gil.Do("Confirmation", c => c.Confirmation())));
             AppointmentGetResults booked = gil.Booked(gil.Do("Confirmation", c => c.Confirmation(Site.Form())));
             Assert.Equal(new[] { 11, 102, int.Parse(time) }, new[] { booked.ServiceId, booked.AppointmentTypeId, (int)booked.AppointmentDate.TimeOfDay.TotalMinutes });
+        }
+
+        [Fact]
+        public void AnotherDatePickedOnTheKeptPageReleasesTheTimeHeldOnTheFirst()
+        {
+            Visitor hal = new Visitor();
+            string day = hal.ToDateAndTime(1, 11);
+            int time = hal.Times(day).Last(), calendar = hal.Info.CalendarId;
+            Assert.Equal("Customer", hal.Next(hal.Do("DateAndTime", c => c.DateAndTime(Site.Form("Pickeddate", day, "Pickedstartime", time.ToString())))));
+            Assert.DoesNotContain(time, Free(calendar));
+            string later = EService.GetCalendars(Url, 11, DateTime.Now.AddDays(8), DateTime.Now.AddDays(14)).Calendars.Last().CalendarDate.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
+            string laterTime = hal.Times(later).Last().ToString();
+            Assert.Equal("Customer", hal.Next(hal.Do("DateAndTime", c => c.DateAndTime(Site.Form("Pickeddate", later, "Pickedstartime", laterTime)))));
+            Assert.Contains(time, Free(calendar));
+        }
+
+        private static List<int> Free(int calendarId)
+        {
+            return ECalendar.GetSlotsGrouped(Url, calendarId, 0, 0).GroupCalendarSlots.Select(s => s.GroupStartTime).ToList();
         }
 
         [Fact]

@@ -1407,7 +1407,8 @@ namespace VALREVEX.Controllers
             {
 
                 // The calendar is reset first, so a date with no open calendar ends with
-                // CalendarId 0.
+                // CalendarId 0. The one chosen before is kept for PreviousCalendarId.
+                int previousCalendarId = this.CurrentInfo.CalendarId;
                 this.CurrentInfo.CalendarId = 0;
                 DateTime.TryParse(date, new CultureInfo("en-US"), DateTimeStyles.None, out dateTime);
                 ObjectGroupCalendarSlots groupCalendarSlots = new ObjectGroupCalendarSlots();
@@ -1444,7 +1445,7 @@ namespace VALREVEX.Controllers
                 }
                 else
                 {
-                    this.CurrentInfo.PreviousCalendarId = CurrentInfo.CalendarId;
+                    this.CurrentInfo.PreviousCalendarId = previousCalendarId;
                 }
 
                 this.CurrentInfo.CalendarId = idCalendar;
@@ -1592,9 +1593,9 @@ namespace VALREVEX.Controllers
                     if (!ProCustomProperties.ContainsKey(item.Id))
                     {
                         valuey = string.Empty;
-                        // This is a prefix match, so "pcp1" also picks up the fields of "pcp12"
-                        // and other ids that start with the same digits.
-                        foreach (string fullName in form.AllKeys.ToList().FindAll(x => x.StartsWith("pcp" + item.Id.ToString())))
+                        // A field belongs to the property when no further digit follows its id,
+                        // so "pcp1" does not pick up the fields of "pcp12".
+                        foreach (string fullName in form.AllKeys.ToList().FindAll(x => System.Text.RegularExpressions.Regex.IsMatch(x, "^pcp" + item.Id.ToString() + "(\\D|$)")))
                         {
                             if (!string.IsNullOrEmpty(valuey) || !string.IsNullOrWhiteSpace(valuey))
                             {
@@ -2202,6 +2203,7 @@ namespace VALREVEX.Controllers
             string view = string.Empty;            
             this.CurrentInfo.CurrentPage = 1;
             this.CurrentInfo.VisibleGoogleMaps = visibleGoogleMaps;
+            int previousCalendarId = this.CurrentInfo.CalendarId;
             this.CurrentInfo.CalendarId = 0;
 
             int selectedPickedserviceId = 0,
@@ -2262,7 +2264,7 @@ namespace VALREVEX.Controllers
                 }
                 else
                 {
-                    this.CurrentInfo.PreviousCalendarId = CurrentInfo.CalendarId;
+                    this.CurrentInfo.PreviousCalendarId = previousCalendarId;
                 }
                 this.CurrentInfo.CalendarId = selectedCalendarId;
 

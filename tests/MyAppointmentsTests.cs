@@ -130,7 +130,8 @@ namespace JalveTix.Tests
             Site.Controller<WizardApptController>("Index", context: context).Index(1);
             Site.Controller<WizardApptController>("SelectedUnit", context: context).SelectedUnit(2);
             Site.Controller<WizardApptController>("SelectedService", context: context).SelectedService(0, "21");
-            var calendar = EService.GetCalendars(Url, 21, DateTime.Now.AddDays(3), DateTime.Now.AddDays(9)).Calendars.First(c => !c.IsFull);
+            // The last date of the range: the mobile cascading test reads the times of an early one.
+            var calendar = EService.GetCalendars(Url, 21, DateTime.Now.AddDays(3), DateTime.Now.AddDays(9)).Calendars.Last(c => !c.IsFull);
             int start = ECalendar.GetSlotsGrouped(Url, calendar.Id, 0, 0).GroupCalendarSlots.Last().GroupStartTime;
             Site.Controller<WizardApptController>("DateAndTimeNextAvailableBookNow", context: context).DateAndTimeNextAvailableBookNow(calendar.Id, start, calendar.CalendarDate);
             RedirectToRouteResult detail = (RedirectToRouteResult)Site.Controller<WizardApptController>("Confirmation", context: context).Confirmation(new FormCollection());
